@@ -193,7 +193,7 @@ public class CBullet : CDesc
 		if (hit != Vector2.zero)
 		{
 			if (m_attacker is CUnitMonster) // Monster bullets can damage buildings
-				SSingleton<SWorld>.Inst.DoDamageToCell(pos, (ushort)m_attackDesc.m_damage);
+				SSingleton<SWorld>.Inst.DoDamageToCell(pos, (ushort)m_attackDesc.m_damage, 1);
 
 			if (G.m_debug && G.m_debugBullets)
 			{
@@ -275,7 +275,7 @@ public class CBullet : CDesc
 						{
 							unit.Damage(damages, m_attacker);
 							// Pop text
-							SSingletonScreen<SScreenHudWorld>.Inst.AddPopText(crit ? SLoc.GetText("DAMAGE_CRITICAL", false, damages) : SResources.GetCachedText("{1}", damages), new Vector2(hit.x, unit.RectCol.yMax), (unit is CUnitMonster) ? SScreenHudWorld.PopTextType.Monster : SScreenHudWorld.PopTextType.Player);
+							SSingletonScreen<SScreenHudWorld>.Inst.AddPopText(crit ? SLoc.GetText("DAMAGE_CRITICAL", false, damages) : SResources.GetCachedText("{1}", damages), new Vector2(hit.x, unit.RectCol.yMax), (unit is CUnitMonster) ? SScreenHudWorld.PopTextType.DamageOnMonsters : SScreenHudWorld.PopTextType.DamageOnPlayer);
 							if (Desc.m_inflame && Random.value < 0.2f)
 							{
 								unit.SetBurning();

@@ -1,3 +1,4 @@
+using SpaceCraft;
 /// <summary>
 /// Flags are ints rather than bools; the shown code does not say what values they take.
 /// </summary>

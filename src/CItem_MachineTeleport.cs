@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using SpaceCraft;
 
 public class CItem_MachineTeleport : CItem_Machine
 {

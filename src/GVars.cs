@@ -1,5 +1,4 @@
 using UnityEngine;
-using LPC;
 using System.Collections.Generic;
 using SpaceCraft;
 

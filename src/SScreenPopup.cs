@@ -24,7 +24,7 @@ public class SScreenPopup : SSingletonScreen<SScreenPopup>
     public void Show(Callback callback, string messageId, string yesId = "COMMON_YES", string noId = null, bool input=false, string messageArg = null)
     {
         m_callback = callback;
-        m_textPopin.SetText(SLoc.GetText(messageId, messageArg: messageArg));
+        m_textPopin.SetText(SLoc.GetText(messageId, false, messageArg));
         m_textPopin.m_y = input ? 100 : 50;
         // Cleared each time so an earlier entry never carries into a new prompt.
         m_inputText.m_text = string.Empty;

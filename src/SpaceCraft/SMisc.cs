@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LPC;
 using System.Linq;
 using System.Linq.Expressions;
 using Console = System.Console;

@@ -1,0 +1,13 @@
+// SKELETON (generated from INVENTORY): to be replaced
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using SpaceCraft;
+
+public class CGameMode
+{
+    public void GenerateGround() { }
+    public void OnPresimulationFinished() { }
+    public float GetRainY() => default;
+}

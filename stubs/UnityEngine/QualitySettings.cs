@@ -1,0 +1,15 @@
+// SKELETON (generated from INVENTORY): to be replaced
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+
+namespace UnityEngine
+{
+    public class QualitySettings
+    {
+        public static int antiAliasing { get; set; }
+        public static int vSyncCount { get; set; }
+    }
+}

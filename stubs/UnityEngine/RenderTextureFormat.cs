@@ -1,0 +1,14 @@
+// SKELETON (generated from INVENTORY): to be replaced
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+
+namespace UnityEngine
+{
+    public enum RenderTextureFormat
+    {
+        ARGB32,
+    }
+}

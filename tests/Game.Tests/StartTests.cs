@@ -1,0 +1,9 @@
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void BuildVersionIsRead()
+    {
+    }
+}
