@@ -1,14 +1,10 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.AudioClip: a blank sound (no samples, length 0).
 namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; }
+        internal AudioClip() { }
+
+        public float length { get; internal set; }
     }
 }

@@ -1,14 +1,8 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.AudioListener: keeps the global volume; hears nothing.
 namespace UnityEngine
 {
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; }
+        public static float volume { get; set; } = 1;
     }
 }

@@ -1,15 +1,9 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.CursorLockMode: the values the game uses, with Unity's numbers.
 namespace UnityEngine
 {
     public enum CursorLockMode
     {
-        None,
-        Confined,
+        None = 0,
+        Confined = 2,
     }
 }

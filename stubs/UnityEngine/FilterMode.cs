@@ -1,14 +1,8 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.FilterMode: the values the game uses, with Unity's numbers.
 namespace UnityEngine
 {
     public enum FilterMode
     {
-        Point,
+        Point = 0,
     }
 }

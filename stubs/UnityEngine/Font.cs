@@ -1,10 +1,4 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.Font: a blank font (text is not rendered).
 namespace UnityEngine
 {
     public class Font : Object

@@ -1,10 +1,4 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.GUIStyle: keeps its settings; draws nothing.
 namespace UnityEngine
 {
     public class GUIStyle

@@ -1,15 +1,25 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.LineRenderer: keeps its points; draws nothing.
 namespace UnityEngine
 {
     public class LineRenderer : Renderer
     {
-        public void SetVertexCount(int count) { }
-        public void SetPosition(int index, Vector3 position) { }
+        Vector3[] m_positions = new Vector3[0];
+
+        public int positionCount { get { return m_positions.Length; } }
+
+        public void SetVertexCount(int count)
+        {
+            System.Array.Resize(ref m_positions, count);
+        }
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            m_positions[index] = position;
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            return m_positions[index];
+        }
     }
 }

@@ -1,15 +1,15 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.Material: keeps its texture; renders nothing.
 namespace UnityEngine
 {
     public class Material : Object
     {
-        public Material(Material source) { }
+        internal Material() { }
+        public Material(Material source)
+        {
+            name = source.name;
+            mainTexture = source.mainTexture;
+        }
+
         public Texture mainTexture { get; set; }
     }
 }

@@ -1,37 +1,58 @@
-// SKELETON (generated from INVENTORY): to be replaced
+// Stand-in for UnityEngine.Mathf: float maths with Unity's semantics.
 using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
 
 namespace UnityEngine
 {
     public struct Mathf
     {
-        public const float PI = default;
-        public const float Deg2Rad = default;
-        public const float Rad2Deg = default;
-        public static float Clamp(float value, float min, float max) => default;
-        public static int Clamp(int value, int min, int max) => default;
-        public static float Clamp01(float value) => default;
-        public static float Min(float a, float b) => default;
-        public static int Min(int a, int b) => default;
-        public static float Max(float a, float b) => default;
-        public static int Max(int a, int b) => default;
-        public static float Abs(float f) => default;
-        public static int Abs(int value) => default;
-        public static float Sign(float f) => default;
-        public static float Atan2(float y, float x) => default;
-        public static float Cos(float f) => default;
-        public static float Sin(float f) => default;
-        public static float Pow(float f, float p) => default;
-        public static float Lerp(float a, float b, float t) => default;
-        public static float LerpAngle(float a, float b, float t) => default;
-        public static float MoveTowards(float current, float target, float maxDelta) => default;
-        public static float Repeat(float t, float length) => default;
-        public static int FloorToInt(float f) => default;
-        public static int CeilToInt(float f) => default;
-        public static int RoundToInt(float f) => default;
+        public const float PI = 3.14159274f;
+        public const float Deg2Rad = PI * 2f / 360f;
+        public const float Rad2Deg = 1f / Deg2Rad;
+        public const float Infinity = float.PositiveInfinity;
+        public const float Epsilon = float.Epsilon;
+
+        public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
+        public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
+        public static float Clamp01(float value) { return value < 0f ? 0f : value > 1f ? 1f : value; }
+        public static float Min(float a, float b) { return a < b ? a : b; }
+        public static int Min(int a, int b) { return a < b ? a : b; }
+        public static float Max(float a, float b) { return a > b ? a : b; }
+        public static int Max(int a, int b) { return a > b ? a : b; }
+        public static float Abs(float f) { return Math.Abs(f); }
+        public static int Abs(int value) { return Math.Abs(value); }
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+        public static float Atan(float f) { return (float)Math.Atan(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+        public static float Cos(float f) { return (float)Math.Cos(f); }
+        public static float Sin(float f) { return (float)Math.Sin(f); }
+        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+        public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+        public static float Round(float f) { return (float)Math.Round(f); }
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        // Unity rounds halves to even, as Math.Round does.
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
+        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
+        public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
+        public static float LerpAngle(float a, float b, float t)
+        {
+            float delta = Repeat(b - a, 360f);
+            if (delta > 180f)
+                delta -= 360f;
+            return a + delta * Clamp01(t);
+        }
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            if (Math.Abs(target - current) <= maxDelta)
+                return target;
+            return current + Sign(target - current) * maxDelta;
+        }
+        public static bool Approximately(float a, float b)
+        {
+            return Math.Abs(b - a) < Max(1E-06f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+        }
     }
 }

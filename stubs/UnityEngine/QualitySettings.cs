@@ -1,15 +1,15 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.QualitySettings: keeps the values set.
 namespace UnityEngine
 {
     public class QualitySettings
     {
         public static int antiAliasing { get; set; }
-        public static int vSyncCount { get; set; }
+        public static int vSyncCount { get; set; } = 1;
+
+        internal static void Reset()
+        {
+            antiAliasing = 0;
+            vSyncCount = 1;
+        }
     }
 }

@@ -1,14 +1,20 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.RectInt: integer rectangle (xMin, yMin = minimum corner).
 namespace UnityEngine
 {
     public struct RectInt
     {
-        public RectInt(int xMin, int yMin, int width, int height) { }
+        public int x;
+        public int y;
+        public int width;
+        public int height;
+
+        public RectInt(int xMin, int yMin, int width, int height) { x = xMin; y = yMin; this.width = width; this.height = height; }
+
+        public int xMin { get { return x; } }
+        public int yMin { get { return y; } }
+        public int xMax { get { return x + width; } }
+        public int yMax { get { return y + height; } }
+
+        public override string ToString() { return "(x:" + x + ", y:" + y + ", width:" + width + ", height:" + height + ")"; }
     }
 }

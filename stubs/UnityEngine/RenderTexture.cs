@@ -1,19 +1,24 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.RenderTexture: a camera target; keeps its settings, renders nothing.
 namespace UnityEngine
 {
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { }
+        bool m_created;
+
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.ARGB32) { }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            this.width = width;
+            this.height = height;
+            this.depth = depth;
+            this.format = format;
+        }
+
+        public int depth { get; set; }
+        public RenderTextureFormat format { get; set; }
         public bool isPowerOfTwo { get; set; }
-        public bool IsCreated() => default;
-        public void Release() { }
-        public bool Create() => default;
+        public bool IsCreated() { return m_created; }
+        public void Release() { m_created = false; }
+        public bool Create() { m_created = true; return true; }
     }
 }

@@ -1,14 +1,8 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.RenderTextureFormat: the values the game uses, with Unity's numbers.
 namespace UnityEngine
 {
     public enum RenderTextureFormat
     {
-        ARGB32,
+        ARGB32 = 0,
     }
 }

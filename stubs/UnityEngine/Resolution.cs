@@ -1,15 +1,12 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.Resolution: a screen mode.
 namespace UnityEngine
 {
     public struct Resolution
     {
         public int width { get; set; }
         public int height { get; set; }
+        public int refreshRate { get; set; }
+
+        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 }

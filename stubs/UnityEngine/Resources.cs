@@ -1,15 +1,65 @@
-// SKELETON (generated from INVENTORY): to be replaced
+// Stand-in for UnityEngine.Resources: reads the game's Resources folder copied beside the assemblies.
+// A text file (.txt, .json, .bytes or no extension) comes back as a TextAsset (null if missing). Art and
+// sound are not shipped: any other asked type comes back as a blank placeholder; the untyped Load gives
+// one by folder (Textures/ a Texture2D, Materials/ a Material, Sounds/ an AudioClip).
+// The same path and type give the same object, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using UnityEngine;
-
 
 namespace UnityEngine
 {
     public static class Resources
     {
-        public static Object Load(string path) => default;
-        public static T Load<T>(string path) where T : Object => default;
+        static readonly string[] s_textExtensions = { ".txt", ".json", ".bytes", "" };
+        static Dictionary<(string, Type), Object> s_loaded = new Dictionary<(string, Type), Object>();
+
+        public static Object Load(string path)
+        {
+            Type type = path.StartsWith("Textures/") ? typeof(Texture2D)
+                : path.StartsWith("Materials/") ? typeof(Material)
+                : path.StartsWith("Sounds/") ? typeof(AudioClip)
+                : typeof(TextAsset);
+            return Load(path, type);
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        static Object Load(string path, Type type)
+        {
+            Object o;
+            if (s_loaded.TryGetValue((path, type), out o))
+                return o;
+            string name = Path.GetFileName(path);
+            if (type == typeof(TextAsset) || type == typeof(Object))
+            {
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+                foreach (string ext in s_textExtensions)
+                    if (File.Exists(file + ext))
+                        o = new TextAsset(File.ReadAllText(file + ext)) { name = name };
+            }
+            else if (type == typeof(Texture2D) || type == typeof(Texture))
+                o = new Texture2D(64, 64, TextureFormat.ARGB32, false) { name = name };
+            else if (type == typeof(Sprite))
+                o = Sprite.Create(new Texture2D(64, 64, TextureFormat.ARGB32, false) { name = name }, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
+            else if (type == typeof(Material))
+                o = new Material();
+            else if (type == typeof(AudioClip))
+                o = new AudioClip();
+            else if (type == typeof(Font))
+                o = new Font();
+            if (o != null)
+                o.name = name;
+            s_loaded[(path, type)] = o;
+            return o;
+        }
+
+        internal static void Reset()
+        {
+            s_loaded.Clear();
+        }
     }
 }

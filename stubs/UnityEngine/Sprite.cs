@@ -1,18 +1,30 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.Sprite: a rectangle of a texture with its pivot (in pixels, from the rect's corner).
 namespace UnityEngine
 {
     public class Sprite : Object
     {
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => default;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => default;
-        public Rect rect { get; }
-        public Rect textureRect { get; }
-        public Vector2 pivot { get; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return Create(texture, rect, pivot, 100, 0, SpriteMeshType.FullRect);
+        }
+
+        /// <summary>pivot is given relative to the rect (0..1), as in Unity.</summary>
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
+        {
+            return new Sprite
+            {
+                texture = texture,
+                rect = rect,
+                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
+                pixelsPerUnit = pixelsPerUnit,
+                name = texture != null ? texture.name : string.Empty,
+            };
+        }
+
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Rect textureRect { get { return rect; } }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; }
     }
 }

@@ -1,14 +1,9 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.SystemLanguage: the languages the game tests for, with Unity's values.
 namespace UnityEngine
 {
     public enum SystemLanguage
     {
-        French,
+        English = 10,
+        French = 14,
     }
 }

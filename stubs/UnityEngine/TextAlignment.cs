@@ -1,16 +1,10 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.TextAlignment: the values the game uses, with Unity's numbers.
 namespace UnityEngine
 {
     public enum TextAlignment
     {
-        Left,
-        Center,
-        Right,
+        Left = 0,
+        Center = 1,
+        Right = 2,
     }
 }

@@ -1,15 +1,9 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for UnityEngine.TextureFormat: the values the game uses, with Unity's numbers.
 namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24,
-        ARGB32,
+        RGB24 = 3,
+        ARGB32 = 5,
     }
 }
