@@ -1,11 +1,10 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-using SpaceCraft;
-
+/// <summary>
+/// World camera constants.
+/// </summary>
 public class CCamera
 {
-    public const int AddBorder = default;
+    /// <summary>
+    /// Cells added on each side of the camera view for the area kept updated around it.
+    /// </summary>
+    public const int AddBorder = 4;
 }

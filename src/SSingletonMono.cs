@@ -1,11 +1,15 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
-using SpaceCraft;
 
+/// <summary>
+/// Base of the scene components SMain and SAudio: Inst is the component itself, set when the
+/// scene creates it (AddComponent).
+/// </summary>
 public class SSingletonMono<T> : MonoBehaviour where T : SSingletonMono<T>
 {
-    public static T Inst { get; }
+    public static T Inst { get; private set; }
+
+    protected SSingletonMono()
+    {
+        Inst = (T)this;
+    }
 }
