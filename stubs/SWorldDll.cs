@@ -24,8 +24,8 @@ public class SWorldDll : SSingleton<SWorldDll>
     /// Each cell with content produces SItems.GetElectriciyProducedByItem (negative: consumes).
     /// Wires (and crosses, and passive items through their outlets) join the nodes into networks;
     /// a node gets its network's production (at least its own cell's) in m_elecProd and the
-    /// network's consumption in m_elecCons; a consumer on a network with production gets a
-    /// positive m_elecProd, i.e. it is powered.
+    /// network's consumption in m_elecCons; a consumer on a network with production gets that
+    /// production in m_elecProd and 0 in m_elecCons, i.e. it is powered.
     /// </summary>
     public void ProcessElectricity(double time, double dt)
     {
@@ -105,6 +105,7 @@ public class SWorldDll : SSingleton<SWorldDll>
                 if (m_prod[k] < 0 && i > 0 && j > 0 && i < w - 1 && j < h - 1)
                 {
                     // Consumer: powered if one of its outlets' networks produces.
+                    prod = cons = 0;
                     int outlets = items[grid[i, j].m_contentId].m_electricOutletFlags;
                     for (int o = 0; o < 4; o++)
                         if ((outlets & (1 << o)) != 0)
