@@ -1,14 +1,61 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
-using SpaceCraft;
 
+/// <summary>
+/// Text field taking the typed text while visible on an active screen whose input is not locked.
+/// </summary>
 public class CGuiInput : CGui
 {
-    public string m_text;
-    public void SetVisible(bool visible) { }
-    public bool IsVisible() => default;
-    public bool IsInputEnter() => default;
+    public string m_text = string.Empty;
+
+    int m_enterFrame = -1;
+
+    public CGuiInput(SScreen screen, CGui parent, EAnchor anchor, int x, int y, EAnchor pivot) : base(screen, parent, anchor, x, y, pivot)
+    {
+        m_width = 500;
+        m_height = 60;
+    }
+
+    /// <summary>
+    /// Enter was typed this frame in a filled field.
+    /// </summary>
+    public bool IsInputEnter()
+    {
+        return m_enterFrame == SScreen.s_frame && m_text != string.Empty;
+    }
+
+    protected override bool TakesMouse()
+    {
+        return true;
+    }
+
+    protected override void OnUpdate()
+    {
+        if (!m_screen.IsActive() || m_screen.IsInputLocked())
+            return;
+        foreach (char c in InputString())
+        {
+            if (c == '\b')
+            {
+                if (m_text.Length > 0)
+                    m_text = m_text.Substring(0, m_text.Length - 1);
+            }
+            else if (c == '\n' || c == '\r')
+                m_enterFrame = SScreen.s_frame;
+            else
+                m_text += c;
+        }
+    }
+
+    // TEMP until the engine stand-in has Input.inputString: read it if it exists.
+    static string InputString()
+    {
+        return typeof(Input).GetProperty("inputString")?.GetValue(null) as string ?? string.Empty;
+    }
+
+    protected override void Draw()
+    {
+        Rect r = GetRect();
+        DrawPanel(r, G.m_main.m_spriteInput);
+        DrawText(m_text + (Time.realtimeSinceStartup % 1 < 0.5f ? "_" : string.Empty), new Vector2(r.x + 10 * m_unit, r.center.y), 36, EAnchor.MiddleLeft, GColors.Get(GColors.Enum.White), TextAlignment.Left);
+    }
 }

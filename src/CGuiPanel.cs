@@ -1,17 +1,36 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
-using SpaceCraft;
 
+/// <summary>
+/// Framed panel with an optional title at its top.
+/// </summary>
 public class CGuiPanel : CGui
 {
     public string m_title;
-    public int m_height;
     public bool m_isHL;
-    public void SetTitle(string title) { }
-    public void SetVisible(bool visible) { }
-    public Vector2 GetCenter() => default;
-    public Rect GetRect() => default;
+
+    public CGuiPanel(SScreen screen, CGui parent, EAnchor anchor, int x, int y, EAnchor pivot) : base(screen, parent, anchor, x, y, pivot)
+    {
+    }
+
+    public void SetTitle(string title)
+    {
+        m_title = title;
+    }
+
+    protected override bool TakesMouse()
+    {
+        return true;
+    }
+
+    internal override void ApplyText(string text)
+    {
+        m_title = text;
+    }
+
+    protected override void Draw()
+    {
+        Rect r = GetRect();
+        DrawPanel(r, m_isHL ? G.m_main.m_spritePanelHL : G.m_main.m_spritePanel);
+        DrawText(m_title, new Vector2(r.center.x, r.yMax - 10 * m_unit), 40, EAnchor.UpperCenter, GColors.Get(GColors.Enum.Blue));
+    }
 }

@@ -1,24 +1,268 @@
-// SKELETON (generated from INVENTORY): to be replaced
 using System;
 using System.Collections.Generic;
-using System.IO;
+using System.Globalization;
+using System.Reflection;
 using UnityEngine;
-using SpaceCraft;
 
+/// <summary>
+/// Base of the screens. InitScreens builds every screen from the view file (Resources/screens):
+/// its public CGui fields, placed under m_guiRoot. Active screens are kept in activation order;
+/// a modal screen locks the input of the screens activated before it.
+/// </summary>
 public class SScreen
 {
     public CGui m_guiRoot;
-    public static void InitScreens() { }
-    public static void OnUpdateAll() { }
-    public static void ReactivateAll() { }
-    public void Activate(bool b = true) { }
-    public void Deactivate(bool b = false) { }
-    public bool IsActive(bool update = false) => default;
-    public bool IsInputLocked() => default;
-    public Color GetColorAlphaModified(Color color, float alpha = 1) => default;
-    protected virtual void OnInit() { }
-    protected virtual void OnActivate() { }
-    protected virtual void OnDeactivate() { }
-    protected virtual void OnUpdate() { }
-    protected virtual void OnPostUpdate() { }
+
+    // Counts the screen updates; the controls' once-a-frame input works on it.
+    internal static int s_frame;
+    static List<SScreen> s_screens = new List<SScreen>();
+    static List<SScreen> s_active = new List<SScreen>();
+
+    bool m_isActive;
+    bool m_isModal;
+
+    /////////////////////////////////////////////////////////////////////////////////////
+
+    /// <summary>
+    /// View lines (words split by spaces, '#' starts a comment line):
+    ///   screen TYPE SCALE [modal]                 a screen; SCALE = GUI units per view unit
+    ///   FIELD KIND PARENT ANCHOR X Y PIVOT W H [TEXTID|- [TEXTSIZE [COLOR]]]
+    ///   FIELD Sprites COUNT                       a sprite array of blank placeholders
+    ///   page TITLEID / text X Y ARROWX ARROWY TEXTID   help pages and their texts
+    /// PARENT is "root" or a field given above. Sprite fields get blank placeholders.
+    /// </summary>
+    public static void InitScreens()
+    {
+        s_screens.Clear();
+        s_active.Clear();
+        CGuiDropDownList.s_openList = null;
+
+        SScreen screen = null;
+        Dictionary<string, CGui> guis = new Dictionary<string, CGui>();
+        List<SScreenHelp.HelpPage> pages = new List<SScreenHelp.HelpPage>();
+        List<SScreenHelp.HelpText> texts = new List<SScreenHelp.HelpText>();
+        string[] lines = (Resources.Load("screens") as TextAsset).text.Split('\n');
+        for (int i = 0; i < lines.Length; i++)
+        {
+            string[] t = lines[i].Split(new char[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+            if (t.Length == 0 || t[0].StartsWith("#"))
+                continue;
+
+            if (t[0] == "screen")
+            {
+                screen = CreateScreen(Type.GetType(t[1]));
+                screen.m_isModal = t.Length > 3 && t[3] == "modal";
+                screen.m_guiRoot = new CGuiBasic(screen, null, EAnchor.LowerLeft, 0, 0, EAnchor.LowerLeft) { m_unit = ParseFloat(t[2]) };
+                guis.Clear();
+                guis["root"] = screen.m_guiRoot;
+                s_screens.Add(screen);
+            }
+            else if (t[0] == "page")
+            {
+                texts = new List<SScreenHelp.HelpText>();
+                pages.Add(new SScreenHelp.HelpPage() { m_titleId = t[1], m_images = new SScreenHelp.HelpImage[0], m_texts = new SScreenHelp.HelpText[0] });
+            }
+            else if (t[0] == "text")
+            {
+                texts.Add(new SScreenHelp.HelpText() { m_pos = new Vector2(ParseFloat(t[1]), ParseFloat(t[2])), m_arrowPos = new Vector2(ParseFloat(t[3]), ParseFloat(t[4])), m_textId = t[5] });
+                pages[pages.Count - 1].m_texts = texts.ToArray();
+                (screen as SScreenHelp).m_pages = pages.ToArray();
+            }
+            else if (t[1] == "Sprites")
+            {
+                Sprite[] sprites = new Sprite[int.Parse(t[2])];
+                for (int j = 0; j < sprites.Length; j++)
+                    sprites[j] = Resources.Load<Sprite>(t[0] + j);
+                screen.GetType().GetField(t[0]).SetValue(screen, sprites);
+            }
+            else
+            {
+                CGui gui = CreateGui(screen, guis[t[2]], t);
+                screen.GetType().GetField(t[0]).SetValue(screen, gui);
+                guis[t[0]] = gui;
+            }
+        }
+
+        for (int i = 0; i < s_screens.Count; i++)
+        {
+            screen = s_screens[i];
+            foreach (FieldInfo field in screen.GetType().GetFields())
+            {
+                if (field.FieldType == typeof(Sprite) && field.GetValue(screen) == null)
+                    field.SetValue(screen, Resources.Load<Sprite>(field.Name));
+                if (typeof(CGui).IsAssignableFrom(field.FieldType) && field.GetValue(screen) == null)
+                    Debug.LogWarning("- Screen view: " + screen.GetType().Name + "." + field.Name + " is not in the view\n");
+            }
+        }
+        for (int i = 0; i < s_screens.Count; i++)
+            s_screens[i].OnInit();
+        Debug.Log("- " + s_screens.Count + " screens initialized\n");
+    }
+
+    static SScreen CreateScreen(Type type)
+    {
+        SScreen screen = (SScreen)Activator.CreateInstance(type);
+        typeof(SSingletonScreen<>).MakeGenericType(type).GetField("m_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, screen);
+        return screen;
+    }
+
+    static float ParseFloat(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Builds a control from a view line: FIELD KIND PARENT ANCHOR X Y PIVOT W H [TEXTID [TEXTSIZE [COLOR]]].
+    /// </summary>
+    static CGui CreateGui(SScreen screen, CGui parent, string[] t)
+    {
+        EAnchor anchor = (EAnchor)Enum.Parse(typeof(EAnchor), t[3]);
+        int x = int.Parse(t[4]);
+        int y = int.Parse(t[5]);
+        EAnchor pivot = (EAnchor)Enum.Parse(typeof(EAnchor), t[6]);
+        int w = int.Parse(t[7]);
+        int h = int.Parse(t[8]);
+        string textId = t.Length > 9 && t[9] != "-" ? t[9] : null;
+        int textSize = t.Length > 10 ? int.Parse(t[10]) : 36;
+        GColors.Enum color = t.Length > 11 ? (GColors.Enum)Enum.Parse(typeof(GColors.Enum), t[11]) : GColors.Enum.Blue;
+
+        CGui gui;
+        switch (t[1])
+        {
+            case "Basic": gui = new CGuiBasic(screen, parent, anchor, x, y, pivot); break;
+            case "Text": gui = new CGuiText(screen, parent, anchor, x, y, pivot, string.Empty, textSize, color); break;
+            case "Button": gui = new CGuiButton(screen, parent, anchor, x, y, pivot) { m_textSize = textSize }; break;
+            case "Bitmap": gui = new CGuiBitmap(screen, parent, anchor, x, y, pivot); break;
+            case "Panel": gui = new CGuiPanel(screen, parent, anchor, x, y, pivot); break;
+            case "Item": gui = new CGuiItem(screen, parent, anchor, x, y, pivot) { m_size = w }; break;
+            case "Scroll": gui = new CGuiScroll(screen, parent, anchor, x, y, pivot) { m_size = new int2(w, h) }; break;
+            case "Slider": gui = new CGuiSlider(screen, parent, anchor, x, y, pivot); break;
+            case "Input": gui = new CGuiInput(screen, parent, anchor, x, y, pivot); break;
+            case "DropDown": gui = new CGuiDropDownList(screen, parent, anchor, x, y, pivot); break;
+            default: throw new Exception("Screen view: unknown control kind " + t[1]);
+        }
+        gui.m_width = w;
+        gui.m_height = h;
+        gui.m_textId = textId;
+        if (textId != null)
+            gui.ApplyText(SLoc.GetText(textId));
+        return gui;
+    }
+
+    /////////////////////////////////////////////////////////////////////////////////////
+
+    public static void OnUpdateAll()
+    {
+        s_frame++;
+        // Screens activated during this update wait for the next one.
+        SScreen[] screens = s_active.ToArray();
+        for (int i = 0; i < screens.Length; i++)
+        {
+            if (screens[i].m_isActive)
+            {
+                screens[i].m_guiRoot.UpdateTree();
+                screens[i].OnUpdate();
+            }
+        }
+        for (int i = 0; i < screens.Length; i++)
+        {
+            if (screens[i].m_isActive)
+            {
+                screens[i].OnPostUpdate();
+                screens[i].m_guiRoot.DrawTree();
+            }
+        }
+    }
+
+    /// <summary>
+    /// After a language change: the view texts are set again and the active screens activated again.
+    /// </summary>
+    public static void ReactivateAll()
+    {
+        for (int i = 0; i < s_screens.Count; i++)
+            s_screens[i].m_guiRoot.ApplyTextTree();
+        SScreen[] screens = s_active.ToArray();
+        for (int i = 0; i < screens.Length; i++)
+            screens[i].OnActivate();
+    }
+
+    /// <summary>
+    /// toTop: an already active screen is put back on top of the others.
+    /// </summary>
+    public void Activate(bool toTop = true)
+    {
+        if (m_isActive)
+        {
+            if (toTop)
+            {
+                s_active.Remove(this);
+                s_active.Add(this);
+            }
+            return;
+        }
+        m_isActive = true;
+        s_active.Add(this);
+        OnActivate();
+    }
+
+    /// <summary>
+    /// withAbove: the screens activated after this one are deactivated first.
+    /// </summary>
+    public void Deactivate(bool withAbove = false)
+    {
+        if (!m_isActive)
+            return;
+        while (withAbove && s_active[s_active.Count - 1] != this)
+            s_active[s_active.Count - 1].Deactivate();
+        m_isActive = false;
+        s_active.Remove(this);
+        if (CGuiDropDownList.s_openList != null && CGuiDropDownList.s_openList.m_screen == this)
+            CGuiDropDownList.s_openList = null;
+        OnDeactivate();
+    }
+
+    /// <summary>
+    /// update: kept for the callers; the state is always the current one.
+    /// </summary>
+    public bool IsActive(bool update = false)
+    {
+        return m_isActive;
+    }
+
+    /// <summary>
+    /// A modal screen was activated after this one and is still active.
+    /// </summary>
+    public bool IsInputLocked()
+    {
+        for (int i = s_active.IndexOf(this) + 1; i < s_active.Count; i++)
+            if (s_active[i].m_isModal)
+                return true;
+        return false;
+    }
+
+    public Color GetColorAlphaModified(Color color, float alpha = 1)
+    {
+        color.a = Mathf.Clamp01(color.a * alpha);
+        return color;
+    }
+
+    protected virtual void OnInit()
+    {
+    }
+
+    protected virtual void OnActivate()
+    {
+    }
+
+    protected virtual void OnDeactivate()
+    {
+    }
+
+    protected virtual void OnUpdate()
+    {
+    }
+
+    protected virtual void OnPostUpdate()
+    {
+    }
 }

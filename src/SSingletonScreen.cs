@@ -1,11 +1,18 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-using SpaceCraft;
-
+/// <summary>
+/// Screen singleton: Inst is made on first use (before SScreen.InitScreens too); InitScreens makes
+/// a fresh one for each start.
+/// </summary>
 public class SSingletonScreen<T> : SScreen where T : SSingletonScreen<T>, new()
 {
-    public static T Inst { get; }
+    static T m_inst;
+
+    public static T Inst
+    {
+        get
+        {
+            if (m_inst == null)
+                m_inst = new T();
+            return m_inst;
+        }
+    }
 }
