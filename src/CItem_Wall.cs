@@ -42,9 +42,12 @@ public class CItem_Wall : CItemCell
             m_tileDoorClosed.CreateSprite(m_tileTextureName);
     }
 
+    /// <summary>
+    /// A door counts as a block; whether it blocks now depends on its cell (open or closed).
+    /// </summary>
     public override bool IsBlock()
     {
-        return m_type == Type.Wall;
+        return m_type == Type.Wall || m_type == Type.Door;
     }
 
     public override bool IsReceivingForces()
