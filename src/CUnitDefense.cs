@@ -1,14 +1,143 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
-using SpaceCraft;
 
+// The turret unit standing on a CItem_Defense cell: its hp is the cell's hp, it aims at the nearest
+// aggressive monster in range and fires through its item's attack.
 public class CUnitDefense : CUnit
 {
-    protected CUnitDefense(CUnit.CDesc d, Vector2 p) : base(d, p) { }
-    public static Rect LavaExplosiveTriggerArea;
+    //----------------------------------------------------------------
+    public new class CDesc : CUnit.CDesc
+    {
+        public CDesc(Vector2 size) : base(0, 0, size, 1, 0)
+        {
+        }
+    }//class
+
+    //----------------------------------------------------------------
+    // Zone of the old basalt, near the lava depths (the ship AI talks about it when the player is in).
+    public static Rect LavaExplosiveTriggerArea = new Rect(810, 20, 90, 60);
+
     public CItem_Defense m_item;
-    public float GetAngleRad() => default;
-}
+    float m_angleRad = Mathf.PI * 0.5f;
+
+    internal CUnitDefense(CUnit.CDesc uDesc, Vector2 pos) : base(uDesc, pos)
+    {
+    }
+
+    public float GetAngleRad()
+    {
+        return m_angleRad;
+    }
+
+    public override float GetHpMax()
+    {
+        return m_item != null ? m_item.m_hpMax : m_uDesc.m_hpMax;
+    }
+
+    public override float GetArmor()
+    {
+        return 0;
+    }
+
+    public override void Push(Vector2 force)
+    {
+    }
+
+    public override void Damage(float damage, CUnit attacker = null, bool showDamage = false)
+    {
+        if (!IsAlive())
+            return;
+        SSingleton<SWorld>.Inst.DoDamageToCell(PosCell, (ushort)Mathf.Max(1, damage), 1, showDamage);
+        m_hp = SWorld.Grid[PosCell.x, PosCell.y].GetContent() == m_item ? SWorld.Grid[PosCell.x, PosCell.y].m_contentHP : 0;
+        if (IsAlive())
+            OnHit(attacker);
+        else
+            OnDeath(attacker);
+    }
+
+    //----------------------------------------------------------------
+    internal override bool Update()
+    {
+        CCell cell = SWorld.Grid[PosCell.x, PosCell.y];
+        m_hp = cell.GetContent() == m_item ? cell.m_contentHP : 0;
+        if (!IsAlive())
+            return false;
+
+        CAttackDesc a = m_item.m_attack;
+        Vector2 center = (Vector2)PosCell + m_item.m_colRect.center;
+        bool reversed = cell.HasFlag(CCell.Flag_IsXReversed);
+        float range = m_item.m_rangeDetection > 0 ? m_item.m_rangeDetection : a.m_range;
+
+        // Activated by the player: one shot toward the mouse.
+        Vector2 aim = Vector2.zero;
+        if (m_isActivated)
+        {
+            m_isActivated = false;
+            aim = G.m_mouseWorldPos;
+        }
+        else
+        {
+            float distMin = range * range;
+            for (int i = 0; i < G.m_units.Count; i++)
+            {
+                CUnitMonster m = G.m_units[i] as CUnitMonster;
+                if (m == null || !m.IsAlive() || !m.IsAggressive())
+                    continue;
+                Vector2 d = m.PosCenter - center;
+                if (d.sqrMagnitude < distMin && IsAngleInArc(Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg, reversed) && SMiscCols.CheckCol_SegmentGround(center, m.PosCenter) == Vector2.zero)
+                {
+                    distMin = d.sqrMagnitude;
+                    aim = m.PosCenter;
+                }
+            }
+        }
+        if (aim == Vector2.zero)
+            return true;
+
+        m_angleRad = Mathf.Atan2(aim.y - center.y, aim.x - center.x);
+        if (GVars.m_simuTimeD > m_lastFireTime + a.m_cooldown)
+        {
+            m_lastFireTime = GVars.SimuTime;
+            Fire(a, center, aim, range);
+        }
+        return true;
+    }
+
+    void Fire(CAttackDesc a, Vector2 center, Vector2 aim, float range)
+    {
+        Vector2 posFire = center + (aim - center).normalized * 0.4f;
+        if (m_item.m_displayRangeOnCells)
+            SUnits.DoDamageAOE(center, a.m_range, a.m_damage, null, a.m_knockbackTarget, false, true, SItems.LightningStrikeMode.None, float.MinValue, float.MaxValue, true);
+        else
+            for (int i = 0; i < Mathf.Max(1, a.m_nbAttacks); i++)
+            {
+                if (a.m_bulletDesc != null)
+                    SSingleton<SBullets>.Inst.FireBullet(a, this, posFire, aim);
+                else
+                {
+                    // Without a projectile the hit is immediate, shown by a small lightning.
+                    CUnitMonster target = null;
+                    for (int j = 0; j < G.m_units.Count && target == null; j++)
+                        if (G.m_units[j] is CUnitMonster && G.m_units[j].IsAlive() && G.m_units[j].RectCol.Contains(aim))
+                            target = G.m_units[j] as CUnitMonster;
+                    SItems.AddLightningStrike(posFire, aim, SItems.LightningStrikeMode.Small);
+                    if (target != null)
+                    {
+                        target.Damage(Mathf.Max(1f, a.m_damage - target.GetArmor()), this, true);
+                        target.Push((aim - center).normalized * a.m_knockbackTarget);
+                    }
+                }
+            }
+        SMisc.PlaySound(a.Sound, center);
+    }
+
+    // Angles in degrees; a reversed cell mirrors the arc about the vertical.
+    bool IsAngleInArc(float angleDeg, bool reversed)
+    {
+        if (m_item.m_angleMaxDeg - m_item.m_angleMinDeg >= 360)
+            return true;
+        if (reversed)
+            angleDeg = 180 - angleDeg;
+        float a = Mathf.Repeat(angleDeg - m_item.m_angleMinDeg, 360);
+        return a <= m_item.m_angleMaxDeg - m_item.m_angleMinDeg;
+    }
+}//class
