@@ -64,10 +64,11 @@ public class CUnit
     //----------------------------------------------------------------
     // Physics, in cells and seconds. Forces are speed changes added by the subclasses for one frame.
     public const float GRAVITY = 50f;
-    const float GRAVITY_WATER_MULT = 0.1f;
+    const float GRAVITY_WATER_MULT = 0f;
     const float DRAG_WATER = 3f;
     const float FRICTION_GROUND = 40f;
     const float FRICTION_AIR = 2f;
+    const float DRAG_AIR = 1.5f;
     const float SPEED_LIMIT = 30f;
     const float AIR_DURATION = 20f;
     const float DROWN_HIT_DAMAGE = 5f;
@@ -222,8 +223,12 @@ public class CUnit
 
         if (m_isInWater)
             m_speed *= Mathf.Max(0, 1f - DRAG_WATER * dt);
-        else if (!isPushedX || !IsAlive())
-            m_speed.x = Mathf.MoveTowards(m_speed.x, 0, (m_onGround ? FRICTION_GROUND : FRICTION_AIR) * dt);
+        else
+        {
+            m_speed.y *= 1f - DRAG_AIR * dt;
+            if (!isPushedX || !IsAlive())
+                m_speed.x = Mathf.MoveTowards(m_speed.x, 0, (m_onGround ? FRICTION_GROUND : FRICTION_AIR) * dt);
+        }
         m_speed.x = Mathf.Clamp(m_speed.x, -SPEED_LIMIT, SPEED_LIMIT);
         m_speed.y = Mathf.Clamp(m_speed.y, -SPEED_LIMIT, SPEED_LIMIT);
 

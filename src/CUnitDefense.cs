@@ -14,7 +14,7 @@ public class CUnitDefense : CUnit
 
     //----------------------------------------------------------------
     // Zone of the old basalt, near the lava depths (the ship AI talks about it when the player is in).
-    public static Rect LavaExplosiveTriggerArea = new Rect(810, 20, 90, 60);
+    public static Rect LavaExplosiveTriggerArea = new Rect(380, 15, 70, 45);
 
     public CItem_Defense m_item;
     float m_angleRad = Mathf.PI * 0.5f;

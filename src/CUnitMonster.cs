@@ -96,7 +96,7 @@ public class CUnitMonster : CUnitPF
 
     protected virtual void UpdateAggressive(CUnit target)
     {
-        if (!m_isAggressive && target == G.m_player && G.m_player.IsAlive() && (target.PosCenter - PosCenter).sqrMagnitude < DETECT_DIST * DETECT_DIST)
+        if (!m_isAggressive && target != null && target == G.m_player && target.IsAlive() && (target.PosCenter - PosCenter).sqrMagnitude < DETECT_DIST * DETECT_DIST)
             SetAggressiveAndPropagate(true);
     }
 

@@ -61,14 +61,15 @@ public class GUnits
     public static CUnitFish.CDesc fish = new CUnitFish.CDesc(1, 3.5f, new Vector2(0.7f, 0.4f), 20, 0,
         new CAttackDesc(1, 5, 1, 1, 0, 1, null, "monsterHit"), new CTilesUnit("units_fishes", 0, 0, 1, 2, 0, 1, 1), CStack.CreateList(GItems.fish2Regen, 1, 0.5f));
 
-    //--- Bosses, with their zones in world cells (home, detection, pursuit), deep in the world
+    //--- Bosses, with their zones in world cells (home, detection, pursuit), deep in the world (inside
+    // 512 x 512 cells: the crab under the sea side, the dweller lord in the granit, the balrog in the lava layer)
     public static CUnitBossCrab.CDesc bossCrab = new CUnitBossCrab.CDesc(3, 3, new Vector2(3, 2), 2500, 6,
         new CAttackDesc(3, 25, 1, 1.5f, 0, 12, null, "bossCrab"), new CTilesUnit("units_bossCrab", 0, 0, 1, 2, 0, 1, 1, 256), CStack.CreateList(GItems.bossMadCrabMaterial, 1, 1f, GItems.bossMadCrabSonar, 1, 1f),
-        new Rect(486, 410, 28, 10), new Rect(466, 400, 68, 30), new Rect(446, 390, 108, 50));
+        new Rect(70, 210, 28, 10), new Rect(50, 200, 68, 30), new Rect(30, 190, 108, 50));
     public static CUnitBossDweller.CDesc bossDweller = new CUnitBossDweller.CDesc(4, 2.5f, new Vector2(3, 2.5f), 3500, 8,
         new CAttackDesc(14, 15, 1, 0.6f, 0, 5, GBullets.rocket, "bossDweller"), new CTilesUnit("units_bossDweller", 0, 0, 1, 2, 0, 1, 1, 256), CStack.CreateList(GItems.lootDwellerLord, 1, 1f),
-        new Rect(586, 500, 28, 10), new Rect(566, 490, 68, 30), new Rect(546, 480, 108, 50));
+        new Rect(300, 120, 28, 10), new Rect(280, 110, 68, 30), new Rect(260, 100, 108, 50));
     public static CUnitBossBalrog.CDesc bossBalrog = new CUnitBossBalrog.CDesc(5, 3, new Vector2(2, 4.5f), 5000, 10,
         new CAttackDesc(8, 25, 1, 0.3f, 0, 6, GBullets.flamethrower, "balrogFire"), new CTilesUnit("units_bossBalrog", 0, 0, 1, 2, 0, 1, 1, 256), CStack.CreateList(GItems.lootBalrog, 1, 1f),
-        new Rect(836, 40, 28, 12), new Rect(816, 30, 68, 35), new Rect(806, 22, 88, 55));
+        new Rect(400, 30, 28, 12), new Rect(380, 20, 68, 35), new Rect(370, 12, 88, 55));
 }
