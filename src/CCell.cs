@@ -153,7 +153,11 @@ public struct CCell
     public bool IsContentBlock()
     {
         CItemCell content = GetContent();
-        return content != null && content.IsBlock() && !(content.IsBlockDoor() && HasFlag(Flag_CustomData0));
+        if (content == null)
+            return false;
+        if (content.IsBlockDoor())
+            return !HasFlag(Flag_CustomData0);
+        return content.IsBlock();
     }
 
     public bool IsContentBlockOrPlat()
