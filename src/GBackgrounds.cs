@@ -1,11 +1,9 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
 using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-using SpaceCraft;
 
+/// <summary>
+/// Every background; each CBackground adds itself here when constructed.
+/// </summary>
 public class GBackgrounds
 {
-    public static List<CBackground> m_backgrounds;
+    public static List<CBackground> m_backgrounds = new List<CBackground>();
 }

@@ -1,14 +1,31 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
+// Stands in for the game's mesh layer (batched meshes), which only feeds the renderer: it draws nothing.
 using UnityEngine;
-using SpaceCraft;
 
-public class CMesh<T>
+/// <summary>
+/// Gives the mesh batch of type T for a world layer, a screen, the minimap or a poly material.
+/// The stand-in keeps one batch per type, since nothing is drawn.
+/// </summary>
+public class CMesh<T> where T : new()
 {
-    public static T Get(string layerName) => default;
-    public static T Get(SScreen screen, bool clear = true) => default;
-    public static T GetMeshMinimap() => default;
-    public static T GetMeshPoly(Material material, int sortingOrder) => default;
+    static T m_mesh = new T();
+
+    public static T Get(string layerName)
+    {
+        return m_mesh;
+    }
+
+    public static T Get(SScreen screen, bool clear = true)
+    {
+        return m_mesh;
+    }
+
+    public static T GetMeshMinimap()
+    {
+        return m_mesh;
+    }
+
+    public static T GetMeshPoly(Material material, int sortingOrder)
+    {
+        return m_mesh;
+    }
 }

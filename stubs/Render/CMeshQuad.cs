@@ -1,12 +1,13 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
+// Stands in for the game's mesh layer (textured quads), which only feeds the renderer: it draws nothing.
 using UnityEngine;
-using SpaceCraft;
 
 public class CMeshQuad
 {
-    public void DrawGui(Rect rect, Texture texture) { }
-    public void Draw(Vector2 pos, Vector2 size, Texture texture) { }
+    public void DrawGui(Rect rect, Texture texture)
+    {
+    }
+
+    public void Draw(Vector2 pos, Vector2 size, Texture texture)
+    {
+    }
 }
