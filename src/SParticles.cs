@@ -71,7 +71,6 @@ public class SParticles : SSingleton<SParticles>
 
         m_trailPrefab = new GameObject { name = "trail" };
         m_trailPrefab.AddComponent<TrailRenderer>();
-        m_trailPrefab.SetActive(false);
     }
 
     /// <summary>
