@@ -88,12 +88,12 @@ public class SModsManager : SSingleton<SModsManager>
                 UnityEngine.Debug.LogError("- Lua error: " + ex.DecoratedMessage + "\n" + ex.StackTrace + "\n"  + ex.Message + "\n" + ex.Source);
             }
 
-            // Moves the table globals the mod created into a table named after the mod, so the
+            // Moves the userdata globals the mod created into a table named after the mod, so the
             // next mod starts without them and ids can repeat between mods.
             Table Table = new Table(script);
             foreach (var pair in script.Globals.Pairs)
             {
-                if (pair.Value.Type == DataType.Table)
+                if (pair.Value.Type == DataType.UserData)
                     Table[pair.Key] = pair.Value;
             }
             foreach (var pair in Table.Keys)
