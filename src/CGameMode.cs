@@ -157,8 +157,10 @@ public class CGameMode
     void GenerateMinerals()
     {
         var veins = new List<KeyValuePair<CItem_Mineral, Vector2>>();
-        CItem[] items = { GItems.coal, GItems.copper, GItems.iron, GItems.aluminium, GItems.gold, GItems.sulfur, GItems.titanium, GItems.crystal, GItems.rockGaz, GItems.thorium, GItems.uranium, GItems.sapphire, GItems.diamonds, GItems.lightonium };
-        float[] bands = { .4f, .7f, .3f, .7f, .3f, .65f, .25f, .55f, .2f, .5f, .14f, .45f, .15f, .4f, .15f, .35f, .2f, .4f, .05f, .3f, .05f, .25f, .05f, .2f, .03f, .15f, .03f, .12f };
+        CItem[] items = { GItems.lightGem, GItems.coal, GItems.iron, GItems.copper, GItems.gold, GItems.energyGem, GItems.aluminium, GItems.rockGaz,
+            GItems.uranium, GItems.titanium, GItems.crystalLight, GItems.crystalBlack, GItems.darkGem, GItems.thorium, GItems.sulfur, GItems.lightonium, GItems.diamonds, GItems.sapphire };
+        float[] bands = { .45f, .68f, .45f, .68f, .4f, .68f, .35f, .6f, .3f, .55f, .3f, .55f, .3f, .5f, .35f, .55f,
+            .18f, .35f, .18f, .35f, .18f, .35f, .15f, .3f, .15f, .3f, .03f, .15f, .03f, .15f, .03f, .12f, .03f, .12f, .03f, .12f };
         for (int k = 0; k < items.Length; k++)
             if (items[k] is CItem_Mineral)
                 veins.Add(new KeyValuePair<CItem_Mineral, Vector2>(items[k] as CItem_Mineral, new Vector2(bands[2 * k], bands[2 * k + 1])));
@@ -203,8 +205,9 @@ public class CGameMode
 
     /// <summary>
     /// Grass on the dry dirt open to the sky, then on every floor (a mineral with an empty cell
-    /// above) a plant that the mineral supports, at random, if its conditions fit. Trees grow up
-    /// to their height. Nothing grows on the ship's ground.
+    /// above) a plant that the mineral supports, at random, if its conditions fit (the light is
+    /// the sun's above the ground, none below). Trees grow up to their height. Nothing grows on
+    /// the ship's ground.
     /// </summary>
     void GenerateGrassAndPlants()
     {
@@ -228,10 +231,13 @@ public class CGameMode
                 if (ground == null || ground.m_plantsSupported == null || grid[i, j + 1].m_contentId != 0 || m_rand.Next(8) != 0)
                     continue;
                 plants.Clear();
+                // The light to come: the sun above the ground, none in the caves.
+                int light = j + 1 > m_surface[i] ? 255 : 0;
                 foreach (CItem_Plant p in ground.m_plantsSupported)
                 {
                     CLifeConditions c = p.m_conditions;
-                    if (j >= c.m_altMin && j <= c.m_altMax && grid[i, j + 1].m_water >= c.m_waterAboveMin && grid[i, j + 1].m_water <= c.m_waterAboveMax
+                    if (j >= c.m_altMin && j <= c.m_altMax && light >= c.m_lightMin && light <= c.m_lightMax
+                        && grid[i, j + 1].m_water >= c.m_waterAboveMin && grid[i, j + 1].m_water <= c.m_waterAboveMax
                         && (grid[i, j + 1].m_water == 0 || grid[i, j + 1].IsLava() == c.m_isLavaPlant) && (grid[i, j].HasGrass() ? c.m_grass : c.m_nograss))
                         plants.Add(p);
                 }
