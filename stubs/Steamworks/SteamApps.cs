@@ -1,16 +1,26 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for Steamworks.NET's SteamApps: the store client is absent. Once a test has set
+// SteamManager.Initialized, it answers as a client running the game in English on the default branch.
 namespace Steamworks
 {
     public static class SteamApps
     {
-        public static string GetCurrentGameLanguage() => default;
-        public static bool GetCurrentBetaName(out string pchName, int cchNameBufferSize) { throw new System.NotImplementedException(); }
-        public static int GetAppBuildId() => default;
+        /// <summary>"english" when initialised; null without a client.</summary>
+        public static string GetCurrentGameLanguage()
+        {
+            return SteamManager.Initialized ? "english" : null;
+        }
+
+        /// <summary>No beta branch: false and an empty name.</summary>
+        public static bool GetCurrentBetaName(out string pchName, int cchNameBufferSize)
+        {
+            pchName = string.Empty;
+            return false;
+        }
+
+        /// <summary>No store build: 0.</summary>
+        public static int GetAppBuildId()
+        {
+            return 0;
+        }
     }
 }

@@ -1,14 +1,12 @@
-// SKELETON (generated from INVENTORY): to be replaced
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-
-
+// Stand-in for Steamworks.NET's SteamFriends: the store client is absent, so there is no user name
+// (empty); once a test has set SteamManager.Initialized, the user is "Player".
 namespace Steamworks
 {
     public static class SteamFriends
     {
-        public static string GetPersonaName() => default;
+        public static string GetPersonaName()
+        {
+            return SteamManager.Initialized ? "Player" : string.Empty;
+        }
     }
 }

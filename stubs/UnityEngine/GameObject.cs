@@ -52,6 +52,15 @@ namespace UnityEngine
             return default(T);
         }
 
+        public T[] GetComponents<T>()
+        {
+            List<T> list = new List<T>();
+            foreach (Component c in m_components)
+                if (c is T t)
+                    list.Add(t);
+            return list.ToArray();
+        }
+
         // Like Unity, these look at this object and its children that are active.
         public T GetComponentInChildren<T>()
         {

@@ -20,15 +20,20 @@ namespace UnityEngine
                 : path.StartsWith("Materials/") ? typeof(Material)
                 : path.StartsWith("Sounds/") ? typeof(AudioClip)
                 : typeof(TextAsset);
-            return Load(path, type);
+            return LoadAsset(type, path);
         }
 
         public static T Load<T>(string path) where T : Object
         {
-            return Load(path, typeof(T)) as T;
+            return LoadAsset(typeof(T), path) as T;
         }
 
-        static Object Load(string path, Type type)
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            return LoadAsset(systemTypeInstance, path);
+        }
+
+        static Object LoadAsset(Type type, string path)
         {
             Object o;
             if (s_loaded.TryGetValue((path, type), out o))
@@ -39,10 +44,10 @@ namespace UnityEngine
                 string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
                 foreach (string ext in s_textExtensions)
                     if (File.Exists(file + ext))
-                        o = new TextAsset(File.ReadAllText(file + ext)) { name = name };
+                        o = new TextAsset(File.ReadAllText(file + ext));
             }
             else if (type == typeof(Texture2D) || type == typeof(Texture))
-                o = new Texture2D(64, 64, TextureFormat.ARGB32, false) { name = name };
+                o = new Texture2D(64, 64, TextureFormat.ARGB32, false);
             else if (type == typeof(Sprite))
                 o = Sprite.Create(new Texture2D(64, 64, TextureFormat.ARGB32, false) { name = name }, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
             else if (type == typeof(Material))
