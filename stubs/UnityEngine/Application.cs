@@ -10,6 +10,7 @@ namespace UnityEngine
     public class Application
     {
         static string s_persistentDataPath;
+        static string s_createdPath;
         internal static bool s_quitRequested;
 
         public static bool isEditor { get { return false; } }
@@ -21,7 +22,11 @@ namespace UnityEngine
             {
                 if (s_persistentDataPath == null)
                     s_persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "GamePlayer");
-                Directory.CreateDirectory(s_persistentDataPath);
+                if (s_createdPath != s_persistentDataPath)
+                {
+                    Directory.CreateDirectory(s_persistentDataPath);
+                    s_createdPath = s_persistentDataPath;
+                }
                 return s_persistentDataPath;
             }
             set { s_persistentDataPath = value; }
