@@ -7,7 +7,7 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
-        public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
+        public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
