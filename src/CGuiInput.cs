@@ -32,7 +32,7 @@ public class CGuiInput : CGui
     {
         if (!m_screen.IsActive() || m_screen.IsInputLocked())
             return;
-        foreach (char c in InputString())
+        foreach (char c in Input.inputString)
         {
             if (c == '\b')
             {
@@ -44,12 +44,6 @@ public class CGuiInput : CGui
             else
                 m_text += c;
         }
-    }
-
-    // TEMP until the engine stand-in has Input.inputString: read it if it exists.
-    static string InputString()
-    {
-        return typeof(Input).GetProperty("inputString")?.GetValue(null) as string ?? string.Empty;
     }
 
     protected override void Draw()
