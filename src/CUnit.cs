@@ -243,7 +243,7 @@ public class CUnit
             MoveY(move.y / nbSteps);
         }
         m_pos.x = Mathf.Clamp(m_pos.x, 2, G.m_gs.x - 3);
-        m_pos.y = Mathf.Clamp(m_pos.y, 2, G.m_gs.y - 3);
+        m_pos.y = Mathf.Clamp(m_pos.y, 2, G.m_gs.y - 1 - m_uDesc.m_size.y);
         if ((m_pos - oldPos).sqrMagnitude > 0.0001f)
             m_lastTimeMoved = GVars.SimuTime;
 
@@ -271,9 +271,10 @@ public class CUnit
             m_lastTimeOnGroundOnWater = GVars.SimuTime;
     }
 
+    // Outside the grid counts as solid.
     bool IsSolid(int x, int y)
     {
-        return !SWorld.Grid[x, y].IsPassable();
+        return x < 0 || y < 0 || x >= G.m_gs.x || y >= G.m_gs.y || !SWorld.Grid[x, y].IsPassable();
     }
 
     bool IsFloor(int x, int y)
