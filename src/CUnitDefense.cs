@@ -67,6 +67,12 @@ public class CUnitDefense : CUnit
         bool reversed = cell.HasFlag(CCell.Flag_IsXReversed);
         float range = m_item.m_rangeDetection > 0 ? m_item.m_rangeDetection : a.m_range;
 
+        if (m_item == GItems.turretReparator || m_item == GItems.turretReparatorMK2)
+        {
+            Repair(a, range);
+            return true;
+        }
+
         // Activated by the player: one shot toward the mouse.
         Vector2 aim = Vector2.zero;
         if (m_isActivated)
@@ -105,7 +111,8 @@ public class CUnitDefense : CUnit
     void Fire(CAttackDesc a, Vector2 center, Vector2 aim, float range)
     {
         Vector2 posFire = center + (aim - center).normalized * 0.4f;
-        if (m_item.m_displayRangeOnCells)
+        // A range beyond the detection (mines) hits everything around.
+        if (m_item.m_displayRangeOnCells || (a.m_bulletDesc == null && a.m_range > range))
             SUnits.DoDamageAOE(center, a.m_range, a.m_damage, null, a.m_knockbackTarget, false, true, SItems.LightningStrikeMode.None, float.MinValue, float.MaxValue, true);
         else
             for (int i = 0; i < Mathf.Max(1, a.m_nbAttacks); i++)
@@ -128,6 +135,35 @@ public class CUnitDefense : CUnit
                 }
             }
         SMisc.PlaySound(a.Sound, center);
+    }
+
+    // Repairers give back hp to the nearest damaged cell in range.
+    void Repair(CAttackDesc a, float range)
+    {
+        if (GVars.m_simuTimeD < m_lastFireTime + a.m_cooldown)
+            return;
+        int2 best = int2.negative;
+        float distMin = range * range;
+        for (int i = -(int)range; i <= range; i++)
+            for (int j = -(int)range; j <= range; j++)
+            {
+                int2 c = PosCell + new int2(i, j);
+                if (!SWorld.GridRect.Contains(c))
+                    continue;
+                CItemCell item = SWorld.Grid[c.x, c.y].GetContent();
+                if (item != null && SWorld.Grid[c.x, c.y].m_contentHP < item.m_hpMax && i * i + j * j < distMin)
+                {
+                    distMin = i * i + j * j;
+                    best = c;
+                }
+            }
+        if (best == int2.negative)
+            return;
+        m_lastFireTime = GVars.SimuTime;
+        m_angleRad = Mathf.Atan2(best.y - PosCell.y, best.x - PosCell.x);
+        CItemCell content = SWorld.Grid[best.x, best.y].GetContent();
+        SWorld.Grid[best.x, best.y].m_contentHP = (ushort)Mathf.Min(content.m_hpMax, SWorld.Grid[best.x, best.y].m_contentHP + a.m_damage);
+        SItems.AddLightningStrike((Vector2)PosCell + m_item.m_colRect.center, (Vector2)best + Vector2.one * 0.5f, SItems.LightningStrikeMode.Small);
     }
 
     // Angles in degrees; a reversed cell mirrors the arc about the vertical.
