@@ -69,23 +69,21 @@ public class SParticles : SSingleton<SParticles>
         terrain_LavaSmoke = CreateGroup("terrain_LavaSmoke", CParticleGroup.Layer.InFrontOfWater);
         terrain_LavaBurst = CreateGroup("terrain_LavaBurst", CParticleGroup.Layer.InFrontOfWater);
 
-        m_trailPrefab = new GameObject { name = "trail" };
+        m_trailPrefab = new GameObject("trail");
         m_trailPrefab.AddComponent<TrailRenderer>();
     }
 
     /// <summary>
-    /// Makes the group's scene object (a particle system with its renderer, which the group finds
-    /// in its children, plus a line for lines) so that the group finds it by name, then builds
-    /// the group.
+    /// Makes the group's scene object (a child particle system with its renderer, plus a line for
+    /// lines) so that the group finds it by name, then builds the group.
     /// </summary>
     static CParticleGroup CreateGroup(string name, CParticleGroup.Layer layer, bool hasLine = false)
     {
-        GameObject go = new GameObject { name = name };
-        ParticleSystem ps = go.AddComponent<ParticleSystem>();
-        ps.maxParticles = 1000;
-        ps.startSize = 1;
-        ps.startLifetime = 1;
-        go.AddComponent<Renderer>();
+        GameObject go = new GameObject(name);
+        GameObject goSystem = new GameObject(name + "_system");
+        goSystem.transform.SetParent(go.transform);
+        goSystem.AddComponent<ParticleSystem>();
+        goSystem.AddComponent<Renderer>();
         if (hasLine)
             go.AddComponent<LineRenderer>();
         return new CParticleGroup(name, layer);
