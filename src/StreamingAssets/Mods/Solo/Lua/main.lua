@@ -24,6 +24,10 @@ lava = Sound("lava")
 fireForest = Sound("fireForest")
 
 -- Weapons and defenses
+gun = Sound("gun")
+laser = Sound("laser")
+rocket = Sound("rocket")
+turret = Sound("turret")
 ceilingTurret = Sound("ceilingTurret")
 rocketHit = Sound("rocketHit")
 fireImpact = Sound("fireImpact")
