@@ -28,20 +28,20 @@ public class SGame : SSingleton<SGame>
     // GVars as they are before any game, to reset them for a new game.
     static readonly byte[] GVarsDefault = GVarsToBytes();
 
-    static CGameMode m_mode = new CGameMode();
-    static bool m_playing;
-    static double m_gameStartTime;
+    CGameMode m_mode = new CGameMode();
+    bool m_playing;
+    double m_gameStartTime;
     double m_lastAutosaveTime;
     int2 m_rocketPos;
 
     public static CGameMode Mode
-    { get { return m_mode; } }
+    { get { return Inst.m_mode; } }
 
     public static bool Playing
-    { get { return m_playing; } }
+    { get { return Inst.m_playing; } }
 
     public static double GameStartTime
-    { get { return m_gameStartTime; } }
+    { get { return Inst.m_gameStartTime; } }
 
     //----------------------------------------------------------------------------
     // Cinematics
@@ -125,7 +125,7 @@ public class SGame : SSingleton<SGame>
     {
         get
         {
-            if (!m_playing)
+            if (!Playing)
                 return 0;
             return Mathf.Clamp01(1f - Mathf.Abs(G.m_player.PosCenter.x - GetCloudCenter()) / RainHalfWidth);
         }
@@ -299,7 +299,7 @@ public class SGame : SSingleton<SGame>
     }
 
     //----------------------------------------------------------------------------
-    // Save and load: one gzip file a save in the save folder, holding the build version, GVars,
+    // Save and load: one gzip file a save in the save folder (SDataSave), holding the build version, GVars,
     // the items (their table, inventory and pickups), the world grid (whose item ids go through
     // the saved item table) and the units.
 
@@ -310,16 +310,6 @@ public class SGame : SSingleton<SGame>
         if (raiseError)
             SSingletonScreen<SScreenMessages>.Inst.AddMessage(SLoc.GetText("MESSAGE_CANT_SAVE"), SScreenMessages.MessageType.Red, Vector2.up * 300);
         return false;
-    }
-
-    static string GetSaveFolder()
-    {
-        return Application.persistentDataPath + "/Saves";
-    }
-
-    static string GetSavePath(string name)
-    {
-        return GetSaveFolder() + "/" + name + ".save";
     }
 
     public void SaveGame(SDataSave.SaveType type, string name = null)
@@ -351,15 +341,14 @@ public class SGame : SSingleton<SGame>
         SSingleton<SUnits>.Inst.Save(w);
         w.Flush();
 
-        Directory.CreateDirectory(GetSaveFolder());
-        using (GZipStream file = new GZipStream(File.Create(GetSavePath(name)), CompressionLevel.Fastest))
+        using (GZipStream file = new GZipStream(File.Create(SDataSave.Inst.GetSavePath(name)), CompressionLevel.Fastest))
             data.WriteTo(file);
         Debug.Log("- Game saved: " + name + "\n");
     }
 
     public void LoadGame(string name = null)
     {
-        string path = GetSavePath(name ?? QuickSaveName);
+        string path = SDataSave.Inst.GetSavePath(name ?? QuickSaveName);
         if (!File.Exists(path))
         {
             Debug.Log("- No save to load: " + path + "\n");
