@@ -20,6 +20,7 @@ public class SGame : SSingleton<SGame>
     const float RainHalfWidth = 100f;
     const float IntroDuration = 4f;
     const float RocketPhaseDuration = 150f;     // preparation, then the countdown in the rocket
+    const float RespawnDelay = 5f;              // the game over message's time
     const string QuickSaveName = "QuickSave";
     const string AutoSaveName = "AutoSave";
     // Autosave period in simulation seconds for each SDataOptions.AutosaveFrequency (0 is off).
@@ -32,6 +33,7 @@ public class SGame : SSingleton<SGame>
     bool m_playing;
     double m_gameStartTime;
     double m_lastAutosaveTime;
+    double m_playerDeathTime = -1;
     int2 m_rocketPos;
 
     public static CGameMode Mode
@@ -236,6 +238,18 @@ public class SGame : SSingleton<SGame>
         if (IsIntro() && GVars.SimuTime > GVars.m_cinematicIntroTime + IntroDuration)
             GVars.m_cinematicIntroTime = float.MinValue;
         UpdateRocket();
+
+        // A dead player comes back beside the ship after a while.
+        if (G.m_player.IsAlive())
+            m_playerDeathTime = -1;
+        else if (m_playerDeathTime < 0)
+            m_playerDeathTime = GVars.m_simuTimeD;
+        else if (GVars.m_simuTimeD > m_playerDeathTime + RespawnDelay)
+        {
+            G.m_player.Pos = GetPlayerStartPos();
+            G.m_player.SetHp(G.m_player.GetHpMax());
+            G.m_player.SetAir(1f);
+        }
 
         float autosavePeriod = AutosavePeriods[Mathf.Clamp(SDataOptions.AutosaveFrequency.Value, 0, AutosavePeriods.Length - 1)];
         if (autosavePeriod > 0 && GVars.m_simuTimeD > m_lastAutosaveTime + autosavePeriod && CheckSave(false))
