@@ -48,6 +48,7 @@ static class GameRun
 
     public static void Click(CGui control)
     {
+        Frames(1);
         Input.mousePosition = control.GetCenter() * G.m_guiToScreen;
         Frames(1);
         Input.SetMouseButton(0, true);
