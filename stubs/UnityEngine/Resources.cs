@@ -33,6 +33,19 @@ namespace UnityEngine
             return LoadAsset(systemTypeInstance, path);
         }
 
+        /// <summary>The text files of a folder as TextAssets (art and sound placeholders can't be listed).
+        /// MoonSharp's script loader calls it by reflection when it finds itself inside the engine.</summary>
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            List<Object> list = new List<Object>();
+            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+            if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) && Directory.Exists(dir))
+                foreach (string file in Directory.GetFiles(dir))
+                    if (Array.IndexOf(s_textExtensions, Path.GetExtension(file)) >= 0)
+                        list.Add(LoadAsset(typeof(TextAsset), Path.Combine(path, Path.GetFileNameWithoutExtension(file))));
+            return list.ToArray();
+        }
+
         static Object LoadAsset(Type type, string path)
         {
             Object o;
