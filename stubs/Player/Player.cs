@@ -8,6 +8,10 @@
 //   Player.ResetEngine()  a fresh engine: destroys every object and clears the stand-in's state (time, input,
 //                         screen, prefs in memory, loaded resources, logs, store gate closed); keeps
 //                         Application.persistentDataPath.
+// Other hooks: SteamManager.SetInitialized(bool), Application.persistentDataPath (settable), Input.SetKey/
+// SetMouseButton/SetAxis, Input.mousePosition and Input.inputString (settable), Debug.Logs/Warnings/Errors.
+// An exception in a script's message or coroutine is logged as an error (Debug.Errors) and the loop goes on.
+// The engine's state is static: tests must run one after another, not in parallel.
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
