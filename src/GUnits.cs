@@ -39,7 +39,7 @@ public class GUnits
     public static CUnitGround.CDesc antClose = new CUnitGround.CDesc(3, 3.5f, new Vector2(0.9f, 0.6f), 80, 3,
         new CAttackDesc(1, 14, 1, 0.8f, 0, 3, null, "monsterHit"), new CTilesUnit("units_ants", 0, 0, 1, 3, 1, 1, 1), CStack.CreateList(GItems.antShell, 1, 0.5f));
     public static CUnitGround.CDesc antDist = new CUnitGround.CDesc(3, 3, new Vector2(0.9f, 0.6f), 60, 2,
-        new CAttackDesc(6, 10, 1, 1.5f, 0, 2, GBullets.grenade, "monsterFire"), new CTilesUnit("units_ants", 0, 2, 1, 3, 1, 1, 1), CStack.CreateList(GItems.antShell, 1, 0.5f));
+        new CAttackDesc(6, 10, 1, 1.5f, 0, 2, GBullets.monster, "monsterFire"), new CTilesUnit("units_ants", 0, 2, 1, 3, 1, 1, 1), CStack.CreateList(GItems.antShell, 1, 0.5f));
     public static CUnitFish.CDesc shark = new CUnitFish.CDesc(3, 5.5f, new Vector2(1.5f, 0.6f), 160, 4,
         new CAttackDesc(1.2f, 22, 1, 1, 0, 5, null, "monsterHit"), new CTilesUnit("units_fishes", 0, 3, 1, 2, 0, 1, 1), CStack.CreateList(GItems.sharkSkin, 1, 0.5f));
     public static CUnitWall.CDesc dwellerBlack = new CUnitWall.CDesc(3, 3.5f, new Vector2(0.8f, 0.8f), 110, 4,
@@ -67,9 +67,9 @@ public class GUnits
         new CAttackDesc(3, 25, 1, 1.5f, 0, 12, null, "bossCrab"), new CTilesUnit("units_bossCrab", 0, 0, 1, 2, 0, 1, 1, 256), CStack.CreateList(GItems.bossMadCrabMaterial, 1, 1f, GItems.bossMadCrabSonar, 1, 1f),
         new Rect(70, 210, 28, 10), new Rect(50, 200, 68, 30), new Rect(30, 190, 108, 50));
     public static CUnitBossDweller.CDesc bossDweller = new CUnitBossDweller.CDesc(4, 2.5f, new Vector2(3, 2.5f), 3500, 8,
-        new CAttackDesc(14, 15, 1, 0.6f, 0, 5, GBullets.rocket, "bossDweller"), new CTilesUnit("units_bossDweller", 0, 0, 1, 2, 0, 1, 1, 256), CStack.CreateList(GItems.lootDwellerLord, 1, 1f),
+        new CAttackDesc(14, 15, 1, 0.6f, 0, 5, GBullets.monster, "bossDweller"), new CTilesUnit("units_bossDweller", 0, 0, 1, 2, 0, 1, 1, 256), CStack.CreateList(GItems.lootDwellerLord, 1, 1f),
         new Rect(300, 120, 28, 10), new Rect(280, 110, 68, 30), new Rect(260, 100, 108, 50));
     public static CUnitBossBalrog.CDesc bossBalrog = new CUnitBossBalrog.CDesc(5, 3, new Vector2(2, 4.5f), 5000, 10,
-        new CAttackDesc(8, 25, 1, 0.3f, 0, 6, GBullets.flamethrower, "balrogFire"), new CTilesUnit("units_bossBalrog", 0, 0, 1, 2, 0, 1, 1, 256), CStack.CreateList(GItems.lootBalrog, 1, 1f),
+        new CAttackDesc(8, 25, 1, 0.3f, 0, 6, GBullets.monsterFire, "balrogFire"), new CTilesUnit("units_bossBalrog", 0, 0, 1, 2, 0, 1, 1, 256), CStack.CreateList(GItems.lootBalrog, 1, 1f),
         new Rect(400, 30, 28, 12), new Rect(380, 20, 68, 35), new Rect(370, 12, 88, 55));
 }
