@@ -11,7 +11,7 @@ public class StartTests
 
         Assert.Contains(Debug.Logs, l => l.Contains("Steam not initialized"));
         Assert.False(SScreenLauncher.Inst.IsActive());
-        Assert.Null(GItems.Items);
+        Assert.DoesNotContain(Debug.Logs, l => l.Contains("- Init application"));
     }
 
     [Fact]
