@@ -24,3 +24,22 @@ public class StartTests
         Assert.Empty(Debug.Errors);
     }
 }
+
+public class StartDataTests
+{
+    [Fact]
+    public void TheStartLoadsTextsAndModsWithoutErrors()
+    {
+        GameRun.Start();
+        GameRun.Click(SScreenLauncher.Inst.m_btPlay);
+
+        Assert.DoesNotContain(Debug.Errors, e => e.Contains("ocalization") || e.Contains("lua") || e.Contains("Lua"));
+        Assert.Contains("(build " + G.m_versionBuild + ")", SScreenHome.Inst.m_txtVersion.m_str.ToString());
+        Assert.True(G.m_versionBuild >= 265);
+        Assert.Equal("Dirt", GItems.dirt.Name);
+        Assert.NotEqual("-", GItems.dirt.Desc);
+        CSound jump = SAudio.Get("jump");
+        Assert.NotNull(jump);
+        Assert.Equal("Solo", jump.m_mod);
+    }
+}
