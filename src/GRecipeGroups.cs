@@ -4,6 +4,9 @@
 /// </summary>
 public class GRecipeGroups
 {
+    // Without a static constructor .NET may run the field initializers only on a field access, not on Init().
+    static GRecipeGroups() { }
+
     /// <summary>
     /// This file never assigns the list, so it stays null until code elsewhere fills it.
     /// </summary>
