@@ -50,4 +50,27 @@ public class ScreenTests
         GameRun.Click(SScreenHelp.Inst.m_btNext);
         Assert.False(SScreenHelp.Inst.IsActive());
     }
+
+    [Fact]
+    public void ARebindingIsSavedAndReadBackOnTheNextStart()
+    {
+        StartAtHome();
+        GameRun.Click(SScreenHome.Inst.m_btOptions);
+        GameRun.Click(SScreenOptions.Inst.m_btControls);
+        Assert.True(SScreenControls.Inst.IsActive());
+        SInputs.KeyBinding binding = SInputs.m_inputs[0];
+        KeyCode key = binding.m_defaultValues[0] == KeyCode.P ? KeyCode.X : KeyCode.P;
+
+        GameRun.Click(SScreenControls.Inst.m_btKeys[0]);
+        GameRun.Press(key);
+        Assert.Equal(key, binding.m_keyCodes[0]);
+        GameRun.Click(SScreenControls.Inst.m_btBack);
+        GameRun.Click(SScreenOptions.Inst.m_btBack);
+        GameRun.Click(SScreenHome.Inst.m_btQuit);
+        Assert.True(Player.HasQuit);
+
+        binding.m_keyCodes[0] = binding.m_defaultValues[0];
+        GameRun.Start(Application.persistentDataPath);
+        Assert.Equal(key, binding.m_keyCodes[0]);
+    }
 }
