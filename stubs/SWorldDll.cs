@@ -1,14 +1,21 @@
 // Stand-in for the game's wrapper of its native simulation plug-in (water, light, forces,
 // electricity), which can't be had. Water, light and forces leave the grid as it is; electricity
 // is computed plainly in C# below. Compiled into the game by src/Game.csproj.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class SWorldDll : SSingleton<SWorldDll>
 {
-    int[] m_parent;     // union-find over the wire nodes (node (i,j) = top-right corner of cell (i,j))
+    // Union-find over the wire nodes (node (i,j) = top-right corner of cell (i,j), index i*h+j);
+    // only the entries of this step's nodes are used, found through m_stamp.
+    int[] m_parent;
     int[] m_netProd;
     int[] m_netCons;
     int[] m_prod;
+    int[] m_stamp;
+    int m_step;
+    List<int> m_cells = new List<int>();
+    List<int> m_nodes = new List<int>();
 
     public void CloseSimu()
     {
@@ -21,7 +28,8 @@ public class SWorldDll : SSingleton<SWorldDll>
     public void ProcessForces() { }
 
     /// <summary>
-    /// Each cell with content produces SItems.GetElectriciyProducedByItem (negative: consumes).
+    /// Each cell with an electric item produces SItems.GetElectriciyProducedByItem (negative:
+    /// consumes).
     /// Wires (and crosses, and passive items through their outlets) join the nodes into networks;
     /// a node gets its network's production (at least its own cell's) in m_elecProd and the
     /// network's consumption in m_elecCons; a consumer on a network with production gets that
@@ -32,99 +40,131 @@ public class SWorldDll : SSingleton<SWorldDll>
         CCell[,] grid = SWorld.Grid;
         int w = G.m_gs.x;
         int h = G.m_gs.y;
-        int size = w * h;
-        if (m_parent == null || m_parent.Length != size)
+        if (m_parent == null || m_parent.Length != w * h)
         {
-            m_parent = new int[size];
-            m_netProd = new int[size];
-            m_netCons = new int[size];
-            m_prod = new int[size];
+            m_parent = new int[w * h];
+            m_netProd = new int[w * h];
+            m_netCons = new int[w * h];
+            m_prod = new int[w * h];
+            m_stamp = new int[w * h];
         }
         CItem_PluginData[] items = SItems.ItemsPluginData;
+        m_step++;
+        m_cells.Clear();
+        m_nodes.Clear();
 
-        // Productions first, from the state of the previous step (logic items read it).
-        for (int i = 0; i < w; i++)
-            for (int j = 0; j < h; j++)
-            {
-                int k = i * h + j;
-                m_parent[k] = k;
-                m_netProd[k] = m_netCons[k] = 0;
-                m_prod[k] = grid[i, j].m_contentId != 0 ? SItems.Inst.GetElectriciyProducedByItem(i, j) : 0;
-            }
-
-        // Networks.
+        // Cells that take part: electric items, wires, and the cells powered at the last step.
         for (int i = 1; i < w - 1; i++)
             for (int j = 1; j < h - 1; j++)
             {
-                int k = i * h + j;
-                if (grid[i, j].HasFlag(CCell.Flag_HasWireRight))
-                    Join(k, k - 1);
-                if (grid[i, j].HasFlag(CCell.Flag_HasWireTop))
-                    Join(k, k - h);
-                CItem_PluginData item = items[grid[i, j].m_contentId];
-                if (item.m_elecSwitchType == 1)
-                {
-                    // Cross: two separate diagonals.
-                    Join(k, k - h - 1);
-                    Join(k - 1, k - h);
-                }
-                else if (item.m_electricValue == 0 && item.m_electricOutletFlags != 0)
-                {
-                    // Passive item: its outlets are joined together.
-                    for (int o = 0; o < 4; o++)
-                        if ((item.m_electricOutletFlags & (1 << o)) != 0)
-                            Join(k, OutletNode(i, j, o, h));
-                }
+                ref CCell c = ref grid[i, j];
+                if (items[c.m_contentId].m_electricValue != 0 || items[c.m_contentId].m_electricOutletFlags != 0
+                    || c.HasFlag(CCell.Flag_HasWireRight | CCell.Flag_HasWireTop) || c.m_elecProd != 0 || c.m_elecCons != 0)
+                    m_cells.Add(i * h + j);
             }
+
+        // Their nodes (the four corners: outlets and wire ends).
+        for (int n = 0; n < m_cells.Count; n++)
+        {
+            int k = m_cells[n];
+            AddNode(k);
+            AddNode(k - 1);
+            AddNode(k - h);
+            AddNode(k - h - 1);
+        }
+
+        // Productions first, from the state of the last step (logic items read it).
+        for (int n = 0; n < m_cells.Count; n++)
+        {
+            int k = m_cells[n];
+            if (items[grid[k / h, k % h].m_contentId].m_electricValue != 0)
+                m_prod[k] = SItems.Inst.GetElectriciyProducedByItem(k / h, k % h);
+        }
+
+        // Networks: wires, crosses (two separate diagonals), and passive items (value 0) whose
+        // outlets are joined together.
+        for (int n = 0; n < m_cells.Count; n++)
+        {
+            int k = m_cells[n];
+            int i = k / h;
+            int j = k % h;
+            if (grid[i, j].HasFlag(CCell.Flag_HasWireRight))
+                Join(k, k - 1);
+            if (grid[i, j].HasFlag(CCell.Flag_HasWireTop))
+                Join(k, k - h);
+            int id = grid[i, j].m_contentId;
+            if (items[id].m_elecSwitchType == 1)
+            {
+                Join(k, k - h - 1);
+                Join(k - 1, k - h);
+            }
+            else if (items[id].m_electricValue == 0)
+            {
+                for (int o = 0; o < 4; o++)
+                    if ((items[id].m_electricOutletFlags & (1 << o)) != 0)
+                        Join(k, OutletNode(k, o, h));
+            }
+        }
 
         // Production and consumption of each network, through the items' outlets.
-        for (int i = 1; i < w - 1; i++)
-            for (int j = 1; j < h - 1; j++)
+        for (int n = 0; n < m_cells.Count; n++)
+        {
+            int k = m_cells[n];
+            int outlets = items[grid[k / h, k % h].m_contentId].m_electricOutletFlags;
+            for (int o = 0; o < 4; o++)
             {
-                int k = i * h + j;
+                if ((outlets & (1 << o)) == 0)
+                    continue;
+                int net = Find(OutletNode(k, o, h));
+                if (m_prod[k] > 0)
+                    m_netProd[net] = Mathf.Min(255, m_netProd[net] + m_prod[k]);
+                else if (m_prod[k] < 0)
+                    m_netCons[net] = Mathf.Min(255, m_netCons[net] - m_prod[k]);
+            }
+        }
+
+        // A node gets its network's production (at least its own cell's) and consumption; a
+        // consumer gets the production of its outlets' networks, and no consumption.
+        for (int n = 0; n < m_nodes.Count; n++)
+        {
+            int k = m_nodes[n];
+            int i = k / h;
+            int j = k % h;
+            int net = Find(k);
+            int prod = Mathf.Max(m_netProd[net], Mathf.Max(0, m_prod[k]));
+            int cons = m_netCons[net];
+            if (m_prod[k] < 0)
+            {
+                prod = cons = 0;
                 int outlets = items[grid[i, j].m_contentId].m_electricOutletFlags;
                 for (int o = 0; o < 4; o++)
-                {
-                    if ((outlets & (1 << o)) == 0)
-                        continue;
-                    int net = Find(OutletNode(i, j, o, h));
-                    if (m_prod[k] > 0)
-                        m_netProd[net] = Mathf.Min(255, m_netProd[net] + m_prod[k]);
-                    else if (m_prod[k] < 0)
-                        m_netCons[net] = Mathf.Min(255, m_netCons[net] - m_prod[k]);
-                }
+                    if ((outlets & (1 << o)) != 0)
+                        prod = Mathf.Max(prod, m_netProd[Find(OutletNode(k, o, h))]);
             }
+            grid[i, j].m_elecProd = prod;
+            grid[i, j].m_elecCons = cons;
+        }
+    }
 
-        for (int i = 0; i < w; i++)
-            for (int j = 0; j < h; j++)
-            {
-                int k = i * h + j;
-                int net = Find(k);
-                int prod = Mathf.Max(m_netProd[net], Mathf.Max(0, m_prod[k]));
-                int cons = m_netCons[net];
-                if (m_prod[k] < 0 && i > 0 && j > 0 && i < w - 1 && j < h - 1)
-                {
-                    // Consumer: powered if one of its outlets' networks produces.
-                    prod = cons = 0;
-                    int outlets = items[grid[i, j].m_contentId].m_electricOutletFlags;
-                    for (int o = 0; o < 4; o++)
-                        if ((outlets & (1 << o)) != 0)
-                            prod = Mathf.Max(prod, m_netProd[Find(OutletNode(i, j, o, h))]);
-                }
-                grid[i, j].m_elecProd = prod;
-                grid[i, j].m_elecCons = cons;
-            }
+    void AddNode(int k)
+    {
+        if (m_stamp[k] == m_step)
+            return;
+        m_stamp[k] = m_step;
+        m_parent[k] = k;
+        m_netProd[k] = m_netCons[k] = m_prod[k] = 0;
+        m_nodes.Add(k);
     }
 
     // Outlet bits: 1 below-right, 2 top-right, 4 top-left, 8 below-left corner of cell (i,j).
-    static int OutletNode(int i, int j, int outlet, int h)
+    static int OutletNode(int k, int outlet, int h)
     {
         switch (outlet)
         {
-            case 0: return i * h + j - 1;
-            case 1: return i * h + j;
-            case 2: return (i - 1) * h + j;
-            default: return (i - 1) * h + j - 1;
+            case 0: return k - 1;
+            case 1: return k;
+            case 2: return k - h;
+            default: return k - h - 1;
         }
     }
 
