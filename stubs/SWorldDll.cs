@@ -1,6 +1,7 @@
 // Stand-in for the game's wrapper of its native simulation plug-in (water, light, forces,
 // electricity), which can't be had. Water, light and forces leave the grid as it is; electricity
 // is computed plainly in C# below. Compiled into the game by src/Game.csproj.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,6 +9,7 @@ public class SWorldDll : SSingleton<SWorldDll>
 {
     // Union-find over the wire nodes (node (i,j) = top-right corner of cell (i,j), index i*h+j);
     // only the entries of this step's nodes are used, found through m_stamp.
+    const double ElecPeriod = 0.1;
     int[] m_parent;
     int[] m_netProd;
     int[] m_netCons;
@@ -28,8 +30,8 @@ public class SWorldDll : SSingleton<SWorldDll>
     public void ProcessForces() { }
 
     /// <summary>
-    /// Each cell with an electric item produces SItems.GetElectriciyProducedByItem (negative:
-    /// consumes).
+    /// Ten steps a second of world time. Each cell with an electric item produces
+    /// SItems.GetElectriciyProducedByItem (negative: consumes).
     /// Wires (and crosses, and passive items through their outlets) join the nodes into networks;
     /// a node gets its network's production (at least its own cell's) in m_elecProd and the
     /// network's consumption in m_elecCons; a consumer on a network with production gets that
@@ -37,6 +39,9 @@ public class SWorldDll : SSingleton<SWorldDll>
     /// </summary>
     public void ProcessElectricity(double time, double dt)
     {
+        // One step each ElecPeriod seconds of world time.
+        if (Math.Floor(time / ElecPeriod) == Math.Floor((time - dt) / ElecPeriod))
+            return;
         CCell[,] grid = SWorld.Grid;
         int w = G.m_gs.x;
         int h = G.m_gs.y;
