@@ -111,17 +111,18 @@ public class SWorldDll : SSingleton<SWorldDll>
             }
         }
 
-        // Production and consumption of each network, through the items' outlets.
+        // Production and consumption of each network, through the items' outlets (logic items,
+        // of value 255, read their inputs on the left and give their output on the right only).
         for (int n = 0; n < m_cells.Count; n++)
         {
             int k = m_cells[n];
-            int outlets = items[grid[k / h, k % h].m_contentId].m_electricOutletFlags;
+            int id = grid[k / h, k % h].m_contentId;
             for (int o = 0; o < 4; o++)
             {
-                if ((outlets & (1 << o)) == 0)
+                if ((items[id].m_electricOutletFlags & (1 << o)) == 0)
                     continue;
                 int net = Find(OutletNode(k, o, h));
-                if (m_prod[k] > 0)
+                if (m_prod[k] > 0 && (items[id].m_electricValue != 255 || o < 2))
                     m_netProd[net] = Mathf.Min(255, m_netProd[net] + m_prod[k]);
                 else if (m_prod[k] < 0)
                     m_netCons[net] = Mathf.Min(255, m_netCons[net] - m_prod[k]);
