@@ -17,7 +17,7 @@ public class G
 
     // World grid size (cells): current and for a new game.
     public static int2 m_gs;
-    public static int2 m_gsDefault = new int2(512, 512);
+    public static int2 m_gsDefault = new int2(1024, 1024);
 
     // GUI resolution (GUI units); SMain scales it to the screen with m_guiToScreen.
     public static int2 m_guiRes = new int2(624, 384);

@@ -43,7 +43,7 @@ public static class Player
     public static void SetUpScene()
     {
         new GameObject("_CameraUI").AddComponent<Camera>();
-        new GameObject("_CameraWorld").AddComponent<Camera>();
+        new GameObject("_CameraWorld").AddComponent<Camera>().gameObject.AddComponent<CCamera>();
         new GameObject("_CameraMinimap").AddComponent<Camera>();
 
         GameObject main = new GameObject("_Main");

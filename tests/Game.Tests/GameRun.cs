@@ -64,4 +64,37 @@ static class GameRun
         Input.SetKey(key, false);
         Frames(1);
     }
+
+    /// <summary>Launcher Play, Home New, difficulty Start, then frames until the game plays.</summary>
+    public static void StartNewGame()
+    {
+        Start();
+        Click(SScreenLauncher.Inst.m_btPlay);
+        Click(SScreenHome.Inst.m_btNew);
+        Click(SScreenChooseDifficulty.Inst.m_btStart);
+        for (int i = 0; i < 100 && !SGame.Playing; i++)
+            Frames(5);
+        Assert.True(SGame.Playing);
+        Frames(10);
+    }
+
+    public static void MouseAtWorld(Vector2 world)
+    {
+        Input.mousePosition = SMisc.WorldToGuiPoint(world) * G.m_guiToScreen;
+    }
+
+    /// <summary>A cell next to the player (within reach) whose content is the item.</summary>
+    public static int2 CellNearPlayer(System.Func<CCell, bool> test)
+    {
+        int2 p = G.m_player.PosCell;
+        for (int d = 1; d < 3; d++)
+            for (int i = -d; i <= d; i++)
+                for (int j = -d; j <= d; j++)
+                {
+                    int2 c = new int2(p.x + i, p.y + j);
+                    if ((c + new Vector2(0.5f, 0.5f) - G.m_player.PosCenter).magnitude < 2.5f && test(SWorld.Grid[c.x, c.y]))
+                        return c;
+                }
+        return int2.negative;
+    }
 }

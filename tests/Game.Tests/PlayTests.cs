@@ -1,0 +1,62 @@
+using UnityEngine;
+using Xunit;
+
+public class PlayTests
+{
+    [Fact]
+    public void ANewGamePlaysThreeHundredFramesWithTheMinimap()
+    {
+        GameRun.StartNewGame();
+        SItems.AddToInventory(GItems.minimapper);
+        Assert.True(SItems.IsItemInBar(GItems.minimapper));
+
+        GameRun.Frames(300);
+
+        Assert.Empty(Debug.Errors);
+        int2 p = G.m_player.PosCell;
+        Assert.True(SWorld.Grid[p.x, p.y].HasFlag(CCell.Flag_IsMapped));
+        Assert.True(SScreenHud.Inst.IsActive());
+    }
+
+    [Fact]
+    public void TheNewPlayerStandsOnGroundWithAirAbove()
+    {
+        GameRun.StartNewGame();
+
+        int2 p = G.m_player.PosCell;
+        Assert.True(G.m_player.IsOnGround());
+        Assert.False(SWorld.Grid[p.x, p.y - 1].IsPassable());
+        Assert.True(SWorld.Grid[p.x, p.y].IsPassable());
+        Assert.True(SWorld.Grid[p.x, p.y + 1].IsPassable());
+    }
+
+    [Fact]
+    public void DiggingDirtWithTheMiniaturizorPutsItInTheInventoryAndItCanBePlacedBack()
+    {
+        GameRun.StartNewGame();
+        int2 cell = GameRun.CellNearPlayer(c => c.GetContent() == GItems.dirt);
+        Assert.NotEqual(int2.negative, cell);
+        int before = SItems.GetStack(GItems.dirt) == null ? 0 : (int)SItems.GetStack(GItems.dirt).m_nb;
+
+        GameRun.MouseAtWorld(new Vector2(cell.x + 0.5f, cell.y + 0.5f));
+        Input.SetMouseButton(1, true);
+        for (int i = 0; i < 200 && SWorld.Grid[cell.x, cell.y].GetContent() != null; i++)
+            GameRun.Frames(1);
+        Input.SetMouseButton(1, false);
+        GameRun.Frames(60);
+
+        Assert.Null(SWorld.Grid[cell.x, cell.y].GetContent());
+        Assert.True(SItems.GetStack(GItems.dirt).m_nb > before);
+
+        SItems.SetItemToBar(SItems.GetStack(GItems.dirt), 2);
+        GameRun.Press(KeyCode.Alpha3);
+        Assert.Equal(GItems.dirt, SItems.GetItemSelected());
+        GameRun.MouseAtWorld(new Vector2(cell.x + 0.5f, cell.y + 0.5f));
+        Input.SetMouseButton(0, true);
+        GameRun.Frames(3);
+        Input.SetMouseButton(0, false);
+        GameRun.Frames(2);
+
+        Assert.Equal(GItems.dirt, SWorld.Grid[cell.x, cell.y].GetContent());
+    }
+}
