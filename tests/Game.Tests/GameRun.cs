@@ -75,7 +75,9 @@ static class GameRun
         for (int i = 0; i < 100 && !SGame.Playing; i++)
             Frames(5);
         Assert.True(SGame.Playing);
-        Frames(10);
+        for (int i = 0; i < 100 && SGame.CinematicPlayerNoControl; i++)
+            Frames(5);
+        Assert.False(SGame.CinematicPlayerNoControl);
     }
 
     public static void MouseAtWorld(Vector2 world)
