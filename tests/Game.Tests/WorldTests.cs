@@ -25,20 +25,39 @@ public class WorldTests
         Assert.Equal(3, (int)SItems.GetStack(GItems.iron).m_nb);
     }
 
+    static CGuiButton[] SaveFileButtons()
+    {
+        return (CGuiButton[])typeof(SScreenSave).GetField("m_btFiles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SScreenSave.Inst);
+    }
+
     [Fact]
-    public void ANamedSaveComesFirstAndIsGoneAfterDelete()
+    public void ANamedSaveFromThePauseMenuComesFirstAndIsGoneAfterDelete()
     {
         GameRun.StartNewGame();
-        SGame.Inst.SaveGame(SDataSave.SaveType.QuickSave);
-        System.Threading.Thread.Sleep(20);
-        SGame.Inst.SaveGame(SDataSave.SaveType.Named, "mine");
+        GameRun.Press(KeyCode.F5);
+        GameRun.Press(KeyCode.Escape);
+        Assert.True(SScreenPause.Inst.IsActive());
+        GameRun.Click(SScreenPause.Inst.m_btSave);
+        CGuiButton[] files = SaveFileButtons();
+        GameRun.Click(files[files.Length - 1]);
+        Assert.True(SScreenPopup.Inst.IsActive());
+        GameRun.Click(SScreenPopup.Inst.m_inputText);
+        Input.inputString = "mine";
+        GameRun.Frames(1);
+        GameRun.Click(SScreenPopup.Inst.m_btPopinYes);
 
-        FileInfo[] files = SDataSave.Inst.GetFilesByDate("*.save");
-        Assert.Equal(2, files.Length);
-        Assert.Equal("mine", Path.GetFileNameWithoutExtension(files[0].Name));
+        FileInfo[] saves = SDataSave.Inst.GetFilesByDate("*.save");
+        Assert.Equal(2, saves.Length);
+        Assert.Equal("mine", Path.GetFileNameWithoutExtension(saves[0].Name));
 
-        SDataSave.Inst.DeleteSave(files[0]);
-        Assert.Single(SDataSave.Inst.GetFilesByDate("*.save"));
+        GameRun.Click(SScreenSave.Inst.m_btBack);
+        GameRun.Click(SScreenPause.Inst.m_btSave);
+        GameRun.Click(SaveFileButtons()[0]);
+        GameRun.Click(SScreenSave.Inst.m_btDelete);
+        GameRun.Click(SScreenPopup.Inst.m_btPopinYes);
+        saves = SDataSave.Inst.GetFilesByDate("*.save");
+        Assert.Single(saves);
+        Assert.NotEqual("mine", Path.GetFileNameWithoutExtension(saves[0].Name));
     }
 
     [Fact]
@@ -79,5 +98,48 @@ public class WorldTests
         Assert.Equal("Dirt", GItems.dirt.Name);
         GameRun.Click(SScreenHome.Inst.m_btHelp);
         Assert.True(SScreenHelp.Inst.IsActive());
+    }
+
+    [Fact]
+    public void NightComesAndASurvivedNightIsCounted()
+    {
+        GameRun.StartNewGame();
+        GVars.m_clock = 0.9f - 1f / 600f;
+        int nights = GVars.m_nbNightsSurvived;
+        GameRun.Frames(90);
+        Assert.True(SGame.IsNight());
+
+        GVars.m_clock = 0.1f - 1f / 600f;
+        GameRun.Frames(90);
+        Assert.False(SGame.IsNight());
+        Assert.Equal(nights + 1, GVars.m_nbNightsSurvived);
+    }
+
+    [Fact]
+    public void AutosaveWritesASaveAtTheChosenPeriodAndNotWhenOff()
+    {
+        GameRun.StartNewGame();
+        SDataOptions.AutosaveFrequency.Value = 0;
+        GVars.m_simuTimeD += 301;
+        GameRun.Frames(2);
+        Assert.Empty(SDataSave.Inst.GetFilesByDate("*.save"));
+
+        SDataOptions.AutosaveFrequency.Value = 1;
+        GameRun.Frames(2);
+        Assert.Single(SDataSave.Inst.GetFilesByDate("*.save"));
+    }
+
+    [Fact]
+    public void QuitFromThePauseMenuStopsPlayAndOpensHome()
+    {
+        GameRun.StartNewGame();
+        GameRun.Press(KeyCode.Escape);
+        GameRun.Click(SScreenPause.Inst.m_btQuit);
+
+        Assert.False(SGame.Playing);
+        Assert.True(SScreenHome.Inst.IsActive());
+        Assert.False(SScreenHud.Inst.IsActive());
+        GameRun.Frames(5);
+        Assert.Empty(Debug.Errors);
     }
 }
