@@ -96,18 +96,22 @@ public class SResources : SSingleton<SResources>
     }
 
     /// <summary>
-    /// Fills the places {1} to {4} of text with the arguments. A null argument leaves its place
-    /// as it is ("{n}").
+    /// Fills the places {1} to {4} of text with the arguments, and the key tags ("{Input_Use}")
+    /// with the keys bound. A null argument leaves its place as it is ("{n}").
     /// </summary>
     public static string GetCachedTextLoc(string text, string arg1, string arg2, string arg3, string arg4, bool forceRegen)
     {
+        StringFast str = new StringFast();
+        str.Set(text);
         string[] args = { arg1, arg2, arg3, arg4 };
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] != null)
-                text = text.Replace("{" + (i + 1) + "}", args[i]);
+                str.Replace("{" + (i + 1) + "}", args[i]);
         }
-        return text;
+        for (int i = 0; i < SInputs.m_inputs.Count; i++)
+            SInputs.m_inputs[i].ReplaceKeyShortcut(text, str);
+        return str.ToString();
     }
 
     /// <summary>
