@@ -16,6 +16,7 @@ public class PlayTests
         int2 p = G.m_player.PosCell;
         Assert.True(SWorld.Grid[p.x, p.y].HasFlag(CCell.Flag_IsMapped));
         Assert.True(SScreenHud.Inst.IsActive());
+        Assert.NotEmpty(GBackgrounds.m_backgrounds);
     }
 
     [Fact]
