@@ -65,7 +65,7 @@ static class GameRun
         Frames(1);
     }
 
-    /// <summary>Launcher Play, Home New, difficulty Start, then frames until the game plays.</summary>
+    /// <summary>Launcher Play, Home New, difficulty Start, then frames until the game plays and the intro is over.</summary>
     public static void StartNewGame()
     {
         Start();
@@ -75,6 +75,9 @@ static class GameRun
         for (int i = 0; i < 100 && !SGame.Playing; i++)
             Frames(5);
         Assert.True(SGame.Playing);
+        for (int i = 0; i < 100 && SGame.CinematicPlayerNoControl; i++)
+            Frames(5);
+        Assert.False(SGame.CinematicPlayerNoControl);
         Frames(10);
     }
 
@@ -96,5 +99,27 @@ static class GameRun
                         return c;
                 }
         return int2.negative;
+    }
+
+    /// <summary>Selects the item in the bar and clicks it into an empty cell on solid ground beside the player.</summary>
+    public static int2 PlaceNearPlayer(CItem item)
+    {
+        SItems.SetItemToBar(SItems.GetStack(item), 2);
+        Press(KeyCode.Alpha3);
+        int2 p = G.m_player.PosCell;
+        foreach (int dx in new[] { 1, -1, 2, -2 })
+        {
+            int2 c = new int2(p.x + dx, p.y);
+            if (SWorld.Grid[c.x, c.y].GetContent() != null || !SWorld.Grid[c.x, c.y - 1].IsContentBlock())
+                continue;
+            MouseAtWorld(new Vector2(c.x + 0.5f, c.y + 0.5f));
+            Input.SetMouseButton(0, true);
+            Frames(3);
+            Input.SetMouseButton(0, false);
+            Frames(2);
+            Assert.Equal(item, SWorld.Grid[c.x, c.y].GetContent());
+            return c;
+        }
+        throw new Xunit.Sdk.XunitException("no cell to place on beside the player");
     }
 }
