@@ -52,6 +52,7 @@ public class UnitTests
     {
         GameRun.StartNewGame();
         GVars.m_clock = 0.98f;
+        G.m_units.RemoveAll(u => u is CUnitMonster && !(u is CUnitBoss)); // the day's monsters
         G.m_unitsAlreadyKilled.Add(GUnits.firefly);
         float hp = G.m_player.GetHp();
 
