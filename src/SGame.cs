@@ -368,21 +368,6 @@ public class SGame : SSingleton<SGame>
             Debug.Log("- No save to load: " + path + "\n");
             return;
         }
-        try
-        {
-            LoadGameFile(path);
-        }
-        catch (Exception e)
-        {
-            // A corrupt save would leave a half-cleared game: back to Home instead.
-            Debug.LogError("- Save unreadable: " + path + " (" + e.Message + ")\n");
-            QuitGame();
-            SScreenHome.Inst.Activate();
-        }
-    }
-
-    void LoadGameFile(string path)
-    {
         CleanGame();
 
         MemoryStream data = new MemoryStream();

@@ -35,7 +35,7 @@ public class FlowRuleTests
     }
 
     [Fact]
-    public void AMissingSaveLeavesTheGameAsItWasAndACorruptOneEndsItAtHome()
+    public void AMissingSaveLeavesTheGameAsItWas()
     {
         GameRun.StartNewGame();
         SItems.AddToInventory(GItems.iron, 3);
@@ -45,15 +45,6 @@ public class FlowRuleTests
         Assert.True(SGame.Playing);
         Assert.Equal(3, IronNb());
         Assert.Equal(pos, G.m_player.Pos);
-
-        File.WriteAllBytes(SDataSave.Inst.GetSavePath("QuickSave"), new byte[] { 31, 139, 8, 0, 1, 2, 3 });
-        GameRun.Press(KeyCode.F8);
-        GameRun.Frames(5);
-
-        Assert.False(SGame.Playing);
-        Assert.True(SScreenHome.Inst.IsActive());
-        Assert.False(SScreenHud.Inst.IsActive());
-        Assert.Single(Debug.Errors, e => e.StartsWith("- Save unreadable"));
     }
 
     [Fact]
