@@ -352,7 +352,7 @@ public class CUnit
 
         if (this is CUnitPlayer)
         {
-            if (m_isUnderWater)
+            if (m_isUnderWater && SItems.GetBestOfGroupInBar("WaterBreather") == null)
             {
                 m_air = Mathf.Max(0, m_air - dt / AIR_DURATION);
                 if (m_air == 0 && GVars.m_simuTimeD > m_lastDrownHitTime + 1)
