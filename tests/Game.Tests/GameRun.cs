@@ -16,6 +16,8 @@ static class GameRun
     {
         Player.ResetEngine();
         ForgetSingletons();
+        foreach (SInputs.KeyBinding b in SInputs.m_inputs) // the key bindings are statics too
+            b.m_defaultValues.CopyTo(b.m_keyCodes, 0);
         dataPath = dataPath ?? Directory.CreateTempSubdirectory("game-test-").FullName;
         Application.persistentDataPath = dataPath;
         if (storeClient)
@@ -83,6 +85,17 @@ static class GameRun
     public static void MouseAtWorld(Vector2 world)
     {
         Input.mousePosition = SMisc.WorldToGuiPoint(world) * G.m_guiToScreen;
+    }
+
+    /// <summary>A left click in the open beside the player: uses the selected device.</summary>
+    public static void ClickBesidePlayer()
+    {
+        MouseAtWorld(G.m_player.PosCenter + new Vector2(1.5f, 2.5f));
+        Frames(1);
+        Input.SetMouseButton(0, true);
+        Frames(1);
+        Input.SetMouseButton(0, false);
+        Frames(1);
     }
 
     /// <summary>A cell next to the player (within reach) whose content is the item.</summary>

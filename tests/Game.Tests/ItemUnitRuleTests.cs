@@ -1,0 +1,141 @@
+using UnityEngine;
+using Xunit;
+
+public class ItemUnitRuleTests
+{
+    [Theory]
+    [InlineData("ground", true)]
+    [InlineData("air", false)]
+    [InlineData("occupied", false)]
+    public void AnItemIsPlacedOnlyOnSupportIntoAFreeCell(string cellState, bool placed)
+    {
+        GameRun.StartNewGame();
+        int2 c = G.m_player.PosCell + new int2(2, 0);
+        SWorld.Inst.SetContent(c.x, c.y, cellState == "occupied" ? GItems.dirt : null);
+        SWorld.Inst.SetContent(c.x, c.y - 1, cellState == "air" ? null : GItems.dirt);
+        SItems.AddToInventory(GItems.turret360, 1);
+        SItems.SetItemToBar(SItems.GetStack(GItems.turret360), 2);
+        GameRun.Press(KeyCode.Alpha3);
+
+        GameRun.MouseAtWorld(new Vector2(c.x + 0.5f, c.y + 0.5f));
+        Input.SetMouseButton(0, true);
+        GameRun.Frames(3);
+        Input.SetMouseButton(0, false);
+        GameRun.Frames(2);
+
+        Assert.Equal(placed, SWorld.Grid[c.x, c.y].GetContent() == GItems.turret360);
+        Assert.Equal(placed ? 0 : 1, (int)SItems.GetStack(GItems.turret360).m_nb);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AnItemFallsAndDropsWhenTheBlockHoldingItIsDug(bool heldAlsoBySide)
+    {
+        GameRun.StartNewGame();
+        int2 c = G.m_player.PosCell + new int2(2, 0);
+        for (int x = c.x - 1; x <= c.x + 1; x++)
+            for (int y = c.y; y < c.y + 2; y++)
+                SWorld.Inst.SetContent(x, y, null);
+        SWorld.Inst.SetContent(c.x, c.y - 1, GItems.dirt);
+        SWorld.Inst.SetContent(c.x + 1, c.y, heldAlsoBySide ? GItems.dirt : null);
+        SWorld.Inst.SetContent(c.x, c.y, GItems.light);
+
+        GameRun.MouseAtWorld(new Vector2(c.x + 0.5f, c.y - 0.5f));
+        Input.SetMouseButton(1, true);
+        for (int i = 0; i < 200 && SWorld.Grid[c.x, c.y - 1].GetContent() != null; i++)
+            GameRun.Frames(1);
+        Input.SetMouseButton(1, false);
+        GameRun.Frames(60);
+
+        Assert.Null(SWorld.Grid[c.x, c.y - 1].GetContent());
+        Assert.Equal(heldAlsoBySide ? GItems.light : null, SWorld.Grid[c.x, c.y].GetContent());
+        Assert.Equal(heldAlsoBySide, SItems.GetStack(GItems.light) == null);
+        if (!heldAlsoBySide)
+            Assert.Equal(1, (int)SItems.GetStack(GItems.light).m_nb);
+    }
+
+    [Fact]
+    public void AnOverheatedGunStopsFiringUntilItHasCooledDown()
+    {
+        GameRun.StartNewGame();
+        CItem_Weapon gun = GItems.gunLaserGatling;
+        SItems.AddToInventory(gun, 1, true);
+        GameRun.MouseAtWorld(G.m_player.PosCenter + new Vector2(4, 6));
+        Input.SetMouseButton(0, true);
+        for (int i = 0; i < 900 && !gun.IsInCooldown(); i++)
+            GameRun.Frames(1);
+        Assert.True(gun.IsInCooldown());
+
+        float lastShot = gun.m_vars.TimeLastUse;
+        int cooling = 0;
+        for (; cooling < 300; cooling++)
+        {
+            GameRun.Frames(1);
+            if (!gun.IsInCooldown())
+                break;
+            Assert.Equal(lastShot, gun.m_vars.TimeLastUse);
+        }
+        GameRun.Frames(5);
+        Input.SetMouseButton(0, false);
+
+        Assert.InRange(cooling, 100, 299); // 1.2 of heat at 0.6 a second
+        Assert.True(gun.m_vars.TimeLastUse > lastShot);
+    }
+
+    // Hp lost by the player in the frame of the monster's next blow.
+    static float NextBlow()
+    {
+        for (int i = 0; i < 300; i++)
+        {
+            float hp = G.m_player.GetHp();
+            GameRun.Frames(1);
+            if (G.m_player.GetHp() < hp - 0.1f)
+                return hp - G.m_player.GetHp();
+        }
+        return 0;
+    }
+
+    [Fact]
+    public void ArmorSwitchedOnLowersTheDamageOfAMonstersBlow()
+    {
+        GameRun.StartNewGame();
+        G.m_units.RemoveAll(u => u is CUnitMonster && !(u is CUnitBoss));
+        SItems.AddToInventory(GItems.armorMk3, 1, true);
+        var monster = (CUnitMonster)SSingleton<SUnits>.Inst.SpawnUnit(GUnits.fireflyBlack, G.m_player.PosCenter + new Vector2(1, 0));
+        monster.SetAggressiveAndPropagate(true);
+        int damage = GUnits.fireflyBlack.m_attackDesc.m_damage;
+
+        Assert.Equal(damage, NextBlow(), 0.1f);
+        GameRun.ClickBesidePlayer();
+        Assert.Equal(damage - GItems.armorMk3.m_customValue, NextBlow(), 0.1f);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void UnderWaterThePlayerRunsOutOfAirAndDrownsUnlessTheBreatherIsOn(bool breather)
+    {
+        GameRun.StartNewGame();
+        G.m_units.RemoveAll(u => u is CUnitMonster && !(u is CUnitBoss));
+        if (breather)
+        {
+            SItems.AddToInventory(GItems.waterBreather, 1, true);
+            GameRun.ClickBesidePlayer();
+        }
+        int2 p = G.m_player.PosCell;
+        for (int x = p.x - 1; x <= p.x + 1; x++)
+            for (int y = p.y; y < p.y + 4; y++)
+                if (SWorld.Grid[x, y].IsPassable())
+                    SWorld.Grid[x, y].m_water = 1;
+        GameRun.Frames(60);
+        Assert.Equal(breather, G.m_player.GetAir() == 1);
+
+        G.m_player.SetAir(0.02f); // the last breath, not twenty seconds on
+        float hp = G.m_player.GetHp();
+        GameRun.Frames(150);
+
+        Assert.Equal(breather, G.m_player.GetAir() == 1);
+        Assert.Equal(breather, G.m_player.GetHp() > hp - 5);
+    }
+}
