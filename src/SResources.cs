@@ -109,8 +109,10 @@ public class SResources : SSingleton<SResources>
             if (args[i] != null)
                 str.Replace("{" + (i + 1) + "}", args[i]);
         }
-        for (int i = 0; i < SInputs.m_inputs.Count; i++)
-            SInputs.m_inputs[i].ReplaceKeyShortcut(text, str);
+        // Most texts have no key tag: the bindings are only asked when there is one.
+        if (text.Contains("{Input_"))
+            for (int i = 0; i < SInputs.m_inputs.Count; i++)
+                SInputs.m_inputs[i].ReplaceKeyShortcut(text, str);
         return str.ToString();
     }
 
