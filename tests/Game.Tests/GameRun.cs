@@ -51,7 +51,13 @@ static class GameRun
     public static void Click(CGui control)
     {
         Frames(1);
-        Input.mousePosition = control.GetCenter() * G.m_guiToScreen;
+        ClickAt(control.GetCenter());
+    }
+
+    /// <summary>A click at a GUI position: the mouse there a frame, button 0 down a frame, then up.</summary>
+    public static void ClickAt(Vector2 guiPos)
+    {
+        Input.mousePosition = guiPos * G.m_guiToScreen;
         Frames(1);
         Input.SetMouseButton(0, true);
         Frames(1);
@@ -87,6 +93,23 @@ static class GameRun
         Input.mousePosition = SMisc.WorldToGuiPoint(world) * G.m_guiToScreen;
     }
 
+    /// <summary>Holds button 0 at the world position for some frames, lets go, then runs some frames.</summary>
+    public static void ClickWorld(Vector2 world, int framesHeld = 3, int framesAfter = 2)
+    {
+        MouseAtWorld(world);
+        Input.SetMouseButton(0, true);
+        Frames(framesHeld);
+        Input.SetMouseButton(0, false);
+        Frames(framesAfter);
+    }
+
+    /// <summary>Puts the item's stack in bar slot 3 and selects it with its key.</summary>
+    public static void Select(CItem item)
+    {
+        SItems.SetItemToBar(SItems.GetStack(item), 2);
+        Press(KeyCode.Alpha3);
+    }
+
     /// <summary>A left click in the open beside the player: uses the selected device.</summary>
     public static void ClickBesidePlayer()
     {
@@ -116,19 +139,14 @@ static class GameRun
     /// <summary>Selects the item in the bar and clicks it into an empty cell on solid ground beside the player.</summary>
     public static int2 PlaceNearPlayer(CItem item)
     {
-        SItems.SetItemToBar(SItems.GetStack(item), 2);
-        Press(KeyCode.Alpha3);
+        Select(item);
         int2 p = G.m_player.PosCell;
         foreach (int dx in new[] { 1, -1, 2, -2 })
         {
             int2 c = new int2(p.x + dx, p.y);
             if (SWorld.Grid[c.x, c.y].GetContent() != null || !SWorld.Grid[c.x, c.y - 1].IsContentBlock())
                 continue;
-            MouseAtWorld(new Vector2(c.x + 0.5f, c.y + 0.5f));
-            Input.SetMouseButton(0, true);
-            Frames(3);
-            Input.SetMouseButton(0, false);
-            Frames(2);
+            ClickWorld(new Vector2(c.x + 0.5f, c.y + 0.5f));
             Assert.Equal(item, SWorld.Grid[c.x, c.y].GetContent());
             return c;
         }

@@ -61,20 +61,13 @@ public class ItemUnitJobTests
         Assert.False(SWorld.Grid[light.x, light.y].IsPowered());
 
         // The wire goes on the edge under the player's cell, from the reactor's corner to the light's.
-        SItems.SetItemToBar(SItems.GetStack(GItems.electricWire), 2);
-        GameRun.Press(KeyCode.Alpha3);
-        GameRun.MouseAtWorld(new Vector2(p.x + 0.5f, p.y + 0.05f));
-        Input.SetMouseButton(0, true);
-        GameRun.Frames(2);
-        Input.SetMouseButton(0, false);
-        GameRun.Frames(20);
+        GameRun.Select(GItems.electricWire);
+        Vector2 edge = new Vector2(p.x + 0.5f, p.y + 0.05f);
+        GameRun.ClickWorld(edge, 2, 20);
         Assert.True(SWorld.Grid[p.x, p.y - 1].HasFlag(CCell.Flag_HasWireTop));
         Assert.True(SWorld.Grid[light.x, light.y].IsPowered());
 
-        Input.SetMouseButton(0, true);
-        GameRun.Frames(2);
-        Input.SetMouseButton(0, false);
-        GameRun.Frames(20);
+        GameRun.ClickWorld(edge, 2, 20);
         Assert.False(SWorld.Grid[p.x, p.y - 1].HasFlag(CCell.Flag_HasWireTop));
         Assert.False(SWorld.Grid[light.x, light.y].IsPowered());
     }

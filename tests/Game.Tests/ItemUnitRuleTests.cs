@@ -14,14 +14,9 @@ public class ItemUnitRuleTests
         SWorld.Inst.SetContent(c.x, c.y, cellState == "occupied" ? GItems.dirt : null);
         SWorld.Inst.SetContent(c.x, c.y - 1, cellState == "air" ? null : GItems.dirt);
         SItems.AddToInventory(GItems.turret360, 1);
-        SItems.SetItemToBar(SItems.GetStack(GItems.turret360), 2);
-        GameRun.Press(KeyCode.Alpha3);
+        GameRun.Select(GItems.turret360);
 
-        GameRun.MouseAtWorld(new Vector2(c.x + 0.5f, c.y + 0.5f));
-        Input.SetMouseButton(0, true);
-        GameRun.Frames(3);
-        Input.SetMouseButton(0, false);
-        GameRun.Frames(2);
+        GameRun.ClickWorld(new Vector2(c.x + 0.5f, c.y + 0.5f));
 
         Assert.Equal(placed, SWorld.Grid[c.x, c.y].GetContent() == GItems.turret360);
         Assert.Equal(placed ? 0 : 1, (int)SItems.GetStack(GItems.turret360).m_nb);

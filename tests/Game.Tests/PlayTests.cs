@@ -49,14 +49,9 @@ public class PlayTests
         Assert.Null(SWorld.Grid[cell.x, cell.y].GetContent());
         Assert.True(SItems.GetStack(GItems.dirt).m_nb > before);
 
-        SItems.SetItemToBar(SItems.GetStack(GItems.dirt), 2);
-        GameRun.Press(KeyCode.Alpha3);
+        GameRun.Select(GItems.dirt);
         Assert.Equal(GItems.dirt, SItems.GetItemSelected());
-        GameRun.MouseAtWorld(new Vector2(cell.x + 0.5f, cell.y + 0.5f));
-        Input.SetMouseButton(0, true);
-        GameRun.Frames(3);
-        Input.SetMouseButton(0, false);
-        GameRun.Frames(2);
+        GameRun.ClickWorld(new Vector2(cell.x + 0.5f, cell.y + 0.5f));
 
         Assert.Equal(GItems.dirt, SWorld.Grid[cell.x, cell.y].GetContent());
     }

@@ -84,12 +84,7 @@ public class WorldTests
         CGuiDropDownList list = SScreenOptions.Inst.m_guiLanguage.m_dropDown;
         GameRun.Click(list);
         Rect entry = (Rect)typeof(CGuiDropDownList).GetMethod("GetEntryRect", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { 1 });
-        Input.mousePosition = entry.center * G.m_guiToScreen;
-        GameRun.Frames(1);
-        Input.SetMouseButton(0, true);
-        GameRun.Frames(1);
-        Input.SetMouseButton(0, false);
-        GameRun.Frames(1);
+        GameRun.ClickAt(entry.center);
         Assert.Equal(1, list.m_selection);
         GameRun.Click(SScreenOptions.Inst.m_btOk);
 
