@@ -42,4 +42,18 @@ public class StartDataTests
         Assert.NotNull(jump);
         Assert.Equal("Solo", jump.m_mod);
     }
+
+    [Fact]
+    public void EveryLanguageOfTheListLoadsWithoutAMissingText()
+    {
+        GameRun.Start();
+        for (int i = 0; i < SLoc.m_supportedLanguageNames.Length; i += 2)
+        {
+            SDataOptions.LanguageSelectedInGame = SLoc.m_supportedLanguageNames[i];
+            SLoc.ReloadLanguage();
+            Assert.Equal(SLoc.m_supportedLanguageNames[i], SLoc.GetLanguage());
+        }
+        Assert.DoesNotContain(Debug.Errors, e => e.Contains("ocalization"));
+        Assert.DoesNotContain(Debug.Warnings, w => w.Contains("ocalization"));
+    }
 }
