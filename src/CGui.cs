@@ -25,8 +25,8 @@ public class CGui
     bool m_visible = true;
 
     // The one control that took this frame's click, so a click never reaches two controls.
-    static int s_clickFrame = -1;
-    static CGui s_clickOwner;
+    static int m_clickFrame = -1;
+    static CGui m_clickOwner;
 
     public CGui(SScreen screen, CGui parent, EAnchor anchor, int x, int y, EAnchor pivot)
     {
@@ -125,7 +125,7 @@ public class CGui
         for (CGui p = m_parent; p != null; p = p.m_parent)
             if (p is CGuiScroll && !p.GetRect().Contains(G.m_mouseGuiPos))
                 return false;
-        CGuiDropDownList list = CGuiDropDownList.s_openList;
+        CGuiDropDownList list = CGuiDropDownList.m_openList;
         return list == null || list == this || !list.IsOverList();
     }
 
@@ -148,10 +148,10 @@ public class CGui
     /// </summary>
     protected bool TakeClick()
     {
-        if (s_clickFrame == SScreen.s_frame && s_clickOwner != this)
+        if (m_clickFrame == SScreen.m_frame && m_clickOwner != this)
             return false;
-        s_clickFrame = SScreen.s_frame;
-        s_clickOwner = this;
+        m_clickFrame = SScreen.m_frame;
+        m_clickOwner = this;
         return true;
     }
 

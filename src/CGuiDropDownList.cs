@@ -13,7 +13,7 @@ public class CGuiDropDownList : CGui
     public int m_textListSize = 30;
 
     // The list open on screen, which hides the controls under it from the mouse.
-    internal static CGuiDropDownList s_openList;
+    internal static CGuiDropDownList m_openList;
     int m_frame = -1;
     bool m_isClicked;
 
@@ -26,20 +26,20 @@ public class CGuiDropDownList : CGui
     public override bool IsClicked()
     {
         // Worked out once a frame.
-        if (m_frame == SScreen.s_frame)
+        if (m_frame == SScreen.m_frame)
             return m_isClicked;
-        m_frame = SScreen.s_frame;
+        m_frame = SScreen.m_frame;
         m_isClicked = false;
-        if (s_openList != this)
+        if (m_openList != this)
         {
             if (base.IsClicked())
-                s_openList = this;
+                m_openList = this;
             return false;
         }
         if (!Input.GetMouseButtonUp(0))
             return false;
         int entry = GetEntryOver();
-        s_openList = null;
+        m_openList = null;
         if (entry >= 0 && IsVisible() && !m_screen.IsInputLocked() && TakeClick())
         {
             m_selection = entry;
@@ -84,7 +84,7 @@ public class CGuiDropDownList : CGui
         Rect r = GetRect();
         DrawPanel(r, G.m_main.m_spriteDropDownList);
         DrawText(m_text, r.center, 36, EAnchor.Center, GColors.Get(GColors.Enum.Blue));
-        if (s_openList != this)
+        if (m_openList != this)
             return;
         for (int i = 0; i < m_texts.Count; i++)
         {

@@ -20,7 +20,7 @@ public class CGuiInput : CGui
     /// </summary>
     public bool IsInputEnter()
     {
-        return m_enterFrame == SScreen.s_frame && m_text != string.Empty;
+        return m_enterFrame == SScreen.m_frame && m_text != string.Empty;
     }
 
     protected override bool TakesMouse()
@@ -40,7 +40,7 @@ public class CGuiInput : CGui
                     m_text = m_text.Substring(0, m_text.Length - 1);
             }
             else if (c == '\n' || c == '\r')
-                m_enterFrame = SScreen.s_frame;
+                m_enterFrame = SScreen.m_frame;
             else
                 m_text += c;
         }

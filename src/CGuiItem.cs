@@ -134,7 +134,9 @@ public class CGuiItem : CGui
     {
         if (!m_isBackVisible)
             return;
-        Sprite back = m_isHL ? (m_backHLCustomSprite ?? G.m_main.m_spriteItemHL) : (m_backCustomSprite ?? G.m_main.m_spriteItem);
+        Sprite back = m_isHL ? m_backHLCustomSprite : m_backCustomSprite;
+        if (back == null)
+            back = m_isHL ? G.m_main.m_spriteItemHL : G.m_main.m_spriteItem;
         DrawSprite(GetRect(), back, m_isLocked ? new Color(1, 1, 1, 0.5f) : Color.white);
     }
 }

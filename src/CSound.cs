@@ -17,10 +17,6 @@ public class CSound : CDesc
     float m_loopVolume;
     int m_loopFrame = -1;
 
-    public CSound()
-    {
-    }
-
     public override void Init()
     {
         base.Init();
@@ -38,7 +34,7 @@ public class CSound : CDesc
     public void Play(Vector2 pos, float volume = 1)
     {
         float v = GetVolume(pos, volume);
-        if (v <= 0 || m_clip == null)
+        if (v <= 0)
             return;
         AudioSource source = SMisc.CreateGameObject("Sound " + m_id, SAudio.Inst.transform).gameObject.AddComponent<AudioSource>();
         source.clip = m_clip.AudioClip;
@@ -49,8 +45,6 @@ public class CSound : CDesc
 
     public void PlayLoop(Vector2 pos, float volume = 1)
     {
-        if (m_clip == null)
-            return;
         if (m_loopSource == null)
             m_loopSource = SAudio.Inst.CreateAudioSource(m_clip.AudioClip);
         // Several callers in one frame keep the loudest.

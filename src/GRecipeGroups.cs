@@ -4,7 +4,7 @@
 /// </summary>
 public class GRecipeGroups
 {
-    // Without a static constructor .NET may run the field initializers only on a field access, not on Init().
+    // Makes the static field initializers (the recipe groups) run before the first use of the class, Init() included.
     static GRecipeGroups() { }
 
     /// <summary>

@@ -362,7 +362,9 @@ public class SGame : SSingleton<SGame>
 
     public void LoadGame(string name = null)
     {
-        string path = SDataSave.Inst.GetSavePath(name ?? QuickSaveName);
+        if (name == null)
+            name = QuickSaveName;
+        string path = SDataSave.Inst.GetSavePath(name);
         if (!File.Exists(path))
         {
             Debug.Log("- No save to load: " + path + "\n");

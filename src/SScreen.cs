@@ -14,9 +14,9 @@ public class SScreen
     public CGui m_guiRoot;
 
     // Counts the screen updates; the controls' once-a-frame input works on it.
-    internal static int s_frame;
-    static List<SScreen> s_screens = new List<SScreen>();
-    static List<SScreen> s_active = new List<SScreen>();
+    internal static int m_frame;
+    static List<SScreen> m_screens = new List<SScreen>();
+    static List<SScreen> m_active = new List<SScreen>();
 
     bool m_isActive;
     bool m_isModal;
@@ -33,9 +33,9 @@ public class SScreen
     /// </summary>
     public static void InitScreens()
     {
-        s_screens.Clear();
-        s_active.Clear();
-        CGuiDropDownList.s_openList = null;
+        m_screens.Clear();
+        m_active.Clear();
+        CGuiDropDownList.m_openList = null;
 
         SScreen screen = null;
         Dictionary<string, CGui> guis = new Dictionary<string, CGui>();
@@ -55,7 +55,7 @@ public class SScreen
                 screen.m_guiRoot = new CGuiBasic(screen, null, EAnchor.LowerLeft, 0, 0, EAnchor.LowerLeft) { m_unit = ParseFloat(t[2]) };
                 guis.Clear();
                 guis["root"] = screen.m_guiRoot;
-                s_screens.Add(screen);
+                m_screens.Add(screen);
             }
             else if (t[0] == "page")
             {
@@ -83,20 +83,18 @@ public class SScreen
             }
         }
 
-        for (int i = 0; i < s_screens.Count; i++)
+        for (int i = 0; i < m_screens.Count; i++)
         {
-            screen = s_screens[i];
+            screen = m_screens[i];
             foreach (FieldInfo field in screen.GetType().GetFields())
             {
                 if (field.FieldType == typeof(Sprite) && field.GetValue(screen) == null)
                     field.SetValue(screen, Resources.Load<Sprite>(field.Name));
-                if (typeof(CGui).IsAssignableFrom(field.FieldType) && field.GetValue(screen) == null)
-                    Debug.LogWarning("- Screen view: " + screen.GetType().Name + "." + field.Name + " is not in the view\n");
             }
         }
-        for (int i = 0; i < s_screens.Count; i++)
-            s_screens[i].OnInit();
-        Debug.Log("- " + s_screens.Count + " screens initialized\n");
+        for (int i = 0; i < m_screens.Count; i++)
+            m_screens[i].OnInit();
+        Debug.Log("- " + m_screens.Count + " screens initialized\n");
     }
 
     static SScreen CreateScreen(Type type)
@@ -153,9 +151,9 @@ public class SScreen
 
     public static void OnUpdateAll()
     {
-        s_frame++;
+        m_frame++;
         // Screens activated during this update wait for the next one.
-        SScreen[] screens = s_active.ToArray();
+        SScreen[] screens = m_active.ToArray();
         for (int i = 0; i < screens.Length; i++)
         {
             if (screens[i].m_isActive)
@@ -179,9 +177,9 @@ public class SScreen
     /// </summary>
     public static void ReactivateAll()
     {
-        for (int i = 0; i < s_screens.Count; i++)
-            s_screens[i].m_guiRoot.ApplyTextTree();
-        SScreen[] screens = s_active.ToArray();
+        for (int i = 0; i < m_screens.Count; i++)
+            m_screens[i].m_guiRoot.ApplyTextTree();
+        SScreen[] screens = m_active.ToArray();
         for (int i = 0; i < screens.Length; i++)
             screens[i].OnActivate();
     }
@@ -195,13 +193,13 @@ public class SScreen
         {
             if (toTop)
             {
-                s_active.Remove(this);
-                s_active.Add(this);
+                m_active.Remove(this);
+                m_active.Add(this);
             }
             return;
         }
         m_isActive = true;
-        s_active.Add(this);
+        m_active.Add(this);
         OnActivate();
     }
 
@@ -212,12 +210,12 @@ public class SScreen
     {
         if (!m_isActive)
             return;
-        while (withAbove && s_active[s_active.Count - 1] != this)
-            s_active[s_active.Count - 1].Deactivate();
+        while (withAbove && m_active[m_active.Count - 1] != this)
+            m_active[m_active.Count - 1].Deactivate();
         m_isActive = false;
-        s_active.Remove(this);
-        if (CGuiDropDownList.s_openList != null && CGuiDropDownList.s_openList.m_screen == this)
-            CGuiDropDownList.s_openList = null;
+        m_active.Remove(this);
+        if (CGuiDropDownList.m_openList != null && CGuiDropDownList.m_openList.m_screen == this)
+            CGuiDropDownList.m_openList = null;
         OnDeactivate();
     }
 
@@ -234,8 +232,8 @@ public class SScreen
     /// </summary>
     public bool IsInputLocked()
     {
-        for (int i = s_active.IndexOf(this) + 1; i < s_active.Count; i++)
-            if (s_active[i].m_isModal)
+        for (int i = m_active.IndexOf(this) + 1; i < m_active.Count; i++)
+            if (m_active[i].m_isModal)
                 return true;
         return false;
     }

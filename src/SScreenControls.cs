@@ -21,7 +21,7 @@ public class SScreenControls : SSingletonScreen<SScreenControls>
     /// </summary>
     public List<CGuiButton> m_btKeys = new List<CGuiButton>();
 
-    static KeyCode[] s_keyCodes = (KeyCode[])Enum.GetValues(typeof(KeyCode));
+    static KeyCode[] m_keyCodes = (KeyCode[])Enum.GetValues(typeof(KeyCode));
     int m_waitedKey = -1;
 
     /////////////////////////////////////////////////////////////////////////////////////
@@ -49,13 +49,13 @@ public class SScreenControls : SSingletonScreen<SScreenControls>
     {
         if (m_waitedKey >= 0)
         {
-            for (int i = 0; i < s_keyCodes.Length; i++)
+            for (int i = 0; i < m_keyCodes.Length; i++)
             {
-                if (s_keyCodes[i] != KeyCode.None && Input.GetKeyDown(s_keyCodes[i]))
+                if (m_keyCodes[i] != KeyCode.None && Input.GetKeyDown(m_keyCodes[i]))
                 {
-                    if (s_keyCodes[i] != KeyCode.Escape)
+                    if (m_keyCodes[i] != KeyCode.Escape)
                     {
-                        SInputs.m_inputs[m_waitedKey / 2].m_keyCodes[m_waitedKey % 2] = s_keyCodes[i];
+                        SInputs.m_inputs[m_waitedKey / 2].m_keyCodes[m_waitedKey % 2] = m_keyCodes[i];
                         SInputs.SaveInputs();
                     }
                     m_waitedKey = -1;

@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_transform; } }
-        public bool activeSelf { get { return m_activeSelf; } }
         public bool activeInHierarchy { get { return m_activeSelf && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy); } }
         public void SetActive(bool value) { m_activeSelf = value; }
 

@@ -8,8 +8,6 @@ namespace UnityEngine
         public const float PI = 3.14159274f;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 1f / Deg2Rad;
-        public const float Infinity = float.PositiveInfinity;
-        public const float Epsilon = float.Epsilon;
 
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
@@ -22,20 +20,17 @@ namespace UnityEngine
         public static int Abs(int value) { return Math.Abs(value); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         public static float Round(float f) { return (float)Math.Round(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         // Unity rounds halves to even, as Math.Round does.
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0f; }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
         public static float LerpAngle(float a, float b, float t)
         {
@@ -49,10 +44,6 @@ namespace UnityEngine
             if (Math.Abs(target - current) <= maxDelta)
                 return target;
             return current + Sign(target - current) * maxDelta;
-        }
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Max(1E-06f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
         }
     }
 }

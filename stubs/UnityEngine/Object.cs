@@ -49,7 +49,6 @@ namespace UnityEngine
             return ReferenceEquals(x, y);
         }
         public static bool operator !=(Object x, Object y) { return !(x == y); }
-        public static implicit operator bool(Object exists) { return !IsNull(exists); }
 
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return base.GetHashCode(); }

@@ -51,18 +51,12 @@ namespace UnityEngine
             return Values.TryGetValue(key, out v) && v is T t ? t : defaultValue;
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-        public static int GetInt(string key) { return Get(key, 0); }
         public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-        public static string GetString(string key) { return Get(key, string.Empty); }
         public static void SetInt(string key, int value) { Values[key] = value; }
         public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value; }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {

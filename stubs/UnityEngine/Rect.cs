@@ -19,15 +19,12 @@ namespace UnityEngine
         public float yMin { get { return m_y; } set { float yMax = this.yMax; m_y = value; m_height = yMax - m_y; } }
         public float xMax { get { return m_x + m_width; } set { m_width = value - m_x; } }
         public float yMax { get { return m_y + m_height; } set { m_height = value - m_y; } }
-        public Vector2 position { get { return new Vector2(m_x, m_y); } set { m_x = value.x; m_y = value.y; } }
         public Vector2 center
         {
             get { return new Vector2(m_x + m_width / 2f, m_y + m_height / 2f); }
             set { m_x = value.x - m_width / 2f; m_y = value.y - m_height / 2f; }
         }
         public Vector2 size { get { return new Vector2(m_width, m_height); } set { m_width = value.x; m_height = value.y; } }
-        public Vector2 min { get { return new Vector2(xMin, yMin); } }
-        public Vector2 max { get { return new Vector2(xMax, yMax); } }
 
         public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
         public bool Overlaps(Rect other) { return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax; }

@@ -10,11 +10,6 @@ namespace UnityEngine
 
         public RectInt(int xMin, int yMin, int width, int height) { x = xMin; y = yMin; this.width = width; this.height = height; }
 
-        public int xMin { get { return x; } }
-        public int yMin { get { return y; } }
-        public int xMax { get { return x + width; } }
-        public int yMax { get { return y + height; } }
-
         public override string ToString() { return "(x:" + x + ", y:" + y + ", width:" + width + ", height:" + height + ")"; }
     }
 }

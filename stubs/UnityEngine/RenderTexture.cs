@@ -10,12 +10,8 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
 
-        public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
         public bool isPowerOfTwo { get; set; }
         public bool IsCreated() { return m_created; }
         public void Release() { m_created = false; }

@@ -13,18 +13,14 @@ namespace UnityEngine
         {
             return new Sprite
             {
-                texture = texture,
                 rect = rect,
                 pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit,
                 name = texture != null ? texture.name : string.Empty,
             };
         }
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
@@ -20,7 +19,6 @@ namespace UnityEngine
         internal static void NextFrame(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
@@ -29,7 +27,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_clock.Restart();
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
+            time = deltaTime = unscaledTime = 0;
             frameCount = 0;
             timeScale = 1;
         }

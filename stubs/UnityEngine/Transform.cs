@@ -14,7 +14,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
         public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-        public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -30,8 +29,6 @@ namespace UnityEngine
         public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
 
         public Transform parent { get { return m_parent; } set { SetParent(value); } }
-        public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int index) { return m_children[index]; }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
         public void SetParent(Transform parent, bool worldPositionStays)

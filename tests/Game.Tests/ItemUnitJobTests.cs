@@ -111,26 +111,4 @@ public class ItemUnitJobTests
         Assert.True(boss.IsAggressive());
         Assert.True(SUnits.IsThereABossAggressive());
     }
-
-    [Fact]
-    public void AMonstersPlaceAndHpComeBackWithAQuickLoad()
-    {
-        GameRun.StartNewGame();
-        CUnit monster = SSingleton<SUnits>.Inst.SpawnUnit(GUnits.hound, G.m_player.Pos + new Vector2(8, 0));
-        GameRun.Frames(60);
-        monster.Damage(7);
-        Vector2 pos = monster.Pos;
-        float hp = monster.GetHp();
-        GameRun.Press(KeyCode.F5);
-
-        monster.Pos += new Vector2(0, 10);
-        monster.Damage(5);
-        GameRun.Press(KeyCode.F8);
-
-        CUnit loaded = SUnits.GetUnit(monster.m_id);
-        Assert.NotSame(monster, loaded);
-        Assert.Same(GUnits.hound, loaded.UDesc);
-        Assert.Equal(hp, loaded.GetHp());
-        Assert.True((loaded.Pos - pos).magnitude < 0.5f);
-    }
 }

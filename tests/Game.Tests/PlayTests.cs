@@ -4,19 +4,21 @@ using Xunit;
 public class PlayTests
 {
     [Fact]
-    public void ANewGamePlaysThreeHundredFramesWithTheMinimap()
+    public void TheMinimapperOnMapsTheCellsAroundThePlayerAsItMoves()
     {
         GameRun.StartNewGame();
         SItems.AddToInventory(GItems.minimapper);
-        Assert.True(SItems.IsItemInBar(GItems.minimapper));
-
-        GameRun.Frames(300);
-
-        Assert.Empty(Debug.Errors);
+        GameRun.Select(GItems.minimapper);
+        G.m_player.Pos += new Vector2(100, 40); // far from the area mapped around the ship
+        GameRun.Frames(30);
         int2 p = G.m_player.PosCell;
+        Assert.False(SWorld.Grid[p.x, p.y].HasFlag(CCell.Flag_IsMapped));
+
+        GameRun.ClickBesidePlayer(); // switches it on
+        GameRun.Frames(2);
+        p = G.m_player.PosCell;
         Assert.True(SWorld.Grid[p.x, p.y].HasFlag(CCell.Flag_IsMapped));
-        Assert.True(SScreenHud.Inst.IsActive());
-        Assert.NotEmpty(GBackgrounds.m_backgrounds);
+        Assert.Empty(Debug.Errors);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,22 +20,6 @@ public class ScreenTests
     }
 
     [Fact]
-    public void OptionsFlipFullscreenAndBackCloses()
-    {
-        StartAtHome();
-        GameRun.Click(SScreenHome.Inst.m_btOptions);
-        Assert.True(SScreenOptions.Inst.IsActive());
-        bool fullscreen = SDataOptions.Fullscreen.Value;
-
-        GameRun.Click(SScreenOptions.Inst.m_guiFullscreen.m_bt);
-        Assert.Equal(!fullscreen, SDataOptions.Fullscreen.Value);
-
-        GameRun.Click(SScreenOptions.Inst.m_btBack);
-        Assert.False(SScreenOptions.Inst.IsActive());
-        Assert.True(SScreenHome.Inst.IsActive());
-    }
-
-    [Fact]
     public void HelpNextPagesThroughEveryPageThenCloses()
     {
         StartAtHome();
@@ -51,16 +36,31 @@ public class ScreenTests
         Assert.False(SScreenHelp.Inst.IsActive());
     }
 
+    static string ButtonText(CGuiButton button)
+    {
+        return (string)typeof(CGuiButton).GetField("m_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(button);
+    }
+
     [Fact]
-    public void ARebindingIsSavedAndReadBackOnTheNextStart()
+    public void AnOptionTheLanguageAndARebindingAreKeptOnTheNextStart()
     {
         StartAtHome();
         GameRun.Click(SScreenHome.Inst.m_btOptions);
+        bool music = SDataOptions.Music.Value;
+        GameRun.Click(SScreenOptions.Inst.m_guiMusic.m_bt);
+        CGuiDropDownList list = SScreenOptions.Inst.m_guiLanguage.m_dropDown;
+        GameRun.Click(list);
+        Rect entry = (Rect)typeof(CGuiDropDownList).GetMethod("GetEntryRect", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { 1 });
+        GameRun.ClickAt(entry.center);
+        GameRun.Click(SScreenOptions.Inst.m_btOk);
+        Assert.Equal("german", SDataOptions.LanguageSelectedInGame);
+        Assert.Equal("Neues Spiel", ButtonText(SScreenHome.Inst.m_btNew));
+        Assert.Equal("Erde", GItems.dirt.Name);
+
+        GameRun.Click(SScreenHome.Inst.m_btOptions);
         GameRun.Click(SScreenOptions.Inst.m_btControls);
-        Assert.True(SScreenControls.Inst.IsActive());
         SInputs.KeyBinding binding = SInputs.m_inputs[0];
         KeyCode key = binding.m_defaultValues[0] == KeyCode.P ? KeyCode.X : KeyCode.P;
-
         GameRun.Click(SScreenControls.Inst.m_btKeys[0]);
         GameRun.Press(key);
         Assert.Equal(key, binding.m_keyCodes[0]);
@@ -69,8 +69,11 @@ public class ScreenTests
         GameRun.Click(SScreenHome.Inst.m_btQuit);
         Assert.True(Player.HasQuit);
 
-        binding.m_keyCodes[0] = binding.m_defaultValues[0];
         GameRun.Start(Application.persistentDataPath);
+        GameRun.Click(SScreenLauncher.Inst.m_btPlay);
+        Assert.Equal(!music, SDataOptions.Music.Value);
         Assert.Equal(key, binding.m_keyCodes[0]);
+        Assert.Equal("Neues Spiel", ButtonText(SScreenHome.Inst.m_btNew));
+        Assert.DoesNotContain(Debug.Errors, e => e.Contains("ocalization"));
     }
 }

@@ -6,16 +6,23 @@ using Xunit;
 public class WorldTests
 {
     [Fact]
-    public void QuickLoadRestoresTheDugCellAndTheInventory()
+    public void QuickLoadRestoresTheDugCellTheInventoryAndAMonstersPlaceAndHp()
     {
         GameRun.StartNewGame();
         int2 cell = GameRun.CellNearPlayer(c => c.GetContent() == GItems.dirt);
         SItems.AddToInventory(GItems.iron, 3);
+        CUnit monster = SSingleton<SUnits>.Inst.SpawnUnit(GUnits.hound, G.m_player.Pos + new Vector2(8, 0));
+        GameRun.Frames(60);
+        monster.Damage(7);
+        Vector2 pos = monster.Pos;
+        float hp = monster.GetHp();
         GameRun.Press(KeyCode.F5);
         Assert.Single(SDataSave.Inst.GetFilesByDate("*.save"));
 
         SWorld.Inst.DestroyCell(cell, 0);
         SItems.AddToInventory(GItems.iron, 5);
+        monster.Pos += new Vector2(0, 10);
+        monster.Damage(5);
         Assert.Null(SWorld.Grid[cell.x, cell.y].GetContent());
         GameRun.Press(KeyCode.F8);
         GameRun.Frames(5);
@@ -23,6 +30,11 @@ public class WorldTests
         Assert.True(SGame.Playing);
         Assert.Equal(GItems.dirt, SWorld.Grid[cell.x, cell.y].GetContent());
         Assert.Equal(3, (int)SItems.GetStack(GItems.iron).m_nb);
+        CUnit loaded = SUnits.GetUnit(monster.m_id);
+        Assert.NotSame(monster, loaded);
+        Assert.Same(GUnits.hound, loaded.UDesc);
+        Assert.Equal(hp, loaded.GetHp());
+        Assert.True((loaded.Pos - pos).magnitude < 0.5f);
     }
 
     static CGuiButton[] SaveFileButtons()
@@ -58,41 +70,6 @@ public class WorldTests
         saves = SDataSave.Inst.GetFilesByDate("*.save");
         Assert.Single(saves);
         Assert.NotEqual("mine", Path.GetFileNameWithoutExtension(saves[0].Name));
-    }
-
-    [Fact]
-    public void AnOptionChangedIsReadBackOnTheNextStart()
-    {
-        string path = GameRun.Start();
-        GameRun.Click(SScreenLauncher.Inst.m_btPlay);
-        GameRun.Click(SScreenHome.Inst.m_btOptions);
-        bool music = SDataOptions.Music.Value;
-        GameRun.Click(SScreenOptions.Inst.m_guiMusic.m_bt);
-        GameRun.Click(SScreenOptions.Inst.m_btOk);
-        GameRun.Click(SScreenHome.Inst.m_btQuit);
-
-        GameRun.Start(path);
-        Assert.Equal(!music, SDataOptions.Music.Value);
-    }
-
-    [Fact]
-    public void ChoosingALanguageWithoutItsFileKeepsEnglishAndTheScreensWork()
-    {
-        GameRun.Start();
-        GameRun.Click(SScreenLauncher.Inst.m_btPlay);
-        GameRun.Click(SScreenHome.Inst.m_btOptions);
-        CGuiDropDownList list = SScreenOptions.Inst.m_guiLanguage.m_dropDown;
-        GameRun.Click(list);
-        Rect entry = (Rect)typeof(CGuiDropDownList).GetMethod("GetEntryRect", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { 1 });
-        GameRun.ClickAt(entry.center);
-        Assert.Equal(1, list.m_selection);
-        GameRun.Click(SScreenOptions.Inst.m_btOk);
-
-        Assert.Equal("german", SDataOptions.LanguageSelectedInGame);
-        Assert.False(SScreenOptions.Inst.IsActive());
-        Assert.Equal("Dirt", GItems.dirt.Name);
-        GameRun.Click(SScreenHome.Inst.m_btHelp);
-        Assert.True(SScreenHelp.Inst.IsActive());
     }
 
     [Fact]
