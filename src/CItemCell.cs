@@ -146,7 +146,7 @@ public class CItemCell : CItem
         {
             if (m_anchor == Anchor.NotPlacable)
                 return false;
-            if (m_anchor == Anchor.Back_Big ? grid[pos.x, pos.y].GetBackwall() != null : content != null && !(content.IsReceivingForces() && content is CItem_Wall && IsReceivingForces()))
+            if (m_anchor == Anchor.Back_Big ? grid[pos.x, pos.y].GetBackwall() != null : content != null && !(content.IsReceivingForces() && content is CItem_Wall && this is CItem_Wall && IsReceivingForces()))
                 return false;
         }
 

@@ -61,6 +61,9 @@ public class CUnitDefense : CUnit
         m_hp = cell.GetContent() == m_item ? cell.m_contentHP : 0;
         if (!IsAlive())
             return false;
+        // A defense that consumes power acts only when its cell is powered.
+        if (m_item.m_electricValue < 0 && !cell.IsPowered())
+            return true;
 
         CAttackDesc a = m_item.m_attack;
         Vector2 center = (Vector2)PosCell + m_item.m_colRect.center;

@@ -2,7 +2,7 @@ using SpaceCraft;
 
 /// <summary>
 /// Projectile descriptors of the weapons, turrets and monsters. Lasers and particles are not
-/// physical (shields stop them), fire sets plants and units burning.
+/// physical (shields stop them), nor is the monsters' fire; fire sets plants and units burning.
 /// </summary>
 public class GBullets
 {
@@ -23,5 +23,5 @@ public class GBullets
     public static CBulletDesc turretLaser = new CBulletDesc("bullet_laser", 50, 50, 0.1f, 2) { m_isPhysical = false, m_light = new Color24(255, 40, 40) };
     public static CBulletDesc turretParticles = new CBulletDesc("bullet_particles", 60, 60, 0.15f, 2) { m_isPhysical = false, m_pierceArmor = true, m_light = new Color24(120, 255, 200) };
     public static CBulletDesc monster = new CBulletDesc("bullet_monster", 12, 10, 0.2f, 4);
-    public static CBulletDesc monsterFire = new CBulletDesc("bullet_fire", 15, 8, 0.3f, 8) { m_inflame = true, m_light = new Color24(255, 120, 0) };
+    public static CBulletDesc monsterFire = new CBulletDesc("bullet_fire", 15, 8, 0.3f, 8) { m_isPhysical = false, m_inflame = true, m_light = new Color24(255, 120, 0) };
 }

@@ -593,7 +593,7 @@ public class SItems : SSingleton<SItems>
                             // backwall only
                             else if (cItemToRemove == null && G.m_mouseCell.GetBackwall() != null && m_miniaturizingDuration > .5f)
                             {
-                                SWorld.Inst.DestroyCell(miniPos,2);
+                                SWorld.Inst.DestroyCell(miniPos,2, true);
                             }
                             else
                             {

@@ -50,8 +50,8 @@ public class SScreenPopup : SSingletonScreen<SScreenPopup>
 
     protected override void OnUpdate()
     {
-        // Enter confirms even with an empty input; only the Yes button is locked in that case.
-        if (m_btPopinYes.IsClicked() || m_btPopinOk.IsClicked() || SInputs.enter.IsKeyDown())
+        // Enter confirms as Yes would: not while the name field is visible and empty.
+        if (m_btPopinYes.IsClicked() || m_btPopinOk.IsClicked() || SInputs.enter.IsKeyDown() && !(m_inputText.IsVisible() && m_inputText.m_text == string.Empty))
         {
             Answered(true);
         }

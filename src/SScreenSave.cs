@@ -108,12 +108,16 @@ public class SScreenSave : SSingletonScreen<SScreenSave>
     private void OnSaveConfirmed()
     {
         SGame.Inst.SaveGame(SDataSave.SaveType.Named, Path.GetFileNameWithoutExtension(m_files[m_selection].Name));
+        m_selection = -1;
+        OnRefresh();
     }
 
     private void OnNewSaveConfirmed()
     {
         // Reads the popup text after it closed; Deactivate does not clear it.
         SGame.Inst.SaveGame(SDataSave.SaveType.Named, SScreenPopup.Inst.GetInput());
+        m_selection = -1;
+        OnRefresh();
     }
 
     void OnRefresh()

@@ -72,6 +72,25 @@ public class FlowRuleTests
     }
 
     [Fact]
+    public void ReturnOnTheNewSavePopupSavesOnlyWhenANameIsTyped()
+    {
+        GameRun.StartNewGame();
+        GameRun.Press(KeyCode.Escape);
+        GameRun.Click(SScreenPause.Inst.m_btSave);
+        CGuiButton[] files = FlowJobTests.Field<CGuiButton[]>(SScreenSave.Inst, "m_btFiles");
+        GameRun.Click(files[files.Length - 1]);
+
+        GameRun.Press(KeyCode.Return);
+        Assert.True(SScreenPopup.Inst.IsActive());
+        Assert.Empty(SDataSave.Inst.GetFilesByDate("*.save"));
+
+        Input.inputString = "mine";
+        GameRun.Frames(1);
+        GameRun.Press(KeyCode.Return);
+        Assert.Equal("mine", Path.GetFileNameWithoutExtension(SDataSave.Inst.GetFilesByDate("*.save").Single().Name));
+    }
+
+    [Fact]
     public void OptionsBackDiscardsDisplayEditsAndOkAppliesThem()
     {
         GameRun.Start();

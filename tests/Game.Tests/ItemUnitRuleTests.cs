@@ -50,6 +50,42 @@ public class ItemUnitRuleTests
             Assert.Equal(1, (int)SItems.GetStack(GItems.light).m_nb);
     }
 
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void OnlyAWallReplacesAWall(bool wall)
+    {
+        GameRun.StartNewGame();
+        int2 c = G.m_player.PosCell + new int2(2, 0);
+        SWorld.Inst.SetContent(c.x, c.y, GItems.wallConcrete);
+        CItemCell item = wall ? GItems.wallWood : GItems.dirt;
+        int nb = (int)SItems.AddToInventory(item, 2).m_nb;
+        GameRun.Select(item);
+
+        GameRun.ClickWorld(new Vector2(c.x + 0.5f, c.y + 0.5f));
+
+        Assert.Equal(wall ? item : GItems.wallConcrete, SWorld.Grid[c.x, c.y].GetContent());
+        Assert.Equal(wall ? nb - 1 : nb, (int)SItems.GetStack(item).m_nb);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void TheMiniaturizorHeldOnABackwallDigsIt()
+    {
+        GameRun.StartNewGame();
+        int2 c = G.m_player.PosCell + new int2(1, 1);
+        SWorld.Inst.SetContent(c.x, c.y, null);
+        SWorld.Inst.SetContent(c.x, c.y, GItems.backwall, true);
+
+        GameRun.MouseAtWorld(new Vector2(c.x + 0.5f, c.y + 0.5f));
+        Input.SetMouseButton(1, true);
+        for (int i = 0; i < 100 && SWorld.Grid[c.x, c.y].GetBackwall() != null; i++)
+            GameRun.Frames(1);
+        Input.SetMouseButton(1, false);
+
+        Assert.Null(SWorld.Grid[c.x, c.y].GetBackwall());
+    }
+
     [Fact]
     public void AnOverheatedGunStopsFiringUntilItHasCooledDown()
     {
@@ -104,6 +140,47 @@ public class ItemUnitRuleTests
         Assert.Equal(damage, NextBlow(), 0.1f);
         GameRun.ClickBesidePlayer();
         Assert.Equal(damage - GItems.armorMk3.m_customValue, NextBlow(), 0.1f);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheShieldAbsorbsTheMonstersFireButNotTheirPhysicalShots(bool fire)
+    {
+        GameRun.StartNewGame();
+        G.m_units.RemoveAll(u => u is CUnitMonster && !(u is CUnitBoss));
+        SItems.AddToInventory(GItems.defenseShield, 1, true);
+        GameRun.ClickBesidePlayer();
+        GItems.defenseShield.m_vars.ShieldValue = GItems.defenseShield.m_customValue;
+        CUnit monster = SSingleton<SUnits>.Inst.SpawnUnit(GUnits.fireflyBlack, G.m_player.PosCenter + new Vector2(8, 8));
+        float hp = G.m_player.GetHp();
+
+        SSingleton<SBullets>.Inst.FireBullet(new CAttackDesc(6, 10, 1, 1, 0, 0, fire ? GBullets.monsterFire : GBullets.monster), monster, G.m_player.PosCenter + new Vector2(2, 0), G.m_player.PosCenter);
+        GameRun.Frames(30);
+
+        Assert.Equal(fire, G.m_player.GetHp() == hp);
+        Assert.Equal(fire, GItems.defenseShield.m_vars.ShieldValue < GItems.defenseShield.m_customValue);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheTeslaTurretShootsOnlyWhenItsCellIsPowered(bool powered)
+    {
+        GameRun.StartNewGame();
+        G.m_units.RemoveAll(u => u is CUnitMonster && !(u is CUnitBoss));
+        int2 c = G.m_player.PosCell + new int2(-3, 0);
+        for (int y = c.y; y < c.y + 4; y++)
+            SWorld.Inst.SetContent(c.x, y, null);
+        SWorld.Inst.SetContent(c.x, c.y, GItems.turretTesla);
+        SWorld.Inst.SetContent(c.x - 1, c.y, powered ? GItems.reactor : null);
+        var monster = (CUnitMonster)SSingleton<SUnits>.Inst.SpawnUnit(GUnits.fireflyBlack, new Vector2(c.x + 0.5f, c.y + 3));
+        monster.SetAggressiveAndPropagate(true);
+        float hp = monster.GetHp();
+
+        GameRun.Frames(60);
+
+        Assert.Equal(powered, monster.GetHp() < hp);
     }
 
     [Theory]

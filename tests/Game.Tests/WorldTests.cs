@@ -31,7 +31,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void ANamedSaveFromThePauseMenuComesFirstAndIsGoneAfterDelete()
+    public void ANamedSaveFromThePauseMenuComesFirstAndTheListFollowsOverwriteAndDelete()
     {
         GameRun.StartNewGame();
         GameRun.Press(KeyCode.F5);
@@ -50,9 +50,11 @@ public class WorldTests
         Assert.Equal(2, saves.Length);
         Assert.Equal("mine", Path.GetFileNameWithoutExtension(saves[0].Name));
 
-        GameRun.Click(SScreenSave.Inst.m_btBack);
-        GameRun.Click(SScreenPause.Inst.m_btSave);
-        GameRun.Click(SaveFileButtons()[0]);
+        // The list follows each save without reopening: the overwritten quick save comes first.
+        GameRun.Click(SaveFileButtons()[1]);
+        GameRun.Click(SScreenSave.Inst.m_btSave);
+        GameRun.Click(SScreenPopup.Inst.m_btPopinYes);
+        GameRun.Click(SaveFileButtons()[1]);
         GameRun.Click(SScreenSave.Inst.m_btDelete);
         GameRun.Click(SScreenPopup.Inst.m_btPopinYes);
         saves = SDataSave.Inst.GetFilesByDate("*.save");
