@@ -13,6 +13,7 @@ public class SWorldDll : SSingleton<SWorldDll>
     int[] m_parent;
     int[] m_netProd;
     int[] m_netCons;
+    int[] m_netItem;
     int[] m_prod;
     int[] m_stamp;
     int m_step;
@@ -32,10 +33,11 @@ public class SWorldDll : SSingleton<SWorldDll>
     /// <summary>
     /// Ten steps a second of world time. Each cell with an electric item produces
     /// SItems.GetElectriciyProducedByItem (negative: consumes).
-    /// Wires (and crosses, and passive items through their outlets) join the nodes into networks;
-    /// a node gets its network's production (at least its own cell's) in m_elecProd and the
-    /// network's consumption in m_elecCons; a consumer on a network with production gets that
-    /// production in m_elecProd and 0 in m_elecCons, i.e. it is powered.
+    /// Wires (and crosses, closed switches, and passive items through their outlets) join the nodes
+    /// into networks; an item counts once on each network of its outlets. A node gets its network's
+    /// production (at least its own cell's) in m_elecProd and the network's consumption in
+    /// m_elecCons; a consumer gets those of the network of its outlets that powers it, if any: a
+    /// network that consumes more than it produces powers none of its consumers.
     /// </summary>
     public void ProcessElectricity(double time, double dt)
     {
@@ -50,6 +52,7 @@ public class SWorldDll : SSingleton<SWorldDll>
             m_parent = new int[w * h];
             m_netProd = new int[w * h];
             m_netCons = new int[w * h];
+            m_netItem = new int[w * h];
             m_prod = new int[w * h];
             m_stamp = new int[w * h];
         }
@@ -87,7 +90,10 @@ public class SWorldDll : SSingleton<SWorldDll>
         }
 
         // Networks: wires, crosses (two separate diagonals), and passive items (value 0) whose
-        // outlets are joined together.
+        // outlets are joined together; a switch or push switch only while closed (its
+        // Flag_CustomData0, which the step of a push switch clears again), a relay only while its
+        // input, the below-left corner that logic items read too, was powered at the last step,
+        // and then without its input.
         for (int n = 0; n < m_cells.Count; n++)
         {
             int k = m_cells[n];
@@ -103,16 +109,20 @@ public class SWorldDll : SSingleton<SWorldDll>
                 Join(k, k - h - 1);
                 Join(k - 1, k - h);
             }
-            else if (items[id].m_electricValue == 0)
+            else if (items[id].m_electricValue == 0 && (items[id].m_elecSwitchType == 0
+                || (items[id].m_elecSwitchType == 2 ? grid[i - 1, j - 1].m_elecProd > 0 : grid[i, j].HasFlag(CCell.Flag_CustomData0))))
             {
                 for (int o = 0; o < 4; o++)
-                    if ((items[id].m_electricOutletFlags & (1 << o)) != 0)
+                    if ((items[id].m_electricOutletFlags & (1 << o)) != 0 && (items[id].m_elecSwitchType != 2 || o != 3))
                         Join(k, OutletNode(k, o, h));
+                if (items[id].m_elecSwitchType == 4)
+                    grid[i, j].SetFlag(CCell.Flag_CustomData0, false);
             }
         }
 
-        // Production and consumption of each network, through the items' outlets (logic items,
-        // of value 255, read their inputs on the left and give their output on the right only).
+        // Production and consumption of each network, once for each item through its outlets
+        // (logic items, of value 255, read their inputs on the left and give their output on the
+        // right only).
         for (int n = 0; n < m_cells.Count; n++)
         {
             int k = m_cells[n];
@@ -122,6 +132,9 @@ public class SWorldDll : SSingleton<SWorldDll>
                 if ((items[id].m_electricOutletFlags & (1 << o)) == 0)
                     continue;
                 int net = Find(OutletNode(k, o, h));
+                if (m_netItem[net] == n + 1)
+                    continue;
+                m_netItem[net] = n + 1;
                 if (m_prod[k] > 0 && (items[id].m_electricValue != 255 || o < 2))
                     m_netProd[net] = Mathf.Min(255, m_netProd[net] + m_prod[k]);
                 else if (m_prod[k] < 0)
@@ -130,7 +143,8 @@ public class SWorldDll : SSingleton<SWorldDll>
         }
 
         // A node gets its network's production (at least its own cell's) and consumption; a
-        // consumer gets the production of its outlets' networks, and no consumption.
+        // consumer gets those of its outlets' network that powers it, else of the one that
+        // produces most.
         for (int n = 0; n < m_nodes.Count; n++)
         {
             int k = m_nodes[n];
@@ -142,10 +156,21 @@ public class SWorldDll : SSingleton<SWorldDll>
             if (m_prod[k] < 0)
             {
                 prod = cons = 0;
+                int best = -1;
                 int outlets = items[grid[i, j].m_contentId].m_electricOutletFlags;
                 for (int o = 0; o < 4; o++)
-                    if ((outlets & (1 << o)) != 0)
-                        prod = Mathf.Max(prod, m_netProd[Find(OutletNode(k, o, h))]);
+                {
+                    if ((outlets & (1 << o)) == 0)
+                        continue;
+                    int net2 = Find(OutletNode(k, o, h));
+                    int score = m_netProd[net2] + (m_netProd[net2] > 0 && m_netProd[net2] >= m_netCons[net2] ? 256 : 0);
+                    if (score > best)
+                    {
+                        best = score;
+                        prod = m_netProd[net2];
+                        cons = m_netCons[net2];
+                    }
+                }
             }
             grid[i, j].m_elecProd = prod;
             grid[i, j].m_elecCons = cons;
@@ -158,7 +183,7 @@ public class SWorldDll : SSingleton<SWorldDll>
             return;
         m_stamp[k] = m_step;
         m_parent[k] = k;
-        m_netProd[k] = m_netCons[k] = m_prod[k] = 0;
+        m_netProd[k] = m_netCons[k] = m_netItem[k] = m_prod[k] = 0;
         m_nodes.Add(k);
     }
 

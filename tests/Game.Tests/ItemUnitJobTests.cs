@@ -42,7 +42,7 @@ public class ItemUnitJobTests
     }
 
     [Fact]
-    public void AReactorWiredToALightPowersItUntilTheWireIsCut()
+    public void AReactorWiredToALightPowersItUntilTheWireIsCutAndThroughASwitch()
     {
         GameRun.StartNewGame();
         int2 p = G.m_player.PosCell;
@@ -50,10 +50,12 @@ public class ItemUnitJobTests
         {
             SWorld.Inst.SetContent(x, p.y - 1, GItems.dirt);
             SWorld.Inst.SetContent(x, p.y, null);
+            SWorld.Inst.SetContent(x, p.y + 1, x > p.x ? GItems.dirt : null);
         }
         SItems.AddToInventory(GItems.reactor, 1);
-        SItems.AddToInventory(GItems.elecLight, 1);
+        SItems.AddToInventory(GItems.elecLight, 2);
         SItems.AddToInventory(GItems.electricWire, 1);
+        SItems.AddToInventory(GItems.elecSwitch, 1);
         Assert.Equal(new int2(p.x + 1, p.y), GameRun.PlaceNearPlayer(GItems.reactor));
         int2 light = GameRun.PlaceNearPlayer(GItems.elecLight);
         Assert.Equal(new int2(p.x - 1, p.y), light);
@@ -69,6 +71,26 @@ public class ItemUnitJobTests
 
         GameRun.ClickWorld(edge, 2, 20);
         Assert.False(SWorld.Grid[p.x, p.y - 1].HasFlag(CCell.Flag_HasWireTop));
+        Assert.False(SWorld.Grid[light.x, light.y].IsPowered());
+
+        // A switch in the player's cell joins its four corners, two of the reactor's and two of
+        // the light's, while E has closed it; a second light above it has two corners there too.
+        GameRun.Select(GItems.elecSwitch);
+        GameRun.ClickWorld(new Vector2(p.x + 0.5f, p.y + 0.5f), 2, 20);
+        GameRun.Select(GItems.elecLight);
+        GameRun.ClickWorld(new Vector2(p.x + 0.5f, p.y + 1.5f), 2, 20);
+        Assert.Equal(GItems.elecLight, SWorld.Grid[p.x, p.y + 1].GetContent());
+        Assert.False(SWorld.Grid[light.x, light.y].IsPowered());
+        GameRun.MouseAtWorld(new Vector2(p.x + 0.5f, p.y + 0.5f));
+        GameRun.Press(KeyCode.E);
+        GameRun.Frames(20);
+        Assert.True(SWorld.Grid[light.x, light.y].IsPowered());
+        Assert.True(SWorld.Grid[p.x, p.y + 1].IsPowered());
+        Assert.Equal(20, SWorld.Grid[p.x, p.y].m_elecProd); // each item counts once on the network
+        Assert.Equal(2, SWorld.Grid[p.x, p.y].m_elecCons);
+
+        GameRun.Press(KeyCode.E);
+        GameRun.Frames(20);
         Assert.False(SWorld.Grid[light.x, light.y].IsPowered());
     }
 

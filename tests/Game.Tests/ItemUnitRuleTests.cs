@@ -51,6 +51,34 @@ public class ItemUnitRuleTests
     }
 
     [Fact]
+    public void AGeneratorTooWeakForItsLightsPowersNoneOfThem()
+    {
+        GameRun.StartNewGame();
+        int2 c = G.m_player.PosCell + new int2(3, 0);
+        for (int x = c.x - 1; x <= c.x + 1; x++)
+        {
+            SWorld.Inst.SetContent(x, c.y - 1, GItems.dirt);
+            SWorld.Inst.SetContent(x, c.y, null);
+            SWorld.Inst.SetContent(x, c.y + 1, null);
+        }
+        // A closed switch joins corners of the generator (3) and of two lights (2 each) into one network.
+        SWorld.Inst.SetContent(c.x, c.y, GItems.elecSwitch);
+        SWorld.Grid[c.x, c.y].SetFlag(CCell.Flag_CustomData0);
+        SWorld.Inst.SetContent(c.x + 1, c.y, GItems.generatorWater);
+        SWorld.Inst.SetContent(c.x - 1, c.y, GItems.lightSun);
+        SWorld.Inst.SetContent(c.x, c.y + 1, GItems.lightSun);
+        GameRun.Frames(15);
+        Assert.False(SWorld.Grid[c.x - 1, c.y].IsPowered());
+        Assert.False(SWorld.Grid[c.x, c.y + 1].IsPowered());
+        Assert.Equal(4, SWorld.Grid[c.x - 1, c.y].m_elecCons);
+
+        SWorld.Inst.SetContent(c.x, c.y + 1, GItems.elecLight);
+        GameRun.Frames(15);
+        Assert.True(SWorld.Grid[c.x - 1, c.y].IsPowered());
+        Assert.True(SWorld.Grid[c.x, c.y + 1].IsPowered());
+    }
+
+    [Fact]
     public void AnOverheatedGunStopsFiringUntilItHasCooledDown()
     {
         GameRun.StartNewGame();
