@@ -5,8 +5,9 @@ using UnityEngine;
 /// The game mode (the type of SGame.Mode): the world generation, deterministic from GVars.m_seed.
 /// The ground is a hilly surface at 70% of the world height with air above and a sea on the left
 /// side; under it come dirt, rock, granit and basalt layers with their background surfaces, caves
-/// (with water, or lava deep down), mineral veins and the plants of GItems; the ship stands on a
-/// flat ground in the middle and the bosses' home zones are left open.
+/// (with water, or lava deep down), mineral veins, the old basalt zone, flying rock islands and
+/// the organic zone in the sky, and the plants of GItems; the ship stands on a flat ground in the
+/// middle and the bosses' home zones are left open.
 /// </summary>
 public class CGameMode
 {
@@ -16,6 +17,8 @@ public class CGameMode
     const int Border = 3;           // solid columns on each side and rows at the bottom
     const int ShipPadHalfWidth = 16;    // flat ground around the ship
     const int DirtDepth = 7;
+    const int ShipSkyHalfWidth = 40;    // open sky over the ship
+    static readonly Rect OrganicZone = new Rect(0, 940, 725, 90);  // SShipAI, AI_ORGANIC
 
     System.Random m_rand;
     int[] m_surface;                // y of the top ground cell of each column
@@ -39,6 +42,9 @@ public class CGameMode
         for (int n = G.m_gs.x * G.m_gs.y / 10000; n > 0; n--)
             GenerateCave();
         GenerateMinerals();
+        GenerateOldBasalt();
+        GenerateFlyingIslands();
+        GenerateOrganicZone();
         GenerateBossesZones();
         GenerateGrassAndPlants();
         Debug.Log("- World generated (seed " + GVars.m_seed + ")\n");
@@ -151,32 +157,87 @@ public class CGameMode
     }
 
     /// <summary>
-    /// Veins of the minerals of GItems, each in its own height band (parts of the world height).
+    /// Veins of the ores and crystal of GItems, each in its own height band (parts of the world height).
     /// </summary>
     void GenerateMinerals()
     {
-        var veins = new List<KeyValuePair<CItem_Mineral, Vector2>>();
-        CItem[] items = { GItems.lightGem, GItems.coal, GItems.iron, GItems.copper, GItems.gold, GItems.energyGem, GItems.aluminium, GItems.rockGaz,
-            GItems.uranium, GItems.titanium, GItems.crystalLight, GItems.crystalBlack, GItems.darkGem, GItems.thorium, GItems.sulfur, GItems.lightonium, GItems.diamonds, GItems.sapphire };
+        CItem_Mineral[] items = { GItems.lightGem, GItems.coal, GItems.iron, GItems.copper, GItems.gold, GItems.energyGem, GItems.aluminium, GItems.rockGaz,
+            GItems.uranium, GItems.titanium, GItems.crystalLight, GItems.crystalBlack, GItems.darkGem, GItems.thorium, GItems.sulfur, GItems.lightonium, GItems.diamonds, GItems.sapphire, GItems.crystal };
         float[] bands = { .45f, .68f, .45f, .68f, .4f, .68f, .35f, .6f, .3f, .55f, .3f, .55f, .3f, .5f, .35f, .55f,
-            .18f, .35f, .18f, .35f, .18f, .35f, .15f, .3f, .15f, .3f, .03f, .15f, .03f, .15f, .03f, .12f, .03f, .12f, .03f, .12f };
-        for (int k = 0; k < items.Length; k++)
-            if (items[k] is CItem_Mineral)
-                veins.Add(new KeyValuePair<CItem_Mineral, Vector2>(items[k] as CItem_Mineral, new Vector2(bands[2 * k], bands[2 * k + 1])));
-        if (veins.Count == 0)
-            return;
+            .18f, .35f, .18f, .35f, .18f, .35f, .15f, .3f, .15f, .3f, .03f, .15f, .03f, .15f, .03f, .12f, .03f, .12f, .03f, .12f, .15f, .35f };
 
         CCell[,] grid = SWorld.Grid;
         for (int n = G.m_gs.x * G.m_gs.y / 500; n > 0; n--)
         {
-            var vein = veins[m_rand.Next(veins.Count)];
+            int k = m_rand.Next(items.Length);
             int x = m_rand.Next(Border, G.m_gs.x - Border);
-            int y = (int)(G.m_gs.y * Rand(vein.Value.x, vein.Value.y));
+            int y = (int)(G.m_gs.y * Rand(bands[2 * k], bands[2 * k + 1]));
             int r = m_rand.Next(1, 3);
             for (int i = Mathf.Max(Border, x - r); i <= Mathf.Min(G.m_gs.x - Border - 1, x + r); i++)
                 for (int j = Mathf.Max(Border, y - r); j <= y + r; j++)
                     if (j < m_surface[i] - 2 && grid[i, j].m_contentId != 0 && (i - x) * (i - x) + (j - y) * (j - y) <= r * r + m_rand.Next(2))
-                        SetCell(i, j, vein.Key, grid[i, j].GetBgSurface());
+                        SetCell(i, j, items[k], grid[i, j].GetBgSurface());
+        }
+    }
+
+    /// <summary>
+    /// Old basalt fills its zone (CUnitDefense.LavaExplosiveTriggerArea, SShipAI AI_OLD_BASALT),
+    /// around the balrog's home: only explosions dig it.
+    /// </summary>
+    void GenerateOldBasalt()
+    {
+        CCell[,] grid = SWorld.Grid;
+        Rect r = CUnitDefense.LavaExplosiveTriggerArea;
+        for (int i = (int)r.x; i < r.xMax; i++)
+            for (int j = (int)r.y; j < r.yMax; j++)
+            {
+                SetCell(i, j, GItems.lavaOld, GSurfaces.bgLava);
+                grid[i, j].m_water = 0;
+                grid[i, j].SetFlag(CCell.Flag_IsLava, false);
+            }
+    }
+
+    /// <summary>
+    /// Islands of flying rock, flat on top, in the sky between the hills and the organic zone.
+    /// </summary>
+    void GenerateFlyingIslands()
+    {
+        for (int n = G.m_gs.x / 32; n > 0; n--)
+        {
+            int w = m_rand.Next(5, 11), h = m_rand.Next(2, 5);
+            int x = m_rand.Next(Border + w, G.m_gs.x - Border - w);
+            int y = m_rand.Next(m_surfaceY + 60, (int)OrganicZone.y - 10);
+            if (Mathf.Abs(x - GVars.m_shipPos.x) < ShipSkyHalfWidth + w)
+                continue;
+            for (int i = x - w; i <= x + w; i++)
+                for (int j = y - h; j <= y; j++)
+                    if ((i - x) * (i - x) * h * h + (j - y) * (j - y) * w * w <= w * w * h * h)
+                        SetCell(i, j, GItems.rockFlying, null);
+        }
+    }
+
+    /// <summary>
+    /// Lumps of organic rock across the organic zone at the top of the sky, each with its heart in
+    /// the middle, thorns (defense rocks) on its rim and the core that calls them on top.
+    /// </summary>
+    void GenerateOrganicZone()
+    {
+        for (int x = (int)OrganicZone.x + 20; x < OrganicZone.xMax - 10; x += 50)
+        {
+            int r = m_rand.Next(6, 10);
+            if (Mathf.Abs(x - GVars.m_shipPos.x) < ShipSkyHalfWidth + r)
+                continue;
+            int y = m_rand.Next((int)OrganicZone.y + r, G.m_gs.y - r - 1);
+            for (int i = x - r; i <= x + r; i++)
+                for (int j = y - r; j <= y + r; j++)
+                {
+                    int d2 = (i - x) * (i - x) + (j - y) * (j - y);
+                    if (d2 > r * r)
+                        continue;
+                    CItem item = d2 == 0 ? GItems.organicRockHeart : d2 > (r - 2) * (r - 2) && m_rand.Next(4) == 0 ? GItems.organicRockDefense : GItems.organicRock;
+                    SetCell(i, j, item, GSurfaces.bgOrganic);
+                }
+            SetCell(x, y + r, GItems.organicRockDefenseLead, GSurfaces.bgOrganic);
         }
     }
 
@@ -204,8 +265,8 @@ public class CGameMode
 
     /// <summary>
     /// Grass on the dry dirt open to the sky, then on every floor (a mineral with an empty cell
-    /// above) a plant that the mineral supports, at random, if its conditions fit (the light is
-    /// the sun's above the ground, none below). Trees grow up to their height. Nothing grows on
+    /// above), up to the islands in the sky, a plant that the mineral supports, at random, if its
+    /// conditions fit (the light is the sun's above the ground, none below). Trees grow up to their height. Nothing grows on
     /// the ship's ground.
     /// </summary>
     void GenerateGrassAndPlants()
@@ -224,7 +285,7 @@ public class CGameMode
         {
             if (Mathf.Abs(i - GVars.m_shipPos.x) <= ShipPadHalfWidth)
                 continue;
-            for (int j = Border; j < m_surface[i] + 1; j++)
+            for (int j = Border; j < G.m_gs.y - 1; j++)
             {
                 CItem_Mineral ground = grid[i, j].GetContent() as CItem_Mineral;
                 if (ground == null || ground.m_plantsSupported == null || grid[i, j + 1].m_contentId != 0 || m_rand.Next(8) != 0)

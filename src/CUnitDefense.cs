@@ -113,7 +113,15 @@ public class CUnitDefense : CUnit
         Vector2 posFire = center + (aim - center).normalized * 0.4f;
         // A range beyond the detection (mines) hits everything around.
         if (m_item.m_displayRangeOnCells || (a.m_bulletDesc == null && a.m_range > range))
+        {
             SUnits.DoDamageAOE(center, a.m_range, a.m_damage, null, a.m_knockbackTarget, false, true, SItems.LightningStrikeMode.None, float.MinValue, float.MaxValue, true);
+            // The explosive (range shown on the cells) goes with the ground around it.
+            if (m_item.m_displayRangeOnCells)
+            {
+                SWorld.Inst.DestroyCell(PosCell, 0);
+                SWorld.DoDamageAOE(center, (int)a.m_range, a.m_damage);
+            }
+        }
         else
             for (int i = 0; i < Mathf.Max(1, a.m_nbAttacks); i++)
             {

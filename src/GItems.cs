@@ -85,7 +85,7 @@ public class GItems
     public static CItem_Plant waterCoral = Plant(6, 0xff6080, Life(0, 255, 0.8f, 10, rock));
     public static CItem_Plant waterLight = Plant(7, 0x60ffff, Life(0, 255, 0.5f, 10, dirt, rock), new Color24(60, 140, 140));
     public static CItem_Plant skyBush = Plant(8, 0xa0c0ff, Life(100, 255, 0, 0.5f, rockFlying));
-    public static CItem_Plant bushGranit = Plant(9, 0x606070, Life(0, 255, 0, 0.5f, granit));
+    public static CItem_Tree bushGranit = new CItem_Tree(T(9, 2), null, 100, 0x606070, Life(0, 255, 0, 0.5f, granit), woodGranit, 2, 0, T(0, 2), T(1, 2), T(2, 2), T(3, 2));
     public static CItem_Plant lavaFlower = Plant(10, 0xff8000, new CLifeConditions(0, 1024, 0, 255, 0, 10, 0, 1, true, true, true, lava), new Color24(120, 60, 0));
     public static CItem_Tree treePine = new CItem_Tree(T(0, 3), null, 100, 0x306020, Life(100, 255, 0, 0.5f, dirt), wood, 5, 0, T(0, 0), T(1, 0), T(2, 0), T(3, 0));
     public static CItem_Tree treeWater = new CItem_Tree(T(1, 3), null, 100, 0x206060, Life(0, 255, 0.5f, 10, dirt, rock), wood, 4, 0, T(0, 1), T(1, 1), T(2, 1), T(3, 1));
@@ -133,7 +133,8 @@ public class GItems
     public static CItem_Machine elecAND = Elec(new CItem_Machine(T(5, 4), null, 50, 0x808080), 255, 15);
     public static CItem_Machine elecOR = Elec(new CItem_Machine(T(6, 4), null, 50, 0x808080), 255, 15);
     public static CItem_Machine elecXOR = Elec(new CItem_Machine(T(7, 4), null, 50, 0x808080), 255, 15);
-    public static CItem_Machine explosive = new CItem_Machine(T(8, 4), null, 20, 0xff4000, CItemCell.Anchor.Bottom_Small);
+    // A defense that detects no monster: set off by the player (use), it blows up with the ground around it.
+    public static CItem_Defense explosive = new CItem_Defense(T(8, 4), null, 20, 0xff4000, 0.1f, 0, 360, new CAttackDesc(3, 10000, 1), null) { m_isActivable = true, m_displayRangeOnCells = true };
     public static CItem_Machine rocketTop = new CItem_Machine(T(0, 5), null, 1000, 0xe0e0e0) { m_isActivable = true };
     public static CItem_Machine rocketTank = new CItem_Machine(T(1, 5), null, 1000, 0xe0e0e0);
     public static CItem_Machine rocketEngine = new CItem_Machine(T(2, 5), null, 1000, 0xe0e0e0);

@@ -19,7 +19,7 @@ public class GUnits
 
     //--- Monsters (tier, speed, size, hp, armor, attack (range, damage, nb, cooldown, knockback own/target, bullet, sound), tiles, loot)
     public static CUnitBird.CDesc fireflyExplosive = new CUnitBird.CDesc(4, 3.5f, new Vector2(0.5f, 0.5f), 20, 0,
-        new CAttackDesc(1.2f, 30, 1, 1, 0, 10, null, "monsterHit"), new CTilesUnit("units_fireflies", 0, 3, 2, 2, 0, 1, 1), CStack.CreateList(GItems.energyGem, 1, 0.3f));
+        new CAttackDesc(1.2f, 30, 1, 1, 0, 10, null, "monsterHit"), new CTilesUnit("units_fireflies", 0, 3, 2, 2, 0, 1, 1), CStack.CreateList(GItems.energyGem, 1, 0.3f, GItems.unstableGemResidue, 1, 0.5f));
     public static CUnitFish.CDesc fishBlack = new CUnitFish.CDesc(3, 4.5f, new Vector2(0.8f, 0.5f), 70, 3,
         new CAttackDesc(1, 14, 1, 1, 0, 3, null, "monsterHit"), new CTilesUnit("units_fishes", 0, 1, 1, 2, 0, 1, 1), CStack.CreateList(GItems.fish3Regen, 1, 0.5f));
     public static CUnitBird.CDesc batBlack = new CUnitBird.CDesc(3, 4.5f, new Vector2(0.6f, 0.5f), 60, 2,
@@ -57,7 +57,7 @@ public class GUnits
     public static CUnitBird.CDesc firefly = new CUnitBird.CDesc(1, 3, new Vector2(0.4f, 0.4f), 15, 0,
         new CAttackDesc(1, 4, 1, 1, 0, 1, null, "monsterHit"), new CTilesUnit("units_fireflies", 0, 0, 2, 2, 0, 1, 1), CStack.CreateList(GItems.lightGem, 1, 0.2f)) { m_emitLight = new Color24(200, 200, 80) };
     public static CUnitBird.CDesc fireflyBlack = new CUnitBird.CDesc(3, 4, new Vector2(0.5f, 0.5f), 70, 3,
-        new CAttackDesc(1, 14, 1, 1, 0, 3, null, "monsterHit"), new CTilesUnit("units_fireflies", 0, 2, 2, 2, 0, 1, 1), CStack.CreateList(GItems.darkGem, 1, 0.2f)) { m_emitLight = new Color24(90, 40, 160) };
+        new CAttackDesc(1, 14, 1, 1, 0, 3, null, "monsterHit"), new CTilesUnit("units_fireflies", 0, 2, 2, 2, 0, 1, 1), CStack.CreateList(GItems.darkGem, 1, 0.2f, GItems.masterGem, 1, 0.1f)) { m_emitLight = new Color24(90, 40, 160) };
     public static CUnitFish.CDesc fish = new CUnitFish.CDesc(1, 3.5f, new Vector2(0.7f, 0.4f), 20, 0,
         new CAttackDesc(1, 5, 1, 1, 0, 1, null, "monsterHit"), new CTilesUnit("units_fishes", 0, 0, 1, 2, 0, 1, 1), CStack.CreateList(GItems.fish2Regen, 1, 0.5f));
 

@@ -162,9 +162,10 @@ public class SGame : SSingleton<SGame>
         SWorld.Inst.OnStartGame_FinalStep();
         SUnits.Inst.SpawnUnit(GUnits.player, GetPlayerStartPos());
         SUnits.Inst.SpawnBosses();
-        // The starting kit: the digging tool, in hand, and an auto builder.
+        // The starting kit: the digging tool, in hand, an auto builder and scrap of the crashed ship.
         SItems.AddToInventory(GItems.miniaturizorMK1, 1, true);
         SItems.AddToInventory(GItems.autoBuilderMK1);
+        SItems.AddToInventory(GItems.metalScrap, 10, false, false);
         GVars.m_cinematicIntroTime = GVars.SimuTime;
         StartPlaying();
     }

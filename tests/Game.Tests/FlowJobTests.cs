@@ -105,10 +105,10 @@ public class FlowJobTests
     public void AStockItemDraggedToABarSlotGoesThereAndShowsItsTooltip()
     {
         GameRun.StartNewGame();
-        CStack iron = SItems.AddToInventory(GItems.iron, 5, false, false);
+        CStack wood = SItems.AddToInventory(GItems.wood, 5, false, false); // materials come first in the stock
         GameRun.Press(KeyCode.F2);
         Assert.True(SScreenInventory.Inst.IsOpen());
-        CGuiItem stock = Field<List<CGuiItem>>(SScreenInventory.Inst, "m_guiStockItems").First(g => g.IsVisible() && g.m_stack == iron);
+        CGuiItem stock = Field<List<CGuiItem>>(SScreenInventory.Inst, "m_guiStockItems").First(g => g.IsVisible() && g.m_stack == wood);
         CGuiItem slot = Field<List<CGuiItem>>(SScreenInventory.Inst, "m_guiBarItems")[9];
 
         Input.mousePosition = stock.GetCenter() * G.m_guiToScreen;
@@ -117,7 +117,7 @@ public class FlowJobTests
             GameRun.Frames(1);
         Assert.True(clock.Elapsed.TotalSeconds > 0.5);
         Assert.True(Field<bool>(SScreenTooltip.Inst, "m_isShown"));
-        Assert.Equal("Iron", Field<string>(SScreenTooltip.Inst, "m_strTitle"));
+        Assert.Equal("Wood", Field<string>(SScreenTooltip.Inst, "m_strTitle"));
 
         Input.SetMouseButton(0, true);
         GameRun.Frames(2);
@@ -126,7 +126,7 @@ public class FlowJobTests
         Input.SetMouseButton(0, false);
         GameRun.Frames(2);
 
-        Assert.Equal(9, SItems.GetItemBarSlot(iron));
+        Assert.Equal(9, SItems.GetItemBarSlot(wood));
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -136,5 +137,59 @@ public class WorldTests
         Assert.False(SScreenHud.Inst.IsActive());
         GameRun.Frames(5);
         Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
+    public void ANewWorldHoldsASourceOfEveryRecipeIngredient()
+    {
+        GameRun.StartNewGame();
+        // Sources: the starting kit, recipes, monsters' loot and night drops, and what the world's cells drop when dug.
+        var sources = new HashSet<CItem>(SUnits.m_nightDropItems);
+        foreach (CItem item in GItems.Items)
+            if (SItems.GetStack(item) != null && SItems.GetStack(item).m_nb > 0)
+                sources.Add(item);
+        foreach (CRecipesGroup g in GRecipeGroups.RecipesGroups)
+            foreach (CRecipe r in g.m_recipes)
+                sources.Add(r.m_out.m_item);
+        foreach (CUnit.CDesc d in GUnits.UDescs)
+            if (d is CUnitMonster.CDesc m)
+                foreach (CStack s in m.m_loot)
+                    sources.Add(s.m_item);
+        for (int i = 0; i < G.m_gs.x; i++)
+            for (int j = 0; j < G.m_gs.y; j++)
+            {
+                CItemCell c = SWorld.Grid[i, j].GetContent();
+                CStack[] drops = c == null ? new CStack[0] : c.GetDroppedItems(new int2(i, j));
+                if (drops == null)
+                    sources.Add(c);
+                else
+                    foreach (CStack s in drops)
+                        sources.Add(s.m_item);
+                if (c is CItem_Plant)
+                    sources.Add(GItems.deadPlant);
+            }
+
+        foreach (CRecipesGroup g in GRecipeGroups.RecipesGroups)
+            foreach (CRecipe r in g.m_recipes)
+                foreach (CStack s in new[] { r.m_in1, r.m_in2, r.m_in3 })
+                    Assert.True(s.m_item == null || sources.Contains(s.m_item), s.m_item == null ? "" : s.m_item.m_codeName);
+    }
+
+    [Fact]
+    public void AnExplosiveSetOffBreaksTheOldBasaltBesideIt()
+    {
+        GameRun.StartNewGame();
+        int2 p = G.m_player.PosCell;
+        SWorld.Inst.SetContent(p.x + 2, p.y, GItems.lavaOld);
+        SItems.AddToInventory(GItems.explosive, 1);
+        int2 cell = GameRun.PlaceNearPlayer(GItems.explosive);
+        Assert.Equal(p.x + 1, cell.x);
+
+        GameRun.MouseAtWorld(new Vector2(cell.x + 0.5f, cell.y + 0.5f));
+        GameRun.Press(KeyCode.E);
+        GameRun.Frames(2);
+
+        Assert.Null(SWorld.Grid[cell.x, cell.y].GetContent());
+        Assert.Null(SWorld.Grid[p.x + 2, p.y].GetContent());
     }
 }
