@@ -29,6 +29,11 @@ public class CItem_Machine : CItemCell
 		{
 			elec = 0;
 		}
+		else if (this == GItems.generatorWater)
+		{
+			// The power of the water falling through, kept by the water pass.
+			elec = SWorld.Grid[i, j].GetCustomData();
+		}
 		else if (this == GItems.elecClock)
 		{
 			// The clock flips every third call, so one full on/off cycle takes six calls.

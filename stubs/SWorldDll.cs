@@ -24,10 +24,313 @@ public class SWorldDll : SSingleton<SWorldDll>
         Debug.Log("- Close simulation\n");
     }
 
-    public void ProcessWater(double time, double dt, int rainMode, int n, float cloudCenter) { }
+    // Water: the cells to look at this step (index i*h+j) and the next; a cell is queued for a
+    // step when m_wMark holds that step's number. m_w* hold the grid of this call.
+    const float WaterMinFlow = 0.005f;
+    const int WaterBand = 16;
+    const float RainHalfWidth = 100f;
+    const float RainDrop = 0.05f;
+    const float PumpRate = 0.1f;
+    int[] m_wMark;
+    int m_wStep;
+    int m_wBand = 1;
+    int m_basaltId;
+    List<int> m_wActive = new List<int>();
+    List<int> m_wNext = new List<int>();
+    System.Random m_rainRand = new System.Random(0);
+    CCell[,] m_wGrid;
+    CItem_PluginData[] m_wItems;
+    int m_wW;
+    int m_wH;
+
+    /// <summary>
+    /// One step each time a step of 1/n second begins, at most one a call. A step moves the liquid
+    /// (water, or lava with Flag_IsLava) of each queued cell down into the cell below up to 1, then
+    /// a quarter of the difference to each lower side (if more than WaterMinFlow, or if the side
+    /// cell falls), then what is above 1 (pressure) up. Blocks, closed doors and pumps stop it. A
+    /// cell that changes queues itself and its neighbours with liquid; a band of columns queues all
+    /// its liquid cells each step, so changes made by the game are found. Rain (rainMode drops a step, under the cloud for 1, everywhere for 2) falls into
+    /// the first liquid of a column or onto its first block. Lava meeting water turns into the
+    /// basalt item. A powered pump moves water from below it to above it; a water generator keeps
+    /// in its custom data the power (up to its electric value) of the water falling through it.
+    /// </summary>
+    public void ProcessWater(double time, double dt, int rainMode, int n, float cloudCenter)
+    {
+        if (Math.Floor(time * n) == Math.Floor((time - dt) * n))
+            return;
+        CCell[,] grid = m_wGrid = SWorld.Grid;
+        int w = m_wW = G.m_gs.x;
+        int h = m_wH = G.m_gs.y;
+        CItem_PluginData[] items = m_wItems = SItems.ItemsPluginData;
+        if (m_wMark == null || m_wMark.Length != w * h)
+        {
+            m_wMark = new int[w * h];
+            m_wActive.Clear();
+            m_wNext.Clear();
+        }
+        for (int i = m_wBand; i < m_wBand + WaterBand && i < w - 1; i++)
+            for (int j = 1; j < h - 1; j++)
+            {
+                int id = grid[i, j].m_contentId;
+                if (grid[i, j].m_water > 0.001f || items[id].m_isWaterPump != 0 || items[id].m_isWaterGenerator != 0)
+                    Wake(i * h + j);
+            }
+        m_wBand = m_wBand + WaterBand >= w - 1 ? 1 : m_wBand + WaterBand;
+        for (int d = 0; d < rainMode; d++)
+            Rain(rainMode == 2 ? m_rainRand.Next(1, w - 1) : (int)(cloudCenter + RainHalfWidth * (2 * m_rainRand.NextDouble() - 1)));
+
+        m_wStep++;
+        List<int> active = m_wNext;
+        m_wNext = m_wActive;
+        m_wActive = active;
+        m_wNext.Clear();
+        for (int a = 0; a < active.Count; a++)
+        {
+            int k = active[a];
+            int i = k / h;
+            int j = k % h;
+            ref CCell c = ref grid[i, j];
+            if (items[c.m_contentId].m_isWaterPump != 0)
+            {
+                Wake(k);
+                if (c.IsPowered() && Open(i, j - 1))
+                    Flow(k - 1, k + 1, Mathf.Min(PumpRate, grid[i, j - 1].m_water));
+                continue;
+            }
+            if (!Open(i, j))
+                continue;
+            float down = Flow(k, k - 1, 1f - grid[i, j - 1].m_water);
+            float left = (c.m_water - grid[i - 1, j].m_water) / 4f;
+            left = Flow(k, k - h, left > WaterMinFlow || Falls(i - 1, j) ? left : 0);
+            float right = (c.m_water - grid[i + 1, j].m_water) / 4f;
+            right = Flow(k, k + h, right > WaterMinFlow || Falls(i + 1, j) ? right : 0);
+            if (c.m_water > 1f)
+                Flow(k, k + 1, c.m_water - Mathf.Max(1f, (c.m_water + grid[i, j + 1].m_water) / 2f));
+            c.SetFlag(CCell.Flag_WaterFall, Falls(i, j));
+            c.SetFlag(CCell.Flag_StreamLFast, left > 0.05f);
+            c.SetFlag(CCell.Flag_StreamRFast, right > 0.05f);
+            if (items[c.m_contentId].m_isWaterGenerator != 0)
+            {
+                Wake(k);
+                c.SetCustomData(Mathf.Min(items[c.m_contentId].m_electricValue, Mathf.RoundToInt(down * 10f)));
+            }
+        }
+    }
+
+    void Wake(int k)
+    {
+        if (m_wMark[k] == m_wStep + 1)
+            return;
+        m_wMark[k] = m_wStep + 1;
+        m_wNext.Add(k);
+    }
+
+    void WakeIfLiquid(int k)
+    {
+        if (m_wGrid[k / m_wH, k % m_wH].m_water > 0)
+            Wake(k);
+    }
+
+    // Liquid goes into the cells inside the world's edge that hold no block (an open door is
+    // none) and no pump.
+    bool Open(int i, int j)
+    {
+        if (i < 1 || j < 1 || i >= m_wW - 1 || j >= m_wH - 1)
+            return false;
+        int id = m_wGrid[i, j].m_contentId;
+        return (m_wItems[id].m_isBlock == 0 || (m_wItems[id].m_isBlockDoor != 0 && m_wGrid[i, j].HasFlag(CCell.Flag_CustomData0))) && m_wItems[id].m_isWaterPump == 0;
+    }
+
+    // Liquid in the cell would fall: the cell below is open and not full.
+    bool Falls(int i, int j)
+    {
+        return Open(i, j - 1) && m_wGrid[i, j - 1].m_water < 0.99f;
+    }
+
+    /// <summary>
+    /// Moves up to amount of the liquid of cell a (at most what it has) into cell b if open, and
+    /// queues b, a and a's neighbours with liquid; gives what was moved. Into the other liquid, the
+    /// lava cell (if empty of items) turns to basalt instead.
+    /// </summary>
+    float Flow(int a, int b, float amount)
+    {
+        int h = m_wH;
+        ref CCell ca = ref m_wGrid[a / h, a % h];
+        ref CCell cb = ref m_wGrid[b / h, b % h];
+        amount = Mathf.Min(amount, ca.m_water);
+        if (amount <= 0 || (amount < 0.0001f && amount < ca.m_water) || !Open(b / h, b % h))
+            return 0;
+        if (cb.m_water > 0.001f && cb.HasFlag(CCell.Flag_IsLava) != ca.HasFlag(CCell.Flag_IsLava))
+        {
+            ref CCell lava = ref ca.HasFlag(CCell.Flag_IsLava) ? ref ca : ref cb;
+            if (lava.m_contentId != 0)
+                return 0;
+            while (m_wItems[m_basaltId].m_isBasalt == 0)
+                m_basaltId++;
+            int l = ca.HasFlag(CCell.Flag_IsLava) ? a : b;
+            SWorld.Inst.SetContent(l / h, l % h, GItems.Items[m_basaltId] as CItemCell);
+            lava.m_water = 0;
+            lava.SetFlag(CCell.Flag_IsLava, false);
+            amount = 0;
+        }
+        else
+        {
+            if (cb.m_water <= 0.001f)
+                cb.SetFlag(CCell.Flag_IsLava, ca.HasFlag(CCell.Flag_IsLava));
+            ca.m_water -= amount;
+            cb.m_water += amount;
+        }
+        Wake(a);
+        Wake(b);
+        WakeIfLiquid(a - 1);
+        WakeIfLiquid(a + 1);
+        WakeIfLiquid(a - h);
+        WakeIfLiquid(a + h);
+        return amount;
+    }
+
+    // A rain drop on column i: into the first liquid from the top (none into lava), or onto the
+    // first block.
+    void Rain(int i)
+    {
+        if (i < 1 || i >= m_wW - 1)
+            return;
+        int j = m_wH - 2;
+        while (j > 1 && Open(i, j) && m_wGrid[i, j].m_water <= 0.001f)
+            j--;
+        if (!Open(i, j))
+            j++;
+        if (j > m_wH - 2 || m_wGrid[i, j].IsLava())
+            return;
+        if (m_wGrid[i, j].m_water <= 0.001f)
+            m_wGrid[i, j].SetFlag(CCell.Flag_IsLava, false);
+        m_wGrid[i, j].m_water += RainDrop;
+        Wake(i * m_wH + j);
+    }
+
     public void ProcessSimu(double time, double dt, bool b) { }
     public void ProcessLightingSquare(int2 min, int2 max, RectInt camRect = default(RectInt)) { }
-    public void ProcessForces() { }
+
+    // Forces: the walls of this pass (index i*h+j), their distance to the ground (m_fStamp marks
+    // the walls of this pass) and the load each carries.
+    int[] m_fStamp;
+    int[] m_fDist;
+    int[] m_fLoad;
+    int m_fPass;
+    List<int> m_fWalls = new List<int>();
+
+    /// <summary>
+    /// Each wall (SWorld.CellsWithForce) passes its weight and what it carries to its neighbours
+    /// one step nearer the ground (the cells below or beside it that receive forces, walls through
+    /// walls down to the ground), shared equally; the load crossing an edge is written on it, in
+    /// the direction it goes (m_forceX on the left edge, m_forceY on the lower edge). A wall with
+    /// no such way to the ground pulls by its weight on its left and lower neighbours and on the
+    /// others that are not such walls (receiving ones only).
+    /// </summary>
+    public void ProcessForces()
+    {
+        CCell[,] grid = SWorld.Grid;
+        int h = G.m_gs.y;
+        CItem_PluginData[] items = SItems.ItemsPluginData;
+        if (m_fStamp == null || m_fStamp.Length != G.m_gs.x * h)
+        {
+            m_fStamp = new int[G.m_gs.x * h];
+            m_fDist = new int[G.m_gs.x * h];
+            m_fLoad = new int[G.m_gs.x * h];
+        }
+        m_fPass++;
+        m_fWalls.Clear();
+        int[] arr = SWorld.CellsWithForce.GetArray();
+        for (int n = 0; n < arr.Length; n++)
+            if (arr[n] != int.MinValue)
+            {
+                int k = arr[n];
+                m_fStamp[k] = m_fPass;
+                m_fDist[k] = 0;
+                m_fLoad[k] = (int)items[grid[k / h, k % h].m_contentId].m_weight;
+                grid[k / h, k % h].m_forceX = grid[k / h, k % h].m_forceY = 0;
+                grid[k / h + 1, k % h].m_forceX = grid[k / h, k % h + 1].m_forceY = 0;
+            }
+
+        // Distances, nearest first: 1 beside the ground, then the walls above or beside a
+        // receiving wall.
+        for (int n = 0; n < arr.Length; n++)
+            if (arr[n] != int.MinValue && (IsGround(grid, h, arr[n] - 1) || IsGround(grid, h, arr[n] - h) || IsGround(grid, h, arr[n] + h)))
+            {
+                m_fDist[arr[n]] = 1;
+                m_fWalls.Add(arr[n]);
+            }
+        for (int n = 0; n < m_fWalls.Count; n++)
+        {
+            int k = m_fWalls[n];
+            if (items[grid[k / h, k % h].m_contentId].m_isReceivingForces == 0)
+                continue;
+            foreach (int o in new int[] { k + 1, k - h, k + h })
+                if (m_fStamp[o] == m_fPass && m_fDist[o] == 0)
+                {
+                    m_fDist[o] = m_fDist[k] + 1;
+                    m_fWalls.Add(o);
+                }
+        }
+
+        // Loads, farthest first.
+        for (int n = m_fWalls.Count - 1; n >= 0; n--)
+        {
+            int k = m_fWalls[n];
+            int nb = 0;
+            foreach (int o in new int[] { k - 1, k - h, k + h })
+                if (IsNearer(grid, h, k, o))
+                    nb++;
+            int rest = m_fLoad[k];
+            foreach (int o in new int[] { k - 1, k - h, k + h })
+                if (IsNearer(grid, h, k, o))
+                {
+                    int share = rest / nb--;
+                    rest -= share;
+                    if (m_fStamp[o] == m_fPass)
+                        m_fLoad[o] += share;
+                    AddForce(grid, h, k, o, share);
+                }
+        }
+
+        // Walls without a way to the ground pull.
+        for (int n = 0; n < arr.Length; n++)
+        {
+            int k = arr[n];
+            if (k == int.MinValue || m_fDist[k] != 0)
+                continue;
+            foreach (int o in new int[] { k - 1, k - h, k + 1, k + h })
+                if (items[grid[o / h, o % h].m_contentId].m_isReceivingForces != 0 && (o < k || m_fStamp[o] != m_fPass || m_fDist[o] != 0))
+                    AddForce(grid, h, k, o, -m_fLoad[k]);
+        }
+    }
+
+    // The ground: a cell receiving forces that is not a wall.
+    bool IsGround(CCell[,] grid, int h, int k)
+    {
+        return m_fStamp[k] != m_fPass && SItems.ItemsPluginData[grid[k / h, k % h].m_contentId].m_isReceivingForces != 0;
+    }
+
+    // Wall k passes its load to o: a receiving wall one step nearer the ground, or the ground.
+    bool IsNearer(CCell[,] grid, int h, int k, int o)
+    {
+        if (m_fDist[k] == 1)
+            return IsGround(grid, h, o);
+        return m_fStamp[o] == m_fPass && m_fDist[o] == m_fDist[k] - 1 && SItems.ItemsPluginData[grid[o / h, o % h].m_contentId].m_isReceivingForces != 0;
+    }
+
+    // Writes the load going from cell k to its neighbour o on their common edge.
+    static void AddForce(CCell[,] grid, int h, int k, int o, int load)
+    {
+        if (o == k - 1)
+            grid[k / h, k % h].m_forceY -= load;
+        else if (o == k + 1)
+            grid[k / h, k % h + 1].m_forceY += load;
+        else if (o == k - h)
+            grid[k / h, k % h].m_forceX -= load;
+        else
+            grid[o / h, o % h].m_forceX += load;
+    }
 
     /// <summary>
     /// Ten steps a second of world time. Each cell with an electric item produces

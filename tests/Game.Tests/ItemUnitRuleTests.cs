@@ -119,6 +119,11 @@ public class ItemUnitRuleTests
             GameRun.ClickBesidePlayer();
         }
         int2 p = G.m_player.PosCell;
+        for (int y = p.y; y < p.y + 4; y++) // a pool: the water stays
+        {
+            SWorld.Inst.SetContent(p.x - 2, y, GItems.dirt);
+            SWorld.Inst.SetContent(p.x + 2, y, GItems.dirt);
+        }
         for (int x = p.x - 1; x <= p.x + 1; x++)
             for (int y = p.y; y < p.y + 4; y++)
                 if (SWorld.Grid[x, y].IsPassable())
