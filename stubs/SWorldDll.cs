@@ -49,9 +49,9 @@ public class SWorldDll : SSingleton<SWorldDll>
     /// a quarter of the difference to each lower side (if more than WaterMinFlow, or if the side
     /// cell falls), then what is above 1 (pressure) up. Blocks, closed doors and pumps stop it. A
     /// cell that changes queues itself and its neighbours with liquid; a band of columns queues all
-    /// its liquid cells each step, so changes made by the game are found. Rain (rainMode drops a step, under the cloud for 1, everywhere for 2) falls into
-    /// the first liquid of a column or onto its first block. Lava meeting water turns into the
-    /// basalt item. A powered pump moves water from below it to above it; a water generator keeps
+    /// its liquid cells each step, so changes made by the game are found. Rain (rainMode drops a
+    /// step, under the cloud for 1, everywhere for 2) falls into the first liquid of a column or
+    /// onto its first block. Lava meeting water (below or beside it) turns into the basalt item. A powered pump moves water from below it to above it; a water generator keeps
     /// in its custom data the power (up to its electric value) of the water falling through it.
     /// </summary>
     public void ProcessWater(double time, double dt, int rainMode, int n, float cloudCenter)
@@ -149,18 +149,21 @@ public class SWorldDll : SSingleton<SWorldDll>
 
     /// <summary>
     /// Moves up to amount of the liquid of cell a (at most what it has) into cell b if open, and
-    /// queues b, a and a's neighbours with liquid; gives what was moved. Into the other liquid, the
-    /// lava cell (if empty of items) turns to basalt instead.
+    /// queues b, a and a's neighbours with liquid; gives what was moved. If b holds the other
+    /// liquid, the lava cell (if empty of items) turns to basalt instead.
     /// </summary>
     float Flow(int a, int b, float amount)
     {
         int h = m_wH;
         ref CCell ca = ref m_wGrid[a / h, a % h];
         ref CCell cb = ref m_wGrid[b / h, b % h];
-        amount = Mathf.Min(amount, ca.m_water);
-        if (amount <= 0 || (amount < 0.0001f && amount < ca.m_water) || !Open(b / h, b % h))
+        if (!Open(b / h, b % h))
             return 0;
-        if (cb.m_water > 0.001f && cb.HasFlag(CCell.Flag_IsLava) != ca.HasFlag(CCell.Flag_IsLava))
+        bool meet = ca.m_water > 0.001f && cb.m_water > 0.001f && cb.HasFlag(CCell.Flag_IsLava) != ca.HasFlag(CCell.Flag_IsLava);
+        amount = Mathf.Min(amount, ca.m_water);
+        if (!meet && (amount <= 0 || (amount < 0.0001f && amount < ca.m_water)))
+            return 0;
+        if (meet)
         {
             ref CCell lava = ref ca.HasFlag(CCell.Flag_IsLava) ? ref ca : ref cb;
             if (lava.m_contentId != 0)
@@ -255,7 +258,7 @@ public class SWorldDll : SSingleton<SWorldDll>
         // Distances, nearest first: 1 beside the ground, then the walls above or beside a
         // receiving wall.
         for (int n = 0; n < arr.Length; n++)
-            if (arr[n] != int.MinValue && (IsGround(grid, h, arr[n] - 1) || IsGround(grid, h, arr[n] - h) || IsGround(grid, h, arr[n] + h)))
+            if (arr[n] != int.MinValue && (IsGround(grid, h, Side(arr[n], 0, h)) || IsGround(grid, h, Side(arr[n], 1, h)) || IsGround(grid, h, Side(arr[n], 2, h))))
             {
                 m_fDist[arr[n]] = 1;
                 m_fWalls.Add(arr[n]);
@@ -265,12 +268,15 @@ public class SWorldDll : SSingleton<SWorldDll>
             int k = m_fWalls[n];
             if (items[grid[k / h, k % h].m_contentId].m_isReceivingForces == 0)
                 continue;
-            foreach (int o in new int[] { k + 1, k - h, k + h })
+            for (int d = 1; d < 4; d++)
+            {
+                int o = Side(k, d, h);
                 if (m_fStamp[o] == m_fPass && m_fDist[o] == 0)
                 {
                     m_fDist[o] = m_fDist[k] + 1;
                     m_fWalls.Add(o);
                 }
+            }
         }
 
         // Loads, farthest first.
@@ -278,11 +284,13 @@ public class SWorldDll : SSingleton<SWorldDll>
         {
             int k = m_fWalls[n];
             int nb = 0;
-            foreach (int o in new int[] { k - 1, k - h, k + h })
-                if (IsNearer(grid, h, k, o))
+            for (int d = 0; d < 3; d++)
+                if (IsNearer(grid, h, k, Side(k, d, h)))
                     nb++;
             int rest = m_fLoad[k];
-            foreach (int o in new int[] { k - 1, k - h, k + h })
+            for (int d = 0; d < 3; d++)
+            {
+                int o = Side(k, d, h);
                 if (IsNearer(grid, h, k, o))
                 {
                     int share = rest / nb--;
@@ -291,6 +299,7 @@ public class SWorldDll : SSingleton<SWorldDll>
                         m_fLoad[o] += share;
                     AddForce(grid, h, k, o, share);
                 }
+            }
         }
 
         // Walls without a way to the ground pull.
@@ -299,10 +308,19 @@ public class SWorldDll : SSingleton<SWorldDll>
             int k = arr[n];
             if (k == int.MinValue || m_fDist[k] != 0)
                 continue;
-            foreach (int o in new int[] { k - 1, k - h, k + 1, k + h })
+            for (int d = 0; d < 4; d++)
+            {
+                int o = Side(k, d, h);
                 if (items[grid[o / h, o % h].m_contentId].m_isReceivingForces != 0 && (o < k || m_fStamp[o] != m_fPass || m_fDist[o] != 0))
                     AddForce(grid, h, k, o, -m_fLoad[k]);
+            }
         }
+    }
+
+    // The cell below, left of, right of, above cell k for d = 0 to 3.
+    static int Side(int k, int d, int h)
+    {
+        return d == 0 ? k - 1 : d == 1 ? k - h : d == 2 ? k + h : k + 1;
     }
 
     // The ground: a cell receiving forces that is not a wall.
