@@ -8,13 +8,14 @@ public class WaterForceTests
     {
         GameRun.StartNewGame();
         CCell[,] grid = SWorld.Grid;
-        int i = 20;
-        int j = 1;
-        while (!(grid[i, j].m_water >= 1f && grid[i, j - 1].IsContentBlock()))
-            j++;
-        int top = j;
-        while (grid[i, top + 1].m_water > 0)
-            top++;
+        int i = 9;
+        int top, j;
+        do // a column of the sea whose floor is three blocks thick
+        {
+            i++;
+            for (top = G.m_gs.y - 2; grid[i, top].m_water <= 0; top--) { }
+            for (j = top; grid[i, j - 1].m_water > 0; j--) { }
+        } while (!grid[i, j - 1].IsContentBlock() || !grid[i, j - 2].IsContentBlock() || !grid[i, j - 3].IsContentBlock());
         float surface = grid[i, top].m_water;
         SWorld.Inst.DestroyCell(new int2(i, j - 1), 0);
         SWorld.Inst.DestroyCell(new int2(i, j - 2), 0);
