@@ -25,8 +25,180 @@ public class SWorldDll : SSingleton<SWorldDll>
     }
 
     public void ProcessWater(double time, double dt, int rainMode, int n, float cloudCenter) { }
-    public void ProcessSimu(double time, double dt, bool b) { }
-    public void ProcessLightingSquare(int2 min, int2 max, RectInt camRect = default(RectInt)) { }
+    // Each column of the world is visited by the plants' pass once every PlantsPeriod seconds of
+    // simulation time (a fifth of it at each 6 s step of the pre-simulation).
+    const float PlantsPeriod = 30f;
+    const float PlantsSpawnChance = 0.02f;
+
+    /// <summary>
+    /// Plants, trees and grass on the columns due at this step, by day only (at night every cell
+    /// is dark and the light conditions would kill every plant): a living plant whose cell and
+    /// ground fail its CLifeConditions dies (Flag_CustomData0 on all its cells), else a tree grows
+    /// a cell up to m_heightMax; on a floor, grass spreads from beside to lit dirt, and now and
+    /// then one of the plants the mineral supports grows if its conditions hold there and fewer
+    /// than its m_nbNearbyPlantsMax plants are near.
+    /// </summary>
+    public void ProcessSimu(double time, double dt, bool presimulation)
+    {
+        if (G.m_sunLight < 1f)
+            return;
+        Span<CCell> cells = Cells();
+        CItem_PluginData[] items = SItems.ItemsPluginData;
+        int h = G.m_gs.y;
+        int iterator, size;
+        SMisc.GetIterators(G.m_gs.x, time, dt, PlantsPeriod, out iterator, out size);
+        for (int n = 0; n < size; n++)
+        {
+            int i = (iterator + n) % G.m_gs.x;
+            if (i < 1 || i >= G.m_gs.x - 1)
+                continue;
+            for (int j = 1; j < h - 1; j++)
+            {
+                ref CCell c = ref cells[i * h + j];
+                ref CItem_PluginData item = ref items[c.m_contentId];
+                if (item.m_isPlant != 0 && cells[i * h + j - 1].m_contentId != c.m_contentId && !c.HasFlag(CCell.Flag_CustomData0))
+                    GrowPlant(i, j, GItems.Items[c.m_contentId] as CItem_Plant);
+                else if (item.m_isMineral != 0 && cells[i * h + j + 1].m_contentId == 0)
+                    GrowOnFloor(i, j, GItems.Items[c.m_contentId] as CItem_Mineral);
+            }
+        }
+    }
+
+    // The grid's cells in its order: cell (i, j) at i * G.m_gs.y + j.
+    static Span<CCell> Cells()
+    {
+        CCell[,] grid = SWorld.Grid;
+        return System.Runtime.InteropServices.MemoryMarshal.CreateSpan(ref System.Runtime.CompilerServices.Unsafe.As<byte, CCell>(
+            ref System.Runtime.InteropServices.MemoryMarshal.GetArrayDataReference(grid)), grid.Length);
+    }
+
+    // The plant's lowest cell is (i, j), its ground (i, j - 1).
+    static void GrowPlant(int i, int j, CItem_Plant plant)
+    {
+        CCell[,] grid = SWorld.Grid;
+        int height = 1;
+        while (j + height < G.m_gs.y - 1 && grid[i, j + height].m_contentId == plant.m_id)
+            height++;
+        if (!plant.m_conditions.CheckConditionsForPlant(i, j - 1, plant, true))
+        {
+            for (int k = 0; k < height; k++)
+                grid[i, j + k].SetFlag(CCell.Flag_CustomData0);
+        }
+        else if (plant is CItem_Tree && height < (plant as CItem_Tree).m_heightMax && grid[i, j + height].m_contentId == 0)
+            SWorld.Inst.SetContent(i, j + height, plant);
+    }
+
+    // The floor is (i, j): the cell above is empty.
+    static void GrowOnFloor(int i, int j, CItem_Mineral ground)
+    {
+        CCell[,] grid = SWorld.Grid;
+        CItem_MineralDirt dirt = ground as CItem_MineralDirt;
+        if (dirt != null && dirt.m_grassConditions != null && !grid[i, j].HasFlag(CCell.Flag_HasGrass) && dirt.m_grassConditions.CheckConditionsForGrass(i, j))
+            for (int y = j - 1; y <= j + 1; y++)
+                if (grid[i - 1, y].HasFlag(CCell.Flag_HasGrass) || grid[i + 1, y].HasFlag(CCell.Flag_HasGrass))
+                    grid[i, j].SetFlag(CCell.Flag_HasGrass);
+
+        if (ground.m_plantsSupported == null)
+            return;
+        CItem_Plant plant = ground.m_plantsSupported[UnityEngine.Random.Range(0, ground.m_plantsSupported.Count)];
+        if (UnityEngine.Random.value >= PlantsSpawnChance + plant.m_spontaneousGrowAdditionnalChance)
+            return;
+        int nearby = 0;
+        for (int x = Math.Max(1, i - 4); x <= Math.Min(G.m_gs.x - 2, i + 4); x++)
+            for (int y = Math.Max(1, j - 2); y <= Math.Min(G.m_gs.y - 2, j + 2); y++)
+                if (grid[x, y].GetContent() is CItem_Plant)
+                    nearby++;
+        if (nearby < plant.m_nbNearbyPlantsMax && plant.m_conditions.CheckConditionsForPlant(i, j, plant, true))
+            SWorld.Inst.SetContent(i, j + 1, plant);
+    }
+
+    // From a lit neighbour a cell gets its light less LightFall, or LightFallBlock in a block;
+    // the sun's light falls by LightFallBlock under each block and by LightFall under each
+    // backwall or background. A cell's own light falls by LightFade a pass at most.
+    const int LightFall = 20;
+    const int LightFallBlock = 80;
+    const int LightFade = 16;
+    // A pass relights at most LightColumnsMax columns of a wider rectangle, going on from
+    // m_lightColumn at the next pass: the world generation relights the whole world 40 times, and
+    // its first 15 passes light it all.
+    const int LightColumnsMax = 80;
+    int m_lightColumn;
+
+    /// <summary>
+    /// One pass over the cells of [min, max) inside the world's border, down each column from the
+    /// left: a cell gets the most of the sun's light (G.m_sunLight, down its column from the sky),
+    /// its item's light (an electric item's when powered), its own light less LightFade (so the
+    /// moving lights SWorld adds with IncreaseTo before the camera's pass stay seen, and fade) and
+    /// its four neighbours' light less the fall. Light spreads as far as it goes down and right in a
+    /// pass, and a cell up and left; the passes of each frame settle it.
+    /// </summary>
+    public void ProcessLightingSquare(int2 min, int2 max, RectInt camRect = default(RectInt))
+    {
+        Span<CCell> cells = Cells();
+        CItem_PluginData[] items = SItems.ItemsPluginData;
+        int h = G.m_gs.y;
+        int x0 = Math.Max(1, min.x), x1 = Math.Min(G.m_gs.x - 1, max.x);
+        int y0 = Math.Max(1, min.y), y1 = Math.Min(h - 1, max.y);
+        if (x1 - x0 > LightColumnsMax)
+        {
+            if (m_lightColumn < x0 || m_lightColumn >= x1)
+                m_lightColumn = x0;
+            x0 = m_lightColumn;
+            x1 = m_lightColumn = Math.Min(x1, x0 + LightColumnsMax);
+        }
+        float sunLight = G.m_sunLight;
+        for (int i = x0; i < x1; i++)
+        {
+            int sun = 255;
+            for (int j = h - 2; j >= y1 && sun > 0; j--)
+                sun = SunUnder(ref cells[i * h + j], items, sun);
+            for (int j = y1 - 1; j >= y0; j--)
+            {
+                int k = i * h + j;
+                ref CCell c = ref cells[k];
+                ref CItem_PluginData item = ref items[c.m_contentId];
+                int s = (int)(sun * sunLight);
+                if (sun > 0)
+                    sun = SunUnder(ref c, items, sun);
+                if (s == 255)
+                {
+                    c.m_light = SpaceCraft.Color24.WhiteBright;
+                    continue;
+                }
+                int fall = IsBlock(ref c, items) ? LightFallBlock : LightFall;
+                ref SpaceCraft.Color24 l = ref cells[k - h].m_light;
+                ref SpaceCraft.Color24 r = ref cells[k + h].m_light;
+                ref SpaceCraft.Color24 u = ref cells[k + 1].m_light;
+                ref SpaceCraft.Color24 d = ref cells[k - 1].m_light;
+                // Dark and nothing to light it (the common case: deep ground).
+                if ((s | item.m_light.r | item.m_light.g | item.m_light.b | c.m_light.r | c.m_light.g | c.m_light.b) == 0
+                    && (l.r | l.g | l.b | r.r | r.g | r.b | u.r | u.g | u.b | d.r | d.g | d.b) <= fall)
+                    continue;
+                SpaceCraft.Color24 own = item.m_electricValue >= 0 || c.IsPowered() ? item.m_light : default(SpaceCraft.Color24);
+                c.m_light.r = Light(s, own.r, c.m_light.r, l.r, r.r, u.r, d.r, fall);
+                c.m_light.g = Light(s, own.g, c.m_light.g, l.g, r.g, u.g, d.g, fall);
+                c.m_light.b = Light(s, own.b, c.m_light.b, l.b, r.b, u.b, d.b, fall);
+            }
+        }
+    }
+
+    // CCell.IsContentBlock from the plug-in data.
+    static bool IsBlock(ref CCell c, CItem_PluginData[] items)
+    {
+        return items[c.m_contentId].m_isBlockDoor != 0 ? !c.HasFlag(CCell.Flag_CustomData0) : items[c.m_contentId].m_isBlock != 0;
+    }
+
+    // The sun's light under the cell.
+    static int SunUnder(ref CCell c, CItem_PluginData[] items, int sun)
+    {
+        return Math.Max(0, sun - (IsBlock(ref c, items) ? LightFallBlock : c.m_bgSurfaceId != 0 || c.HasFlag(CCell.Flag_BackWall_0) ? LightFall : 0));
+    }
+
+    static byte Light(int sun, int own, int self, int l, int r, int u, int d, int fall)
+    {
+        return (byte)Math.Max(Math.Max(sun, own), Math.Max(self - LightFade, Math.Max(Math.Max(l, r), Math.Max(u, d)) - fall));
+    }
+
     public void ProcessForces() { }
 
     /// <summary>
