@@ -121,7 +121,7 @@ public class SWorldDll : SSingleton<SWorldDll>
     // A pass relights at most LightColumnsMax columns of a wider rectangle, going on from
     // m_lightColumn at the next pass: the world generation relights the whole world 40 times, and
     // its first 15 passes light it all.
-    const int LightColumnsMax = 80;
+    const int LightColumnsMax = 70;
     int m_lightColumn;
 
     /// <summary>
@@ -156,7 +156,6 @@ public class SWorldDll : SSingleton<SWorldDll>
             {
                 int k = i * h + j;
                 ref CCell c = ref cells[k];
-                ref CItem_PluginData item = ref items[c.m_contentId];
                 int s = (int)(sun * sunLight);
                 if (sun > 0)
                     sun = SunUnder(ref c, items, sun);
@@ -165,6 +164,7 @@ public class SWorldDll : SSingleton<SWorldDll>
                     c.m_light = SpaceCraft.Color24.WhiteBright;
                     continue;
                 }
+                ref CItem_PluginData item = ref items[c.m_contentId];
                 int fall = IsBlock(ref c, items) ? LightFallBlock : LightFall;
                 ref SpaceCraft.Color24 l = ref cells[k - h].m_light;
                 ref SpaceCraft.Color24 r = ref cells[k + h].m_light;
@@ -191,12 +191,18 @@ public class SWorldDll : SSingleton<SWorldDll>
     // The sun's light under the cell.
     static int SunUnder(ref CCell c, CItem_PluginData[] items, int sun)
     {
-        return Math.Max(0, sun - (IsBlock(ref c, items) ? LightFallBlock : c.m_bgSurfaceId != 0 || c.HasFlag(CCell.Flag_BackWall_0) ? LightFall : 0));
+        return Math.Max(0, sun - (IsBlock(ref c, items) ? LightFallBlock : c.HasBgSurfaceOrBackwall() ? LightFall : 0));
     }
 
+    // The most of the sun's, the item's, the cell's faded and the neighbours' fallen light.
     static byte Light(int sun, int own, int self, int l, int r, int u, int d, int fall)
     {
-        return (byte)Math.Max(Math.Max(sun, own), Math.Max(self - LightFade, Math.Max(Math.Max(l, r), Math.Max(u, d)) - fall));
+        int n = l > r ? l : r;
+        n = n > u ? n : u;
+        n = (n > d ? n : d) - fall;
+        n = n > self - LightFade ? n : self - LightFade;
+        n = n > own ? n : own;
+        return (byte)(n > sun ? n : sun);
     }
 
     public void ProcessForces() { }

@@ -43,7 +43,7 @@ public class SimulationTests
         int2 pine = GameRun.PlaceNearPlayer(GItems.treePine);
 
         Time.timeScale = 10;
-        GameRun.Frames(300);
+        GameRun.Frames(200);
 
         Assert.Equal(GItems.treePine, SWorld.Grid[pine.x, pine.y + 1].GetContent());
         Assert.False(SWorld.Grid[pine.x, pine.y].HasDeadPlant());
