@@ -138,8 +138,7 @@ public class SWorldDll : SSingleton<SWorldDll>
     {
         if (i < 1 || j < 1 || i >= m_wW - 1 || j >= m_wH - 1)
             return false;
-        int id = m_wGrid[i, j].m_contentId;
-        return (m_wItems[id].m_isBlock == 0 || (m_wItems[id].m_isBlockDoor != 0 && m_wGrid[i, j].HasFlag(CCell.Flag_CustomData0))) && m_wItems[id].m_isWaterPump == 0;
+        return !IsBlock(ref m_wGrid[i, j], m_wItems) && m_wItems[m_wGrid[i, j].m_contentId].m_isWaterPump == 0;
     }
 
     // Liquid in the cell would fall: the cell below is open and not full.
