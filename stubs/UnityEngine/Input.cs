@@ -5,6 +5,7 @@
 //   Input.SetMouseButton(int button, bool down)  holds or releases a mouse button
 //   Input.mousePosition (settable)               mouse position in screen pixels
 //   Input.inputString (settable)                 text typed during the next frame (cleared after it)
+//   Input.SetAxis(string axisName, float value)  an axis value for the next frame, e.g. "Mouse ScrollWheel"
 // GetKeyDown/GetMouseButtonDown (and Up) are true during the one frame where the state changed.
 using System.Collections.Generic;
 
@@ -16,6 +17,7 @@ namespace UnityEngine
         static HashSet<KeyCode> s_heldNow = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
+        static Dictionary<string, float> s_axes = new Dictionary<string, float>();
 
         public static void SetKey(KeyCode key, bool down)
         {
@@ -25,6 +27,7 @@ namespace UnityEngine
                 s_held.Remove(key);
         }
         public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
+        public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
 
         public static bool GetKey(KeyCode key) { return s_heldNow.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
@@ -32,8 +35,11 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        // Nothing moves an axis (the mouse wheel) here.
-        public static float GetAxis(string axisName) { return 0; }
+        public static float GetAxis(string axisName)
+        {
+            float v;
+            return s_axes.TryGetValue(axisName, out v) ? v : 0;
+        }
         public static Vector3 mousePosition { get; set; }
         public static string inputString { get; set; } = string.Empty;
 
@@ -51,10 +57,11 @@ namespace UnityEngine
             s_heldNow = new HashSet<KeyCode>(s_held);
         }
 
-        // End of a frame: typed text was for that frame only.
+        // End of a frame: typed text and axis moves were for that frame only.
         internal static void EndFrame()
         {
             inputString = string.Empty;
+            s_axes.Clear();
         }
 
         internal static void Reset()
@@ -63,6 +70,7 @@ namespace UnityEngine
             s_heldNow.Clear();
             s_down.Clear();
             s_up.Clear();
+            s_axes.Clear();
             mousePosition = Vector3.zero;
             inputString = string.Empty;
         }

@@ -59,9 +59,15 @@ public class ScreenTests
 
         GameRun.Click(SScreenHome.Inst.m_btOptions);
         GameRun.Click(SScreenOptions.Inst.m_btControls);
-        SInputs.KeyBinding binding = SInputs.m_inputs[0];
+        SInputs.KeyBinding binding = SInputs.help; // a lower row: the wheel over the list brings it into view
         KeyCode key = binding.m_defaultValues[0] == KeyCode.P ? KeyCode.X : KeyCode.P;
-        GameRun.Click(SScreenControls.Inst.m_btKeys[0]);
+        Input.mousePosition = SScreenControls.Inst.m_scrollKeys.GetCenter() * G.m_guiToScreen;
+        for (int i = 0; i < 12; i++)
+        {
+            Input.SetAxis("Mouse ScrollWheel", -0.1f);
+            GameRun.Frames(1);
+        }
+        GameRun.Click(SScreenControls.Inst.m_btKeys[2 * SInputs.m_inputs.IndexOf(binding)]);
         GameRun.Press(key);
         Assert.Equal(key, binding.m_keyCodes[0]);
         GameRun.Click(SScreenControls.Inst.m_btBack);
