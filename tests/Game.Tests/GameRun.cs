@@ -103,6 +103,17 @@ static class GameRun
         Frames(framesAfter);
     }
 
+    /// <summary>Holds button 1 (dig) on the cell until its content is gone, lets go, then runs some frames.</summary>
+    public static void DigWorld(int2 cell, int framesAfter)
+    {
+        MouseAtWorld(new Vector2(cell.x + 0.5f, cell.y + 0.5f));
+        Input.SetMouseButton(1, true);
+        for (int i = 0; i < 200 && SWorld.Grid[cell.x, cell.y].GetContent() != null; i++)
+            Frames(1);
+        Input.SetMouseButton(1, false);
+        Frames(framesAfter);
+    }
+
     /// <summary>Puts the item's stack in bar slot 3 and selects it with its key.</summary>
     public static void Select(CItem item)
     {

@@ -36,12 +36,7 @@ public class ItemUnitRuleTests
         SWorld.Inst.SetContent(c.x + 1, c.y, heldAlsoBySide ? GItems.dirt : null);
         SWorld.Inst.SetContent(c.x, c.y, GItems.light);
 
-        GameRun.MouseAtWorld(new Vector2(c.x + 0.5f, c.y - 0.5f));
-        Input.SetMouseButton(1, true);
-        for (int i = 0; i < 200 && SWorld.Grid[c.x, c.y - 1].GetContent() != null; i++)
-            GameRun.Frames(1);
-        Input.SetMouseButton(1, false);
-        GameRun.Frames(60);
+        GameRun.DigWorld(new int2(c.x, c.y - 1), 60);
 
         Assert.Null(SWorld.Grid[c.x, c.y - 1].GetContent());
         Assert.Equal(heldAlsoBySide ? GItems.light : null, SWorld.Grid[c.x, c.y].GetContent());

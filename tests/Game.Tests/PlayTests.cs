@@ -41,12 +41,7 @@ public class PlayTests
         Assert.NotEqual(int2.negative, cell);
         int before = SItems.GetStack(GItems.dirt) == null ? 0 : (int)SItems.GetStack(GItems.dirt).m_nb;
 
-        GameRun.MouseAtWorld(new Vector2(cell.x + 0.5f, cell.y + 0.5f));
-        Input.SetMouseButton(1, true);
-        for (int i = 0; i < 200 && SWorld.Grid[cell.x, cell.y].GetContent() != null; i++)
-            GameRun.Frames(1);
-        Input.SetMouseButton(1, false);
-        GameRun.Frames(60);
+        GameRun.DigWorld(cell, 60);
 
         Assert.Null(SWorld.Grid[cell.x, cell.y].GetContent());
         Assert.True(SItems.GetStack(GItems.dirt).m_nb > before);

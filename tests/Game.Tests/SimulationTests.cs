@@ -21,12 +21,7 @@ public class SimulationTests
         GameRun.Frames(10);
         Assert.True(SWorld.Grid[above.x, above.y].Light > 100);
 
-        GameRun.MouseAtWorld(new Vector2(torch.x + 0.5f, torch.y + 0.5f));
-        Input.SetMouseButton(1, true);
-        for (int i = 0; i < 200 && SWorld.Grid[torch.x, torch.y].GetContent() != null; i++)
-            GameRun.Frames(1);
-        Input.SetMouseButton(1, false);
-        GameRun.Frames(30);
+        GameRun.DigWorld(torch, 30);
         Assert.Null(SWorld.Grid[torch.x, torch.y].GetContent());
         Assert.True(SWorld.Grid[above.x, above.y].Light < 15);
     }
