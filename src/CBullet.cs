@@ -188,6 +188,8 @@ public class CBullet : CDesc
 		else
 		{
 			hit = SMiscCols.CheckCol_SegmentGround(oldPos, m_pos);
+			// The cell hit is the one the path enters at the hit point.
+			pos = new int2(hit + (m_pos - oldPos).normalized * 0.01f);
 		}
 
 		if (hit != Vector2.zero)
@@ -209,6 +211,10 @@ public class CBullet : CDesc
 			// Particles spray within ±60° of straight back along the flight direction.
 			SParticles.weapons_Impact.EmitNb(hit, 4, true, 10f, 0.4f, angle + 120, angle + 240);
 
+			// A moving bullet stops at the hit point, so an explosion happens there and not past
+			// the wall.
+			if (checkMove)
+				m_pos = hit;
 			m_deathTime = GVars.SimuTime;
 
 			return true;
@@ -221,7 +227,8 @@ public class CBullet : CDesc
 	private CUnit CheckColWithUnits(bool checkMove, Vector2 oldPos = new Vector2())
 	{
 		CUnit hittedUnit = null;
-		for (int i = 0; i < G.m_units.Count; ++i)
+		// A bullet that does not go through enemies stops at the first unit it hits.
+		for (int i = 0; i < G.m_units.Count && (hittedUnit == null || Desc.m_goThroughEnnemies); ++i)
 		{
 			CUnit unit = G.m_units[i];
 			CUnitMonster monster = unit as CUnitMonster;
@@ -305,8 +312,6 @@ public class CBullet : CDesc
 							Debug.DrawLine(m_pos, unit.PosCenter, Color.red, 1f);
 						}
 
-						// The loop does not stop here. Later units are tested against the moved
-						// position in the same pass.
 						if (!Desc.m_goThroughEnnemies)
 						{
 							m_pos = hit; // Artificial collision, IE it doesnt go where it should - Arbitrary
@@ -320,7 +325,8 @@ public class CBullet : CDesc
 							GItems.gunZF0.m_vars.ZF0TargetId = unit.m_id;
 						}
 
-						// The last unit hit is returned and excluded from explosion damage.
+						// The unit hit (the last one for a piercing bullet) is returned and excluded
+						// from explosion damage.
 						hittedUnit = unit;
 					}
 				}

@@ -62,8 +62,9 @@ public class CItem_Defense : CItemCell
         {
             // Reserves (1 + 2*range)*8 + 1 points, e.g. range 3 gives 57.
             SParticles.gui_line.DrawLine((1 + (int)m_attack.m_range * 2) * 8 + 1);
-            // Starts on the turret's row, range+1 vertices to the right.
-            int2 start = cellPos + int2.right * (int)(m_attack.m_range + 1);
+            // Starts on the turret's row, at the vertex right of the last cell in range: range
+            // rounded up, so a whole range of 3 starts 3 vertices to the right and 3.5 starts 4.
+            int2 start = cellPos + int2.right * Mathf.CeilToInt(m_attack.m_range);
             int2 first = start;
             int2 previous = int2.zero;
             int2 next;

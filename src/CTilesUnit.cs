@@ -24,21 +24,21 @@ public class CTilesUnit
 	}
 
 	/// <summary>
-	/// A count of 0 gives no tile. After advancing, the cursor wraps to the next row when the next
-	/// tile would pass the width. With 128 px tiles and width 1024, i = 8 wraps, since 9 × 128 is
-	/// more than 1024.
+	/// A count of 0 gives no tile. The cursor wraps to the next row first when the tile's images
+	/// would pass the width. With 128 px tiles and width 1024, two images at i = 7 wrap, since
+	/// 9 × 128 is more than 1024.
 	/// </summary>
 	CTile	CreateTile(ref int i, ref int j, int nbImages, int tileSize)
 	{
 		if (nbImages == 0)
 			return null;
-		CTile	tile = new CTile(i, j, nbImages, tileSize, tileSize);
-		i += nbImages;
-		if ((i + 1) * tileSize > m_textureWidth)
+		if ((i + nbImages) * tileSize > m_textureWidth)
 		{
 			i = 0;
 			j++;
 		}
+		CTile	tile = new CTile(i, j, nbImages, tileSize, tileSize);
+		i += nbImages;
 		return tile;
 	}
 }

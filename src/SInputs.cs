@@ -205,10 +205,16 @@ public class SInputs: SSingleton<SInputs>
 			SInputs.LoadInputs();
 		}
 		// When no saved bindings are loaded and flag is false, the keys are left at their
-		// construction defaults. These already follow the system language.
+		// construction defaults. These already follow the system language; flag sets the AZERTY
+		// keys whatever that language is.
 		if (flag)
 		{
 			SInputs.SetDefaultInputs();
+			SInputs.left.m_keyCodes[0] = KeyCode.Q;
+			SInputs.up.m_keyCodes[1] = KeyCode.Z;
+			SInputs.heal.m_keyCodes[0] = KeyCode.A;
+			// Kept, since the old setting is gone from now on.
+			SInputs.SaveInputs();
 		}
 	}
 }

@@ -300,6 +300,8 @@ public class SItems : SSingleton<SItems>
         }
         itemNb = r.ReadInt32();
         m_inventoryItems.Clear();
+        // The items in the save's order, null for one no longer known: their vars blocks follow.
+        var itemsInSave = new List<CItem>();
         for (int i = 0; i < itemNb; i++)
         {
             // Saved ids are indices into the save's own item table and are translated to current
@@ -307,6 +309,7 @@ public class SItems : SSingleton<SItems>
             // reordered.
             var itemId = m_itemsIdInSave[r.ReadUInt16()];
             var nb = r.ReadInt32();
+            itemsInSave.Add(GItems.Items[itemId]);
             // This lookup is an id translated by m_itemsIdInSave, so an unmatched item reads as
             // the null entry 0 and is skipped. Its count is still consumed so the stream stays
             // aligned.
@@ -315,12 +318,11 @@ public class SItems : SSingleton<SItems>
                 AddToInventory(GItems.Items[itemId], nb, false, false);
             }
         }
-        // Item vars are read in the same order they were written, which is inventory order after
-        // sorting by id. Skipping an unknown item therefore shifts which item reads which vars
-        // block.
-        for (int i = 0; i < m_inventoryItems.Count; i++)
+        // Item vars are read in the same order they were written, the save's inventory order. An
+        // unknown item's block is read into a spare and dropped, so the stream stays aligned.
+        for (int i = 0; i < itemsInSave.Count; i++)
         {
-            m_inventoryItems[i].m_item.m_vars.Load(r);
+            (itemsInSave[i] != null ? itemsInSave[i].m_vars : new CItemVars()).Load(r);
         }
 
         var itemsBarStacksLength = r.ReadInt32();
@@ -346,7 +348,9 @@ public class SItems : SSingleton<SItems>
             // stream stays aligned.
             var itemId = m_itemsIdInSave[r.ReadInt16()];
             var p = new CPickup(GItems.Items[itemId], new Vector2(r.ReadSingle(), r.ReadSingle()), false);
-            m_pickups.Add(p);
+            // A pickup of an item no longer known is dropped.
+            if (p.m_item != null)
+                m_pickups.Add(p);
             // CPickup is rebuilt first and its creation time is then overwritten, so the pickup's
             // age survives the load.
             p.m_creationTime = r.ReadSingle();
@@ -710,8 +714,7 @@ public class SItems : SSingleton<SItems>
         {
             stack = new CStack(item, nb);
             m_inventoryItems.Add(stack);
-            // Keeping the inventory sorted by id fixes the order used by Save and Load for item
-            // vars.
+            // Keeping the inventory sorted by id fixes the order in which Save writes item vars.
             m_inventoryItems.Sort(InventorySorting);
             if (addItToBarIFN)
             {

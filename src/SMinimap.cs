@@ -56,7 +56,7 @@ public class SMinimap : SSingleton<SMinimap>
                 int2 pmin = new int2(Mathf.Max(0, Mathf.FloorToInt(G.m_camMin.x)), Mathf.Max(0, Mathf.FloorToInt(G.m_camMin.y)));
                 // Clamped to the grid with a margin of one cell. Rows and columns at pmax are not
                 // included.
-                int2 pmax = new int2(Mathf.Min(G.m_gs.x - 1, Mathf.FloorToInt(G.m_camMax.x) + 1), Mathf.Min(G.m_gs.y - 1, Mathf.FloorToInt(G.m_camMax.y) + 1));
+                int2 pmax = new int2(Mathf.Min(G.m_gs.x, Mathf.FloorToInt(G.m_camMax.x) + 1), Mathf.Min(G.m_gs.y, Mathf.FloorToInt(G.m_camMax.y) + 1));
                 int2 size = new int2(pmax.x - pmin.x, pmax.y - pmin.y);
                 // The buffer is reused while the visible area keeps the same number of cells.
                 if (m_minimapViewColors == null || size.x * size.y != m_minimapViewColors.Length)

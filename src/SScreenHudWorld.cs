@@ -117,11 +117,10 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
                 }
             }
         }
-        // Tile bounds are the camera rectangle widened by one tile below and two above, clamped to
-        // the grid; the loops use a strict "<" upper bound, so the tmax row and column are never
-        // visited.
+        // Tile bounds are the camera rectangle widened by one tile on each side, clamped to the
+        // grid; tmax is excluded by the loops' strict "<".
         int2 tmin = new int2(Mathf.Max(0, Mathf.FloorToInt(G.m_camMin.x) - 1), Mathf.Max(0, Mathf.FloorToInt(G.m_camMin.y) - 1));
-        int2 tmax = new int2(Mathf.Min(G.m_gs.x - 1, Mathf.FloorToInt(G.m_camMax.x) + 2), Mathf.Min(G.m_gs.y - 1, Mathf.FloorToInt(G.m_camMax.y) + 2));
+        int2 tmax = new int2(Mathf.Min(G.m_gs.x, Mathf.FloorToInt(G.m_camMax.x) + 2), Mathf.Min(G.m_gs.y, Mathf.FloorToInt(G.m_camMax.y) + 2));
         for (int x = tmin.x; x < tmax.x; x++)
         {
             for (int y = tmin.y; y < tmax.y; y++)

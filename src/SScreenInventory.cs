@@ -276,7 +276,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
         {
             int currentSlot = SItems.GetSlotSelected();
             CStack stack = null;
-            for (int i = 1; i < m_guiBarItems.Count && stack == null; i++)
+            for (int i = 1; i <= m_guiBarItems.Count && stack == null; i++)
                 stack = SItems.GetItemInSlot(SMisc.Modulo(currentSlot + (scroll > 0 ? -i : i), m_guiBarItems.Count));
 
             SItems.StackSelected = stack;
@@ -561,7 +561,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
         Vector2 o = G.m_mouseWorldPos + Vector2.one * 0.1f - (p + new Vector2(0.5f, 0.5f));
         // True when the mouse is more than 0.25 from the cell border on both axes; nothing is
         // shown or placed there.
-        bool isCloseFromCenter = 0.5f - Mathf.Abs(o.y) < 0.25f && 0.5f - Mathf.Abs(o.x) < 0.25f;
+        bool isCloseFromCenter = 0.5f - Mathf.Abs(o.y) > 0.25f && 0.5f - Mathf.Abs(o.x) > 0.25f;
 
         p = new int2((int)(G.m_mouseWorldPos.x + 0.1f), (int)(G.m_mouseWorldPos.y + 0.1f));
         // In the lower-left triangle of the cell the wire belongs to a neighbour's edge, so the

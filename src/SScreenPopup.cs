@@ -60,8 +60,8 @@ public class SScreenPopup : SSingletonScreen<SScreenPopup>
             Answered(false);
         }
 
-        // Input must be filled.
-        if (m_inputText.IsVisible() && m_inputText.IsInputEnter())
+        // Input must be filled. Enter answers once, above or here.
+        else if (m_inputText.IsVisible() && m_inputText.IsInputEnter())
         {
             Answered(true);
         }

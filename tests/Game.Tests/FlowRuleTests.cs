@@ -72,6 +72,35 @@ public class FlowRuleTests
     }
 
     [Fact]
+    public void ASaveWithAnItemNoLongerKnownLoadsTheOthersWithTheirOwnValuesAndSavesAgain()
+    {
+        GameRun.StartNewGame();
+        SItems.AddToInventory(GItems.wood, 2, false, false);
+        SItems.AddToInventory(GItems.iron, 4, false, false);
+        GItems.wood.m_vars.Heating = 1;
+        GItems.iron.m_vars.Heating = 7;
+        SItems.CreatePickup(GItems.wood, 1, G.m_player.Pos + Vector2.up * 3, false);
+        SGame.Inst.SaveGame(SDataSave.SaveType.Named, "old");
+        string codeName = GItems.wood.m_codeName;
+        GItems.wood.m_codeName = "removed since";
+        try
+        {
+            SGame.Inst.LoadGame("old");
+        }
+        finally
+        {
+            GItems.wood.m_codeName = codeName;
+        }
+
+        Assert.Null(SItems.GetStack(GItems.wood));
+        Assert.Equal(4, IronNb());
+        Assert.Equal(7, GItems.iron.m_vars.Heating);
+        Assert.DoesNotContain(SItems.Pickups, p => p.m_item == null);
+        SGame.Inst.SaveGame(SDataSave.SaveType.Named, "again");
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
     public void ReturnOnTheNewSavePopupSavesOnlyWhenANameIsTyped()
     {
         GameRun.StartNewGame();

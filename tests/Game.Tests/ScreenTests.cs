@@ -82,4 +82,21 @@ public class ScreenTests
         Assert.Equal("Neues Spiel", ButtonText(SScreenHome.Inst.m_btNew));
         Assert.DoesNotContain(Debug.Errors, e => e.Contains("ocalization"));
     }
+
+    [Fact]
+    public void TheOldAzertySettingGivesTheAzertyKeysOnThisAndTheNextStarts()
+    {
+        string dataPath = GameRun.Start();
+        PlayerPrefs.SetInt("Azerty", 1);
+        PlayerPrefs.Save();
+        for (int i = 0; i < 2; i++)
+        {
+            GameRun.Start(dataPath);
+            Assert.Equal(KeyCode.Q, SInputs.left.m_keyCodes[0]);
+            Assert.Equal(KeyCode.Z, SInputs.up.m_keyCodes[1]);
+            Assert.Equal(KeyCode.A, SInputs.heal.m_keyCodes[0]);
+            GameRun.Click(SScreenLauncher.Inst.m_btPlay);
+            GameRun.Click(SScreenHome.Inst.m_btQuit);
+        }
+    }
 }
