@@ -213,7 +213,7 @@ public class SInputs: SSingleton<SInputs>
 			SInputs.left.m_keyCodes[0] = KeyCode.Q;
 			SInputs.up.m_keyCodes[1] = KeyCode.Z;
 			SInputs.heal.m_keyCodes[0] = KeyCode.A;
-			// Kept, since the old setting is gone from now on.
+			// Saved, so that later starts load these keys instead of choosing again.
 			SInputs.SaveInputs();
 		}
 	}
