@@ -1,6 +1,6 @@
 using SpaceCraft;
 /// <summary>
-/// Flags are ints rather than bools; the shown code does not say what values they take.
+/// The flags are ints rather than bools: 1 for true, 0 for false.
 /// </summary>
 public struct CItem_PluginData
 {
@@ -25,20 +25,4 @@ public struct CItem_PluginData
     public int m_isLightonium;
     public int m_isOrganicHeart;
     public int m_isSunLamp;
-}
-
-/// <summary>
-/// Nine anchor points, row by row from top left to bottom right.
-/// </summary>
-public enum EAnchor
-{
-    UpperLeft,
-    UpperCenter,
-    UpperRight,
-    MiddleLeft,
-    Center,
-    MiddleRight,
-    LowerLeft,
-    LowerCenter,
-    LowerRight,
 }

@@ -1,0 +1,15 @@
+/// <summary>
+/// Nine anchor points, row by row from top left to bottom right.
+/// </summary>
+public enum EAnchor
+{
+    UpperLeft,
+    UpperCenter,
+    UpperRight,
+    MiddleLeft,
+    Center,
+    MiddleRight,
+    LowerLeft,
+    LowerCenter,
+    LowerRight,
+}
