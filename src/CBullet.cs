@@ -236,10 +236,10 @@ public class CBullet : CDesc
             CUnitPlayer player = unit as CUnitPlayer;
 			// Non-monster bullets hit only monsters. Monster bullets hit only players and
 			// defenses.
-			int u = (!(m_attacker is CUnitMonster)) ? 1 : 0;
+			int hitsMonsters = (!(m_attacker is CUnitMonster)) ? 1 : 0;
 			if (unit != null && unit.IsAlive() && (m_unitsHit == null || !m_unitsHit.Contains(unit)))
 			{
-				if ((u == 1 && monster != null) || (u == 0 && (player != null || defense != null)))
+				if ((hitsMonsters == 1 && monster != null) || (hitsMonsters == 0 && (player != null || defense != null)))
 				{
 					Vector2 hit = Vector2.zero;
 					if (checkMove)
@@ -255,7 +255,7 @@ public class CBullet : CDesc
 					{
 						// Crits apply only to shots not fired by monsters or defenses, and use the
 						// player's rate.
-						bool crit = (u == 1 && !(m_attacker is CUnitDefense)) ? (Random.value < G.m_player.GetCriticsRate()) : false;
+						bool crit = (hitsMonsters == 1 && !(m_attacker is CUnitDefense)) ? (Random.value < G.m_player.GetCriticsRate()) : false;
 						// Doubling happens before armor, and at least 1 is dealt. Damage 10 with a
 						// crit against armor 5 gives 15; against armor 30 it gives 1.
 						ushort damages = (ushort)Mathf.Max(1f, m_attackDesc.m_damage * (crit ? 2 : 1) - (Desc.m_pierceArmor ? 0 : unit.GetArmor()));
