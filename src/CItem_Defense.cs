@@ -75,18 +75,18 @@ public class CItem_Defense : CItemCell
             // is found.
             for (int i = 0; i < 200; i++)
             {
-                bool hl = ((Vector2)start + new Vector2(-0.5f, 0.5f) - cellCenter).sqrMagnitude < rangeSq;
-                bool hr = ((Vector2)start + new Vector2(0.5f, 0.5f) - cellCenter).sqrMagnitude < rangeSq;
-                bool vt = ((Vector2)start + new Vector2(-0.5f, -0.5f) - cellCenter).sqrMagnitude < rangeSq;
-                bool vb = ((Vector2)start + new Vector2(0.5f, -0.5f) - cellCenter).sqrMagnitude < rangeSq;
+                bool inTopLeft = ((Vector2)start + new Vector2(-0.5f, 0.5f) - cellCenter).sqrMagnitude < rangeSq;
+                bool inTopRight = ((Vector2)start + new Vector2(0.5f, 0.5f) - cellCenter).sqrMagnitude < rangeSq;
+                bool inBottomLeft = ((Vector2)start + new Vector2(-0.5f, -0.5f) - cellCenter).sqrMagnitude < rangeSq;
+                bool inBottomRight = ((Vector2)start + new Vector2(0.5f, -0.5f) - cellCenter).sqrMagnitude < rangeSq;
 
-                if (hl != hr && previous != start + int2.up)
+                if (inTopLeft != inTopRight && previous != start + int2.up)
                     next = start + int2.up;
-                else if (vt != vb && previous != start - int2.up)
+                else if (inBottomLeft != inBottomRight && previous != start - int2.up)
                     next = start - int2.up;
-                else if (vb != hr && previous != start + int2.right)
+                else if (inBottomRight != inTopRight && previous != start + int2.right)
                     next = start + int2.right;
-                else if (vt != hl && previous != start - int2.right)
+                else if (inBottomLeft != inTopLeft && previous != start - int2.right)
                     next = start - int2.right;
                 else
                     break;
@@ -130,7 +130,7 @@ public class CItem_Defense : CItemCell
                 // A partial arc returns through the centre to its start, outlining a wedge.
                 SParticles.gui_line.m_lineRenderer.SetPosition(index++, cellCenter + SMisc.GetVector(angle2 + 0.001f, m_attack.m_range));
                 SParticles.gui_line.m_lineRenderer.SetPosition(index++, cellCenter + SMisc.GetVector(angle2, 0.001f));
-                SParticles.gui_line.m_lineRenderer.SetPosition(index++, (Vector2)cellCenter);
+                SParticles.gui_line.m_lineRenderer.SetPosition(index++, cellCenter);
                 SParticles.gui_line.m_lineRenderer.SetPosition(index++, cellCenter + SMisc.GetVector(angle1, m_attack.m_range));
             }
         }
