@@ -155,12 +155,12 @@ public class CItem_Device : CItem
 							float forceT = SWorld.Grid[i,j].m_forceX;
 							// The worse ratio of force to resistance of the two sides sets the
 							// colour: 0 is green, 0.5 yellow, 1 and above red.
-							float usedTimer = Mathf.Max(
+							float forceRatio = Mathf.Max(
 								SWorld.Grid[i,j].IsContentAddingForces()? Mathf.Abs(forceT) / (SWorld.Grid[i,j].GetContent() as CItem_Wall).m_forceResist : 0, 
 								SWorld.Grid[i-1,j].IsContentAddingForces()? Mathf.Abs(forceT) / (SWorld.Grid[i-1,j].GetContent() as CItem_Wall).m_forceResist : 0
 								);
 
-							Color color = usedTimer<0.5f?  Color.Lerp(Color.green, Color.yellow, usedTimer*2f) :  Color.Lerp(Color.yellow, Color.red, usedTimer*2f-1f);
+							Color color = forceRatio<0.5f?  Color.Lerp(Color.green, Color.yellow, forceRatio*2f) :  Color.Lerp(Color.yellow, Color.red, forceRatio*2f-1f);
 
 							// A force of 8000 draws one cell long. Centring at half the length
 							// starts the bar on the boundary.
@@ -182,11 +182,11 @@ public class CItem_Device : CItem
 						else
 						{
 							float forceT = SWorld.Grid[i,j].m_forceY;
-							float usedTimer = Mathf.Max(
+							float forceRatio = Mathf.Max(
 								SWorld.Grid[i,j].IsContentAddingForces()? Mathf.Abs(forceT) / (SWorld.Grid[i,j].GetContent() as CItem_Wall).m_forceResist : 0, 
 								SWorld.Grid[i,j-1].IsContentAddingForces()? Mathf.Abs(forceT) / (SWorld.Grid[i,j-1].GetContent() as CItem_Wall).m_forceResist : 0
 								);
-							Color color = usedTimer<0.5f?  Color.Lerp(Color.green, Color.yellow, usedTimer*2f) :  Color.Lerp(Color.yellow, Color.red, usedTimer*2f-1f);
+							Color color = forceRatio<0.5f?  Color.Lerp(Color.green, Color.yellow, forceRatio*2f) :  Color.Lerp(Color.yellow, Color.red, forceRatio*2f-1f);
 							float visualForce = forceT / 8000f;
 
 							CMesh<CMeshSprite>.Get("World").Draw(new Vector2(i+0.5f, j + visualForce / 2.0f), new Vector2(0.15f, visualForce), sprite, Color.black, 0, false);
