@@ -162,10 +162,10 @@ public class CItem_Machine : CItemCell
 		// Returns true when this cell has a background surface, backwall or content anchorable
 		// everywhere. For direction 0 the right neighbour is checked the same way. For direction 1
 		// the cell above is checked, and a platform in this cell also counts.
-		bool notPlaceable = SWorld.Grid[p.x, p.y].HasBgSurfaceOrBackwall() || SWorld.Grid[p.x, p.y].IsContentAnchorableByBig() == CItemCell.Anchorable.Everywhere;
+		bool anchoredOnCell = SWorld.Grid[p.x, p.y].HasBgSurfaceOrBackwall() || SWorld.Grid[p.x, p.y].IsContentAnchorableByBig() == CItemCell.Anchorable.Everywhere;
 		bool rightWire = wireDir == 0 && (SWorld.Grid[p.x+1, p.y].HasBgSurfaceOrBackwall() || SWorld.Grid[p.x+1, p.y].IsContentAnchorableByBig() == CItemCell.Anchorable.Everywhere);
 		bool topWire = wireDir == 1 && (SWorld.Grid[p.x, p.y+1].HasBgSurfaceOrBackwall() || SWorld.Grid[p.x, p.y+1].IsContentAnchorableByBig() == CItemCell.Anchorable.Everywhere || SWorld.Grid[p.x, p.y].IsContentPlatform());
 
-		return notPlaceable || rightWire || topWire;
+		return anchoredOnCell || rightWire || topWire;
 	}
 }
