@@ -158,7 +158,7 @@ public class CItemCell : CItem
             case Anchor.Special:
                 // Plants stand on the cell below, trees on it or on their own lower part; other
                 // items (minerals, wires) hold by themselves.
-                if (this is CItem_Tree && (object)grid[pos.x, pos.y - 1].GetContent() == this)
+                if (this is CItem_Tree && grid[pos.x, pos.y - 1].GetContent() == this)
                     return true;
                 return !(this is CItem_Plant) || below != Anchorable.Nowhere;
             case Anchor.Solid:

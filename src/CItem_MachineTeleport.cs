@@ -27,7 +27,7 @@ public class CItem_MachineTeleport : CItem_Machine
         // Teleporter i's arrow sits 2 units from the source centre toward it, plus 0.005 of the
         // offset. E.g. a target 100 cells right gives 2.5 along x. For i = 0 the arrow is at the
         // centre.
-        Vector2 v = (Vector2)(m_teleportersPos[i] - m_teleportersPos[0]);
+        Vector2 v = m_teleportersPos[i] - m_teleportersPos[0];
         return (Vector2)m_teleportersPos[0] + Vector2.one * 0.5f + v.normalized * 2.0f + 0.005f * v;
     }
 
