@@ -94,9 +94,9 @@ public class CGui
             return new Rect(0, 0, G.m_screenGuiSize.x, G.m_screenGuiSize.y);
         Rect p = m_parent.GetRect();
         Vector2 size = GetSize() * m_unit;
-        Vector2 a = GetAnchorRatio(m_anchor);
-        Vector2 v = GetAnchorRatio(m_pivot);
-        return new Rect(p.x + p.width * a.x + m_x * m_unit - size.x * v.x, p.y + p.height * a.y + m_y * m_unit - size.y * v.y, size.x, size.y);
+        Vector2 anchor = GetAnchorRatio(m_anchor);
+        Vector2 pivot = GetAnchorRatio(m_pivot);
+        return new Rect(p.x + p.width * anchor.x + m_x * m_unit - size.x * pivot.x, p.y + p.height * anchor.y + m_y * m_unit - size.y * pivot.y, size.x, size.y);
     }
 
     public Vector2 GetCenter()
