@@ -114,7 +114,7 @@ public class CUnitBossCrab : CUnitBoss
 		{
 				m_lastFireTime = GVars.SimuTime;
 				// Wall damage is 15× attack damage: 10 gives 150, cast to ushort.
-				float dmg = atkDesc.m_damage * CUnitBossCrab.m_screamNbMonsters;
+				float dmg = atkDesc.m_damage * 15;
 
 				SAudio.Get( "bossCrab","Solo").Play( PosCenter, 1.0f);
 				SSingleton<SWorld>.Inst.DoDamageToCell(
