@@ -61,8 +61,8 @@ public class CUnitBossBalrog : CUnitBoss {
         if(m_isInWater) m_forces.y -= 30 * G.m_simuDeltaTime * speedRatio;
     }
 
-    protected override void AttackIFP(bool isNearPlayer) {
-        base.AttackIFP(isNearPlayer);
+    protected override void AttackIFP(bool isNearTarget) {
+        base.AttackIFP(isNearTarget);
         CAttackDesc aDesc = UDesc.m_attackDesc;
         // After 0.5 s without moving while touching a block, it damages that block. This shares
         // m_lastFireTime with shooting, so a block hit delays the next shot.

@@ -78,9 +78,9 @@ public class CUnitBossCrab : CUnitBoss
 	}
 
 	//----------------------------------------------------------------
-	protected override void AttackIFP(bool isNearPlayer) 
+	protected override void AttackIFP(bool isNearTarget) 
 	{
-		base.AttackIFP( isNearPlayer );
+		base.AttackIFP( isNearTarget );
 
 		CAttackDesc atkDesc = this.UDesc.m_attackDesc;
 		if( m_isAggressive && GVars.m_simuTimeD > m_lastFireTime + atkDesc.m_cooldown)

@@ -60,9 +60,9 @@ public class CUnitBossDweller : CUnitBoss
 	int nbBurst=0;
 	float m_lastBurstTime = 0;
 	//----------------------------------------------------------------
-	protected override void AttackIFP(bool isNearPlayer) 
+	protected override void AttackIFP(bool isNearTarget) 
 	{
-		base.AttackIFP( isNearPlayer );
+		base.AttackIFP( isNearTarget );
 
 		CAttackDesc atkDesc = this.UDesc.m_attackDesc;
 		// Once blocked by a cell and still for 0.5 s, this hits that cell for 15× damage every 0.2

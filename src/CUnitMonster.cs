@@ -173,12 +173,12 @@ public class CUnitMonster : CUnitPF
     }
 
     // Attacks the target when it is in range, else digs the block that stops the path.
-    protected virtual void AttackIFP(bool isNearPlayer)
+    protected virtual void AttackIFP(bool isNearTarget)
     {
         CAttackDesc a = UDesc.m_attackDesc;
         if (!m_isAggressive || GVars.m_simuTimeD < m_lastFireTime + a.m_cooldown)
             return;
-        if (isNearPlayer)
+        if (isNearTarget)
         {
             CUnit target = GetTarget();
             m_lastFireTime = GVars.SimuTime;
