@@ -129,9 +129,9 @@ public class CUnitPlayer : CUnit
         // The held item expires 1 s after it was last used.
         return GVars.m_simuTimeD < m_lastItemHoldTime + 1 ? m_lastItemHold : null;
     }
-    public void SetItemUsed(CItem itemMiniat)
+    public void SetItemUsed(CItem item)
     {
-        m_lastItemHold = itemMiniat;
+        m_lastItemHold = item;
         m_lastItemHoldTime = GVars.SimuTime;
     }
     public bool IsJetpackOn() // from jetpack
@@ -146,14 +146,14 @@ public class CUnitPlayer : CUnit
     }
     public override float GetArmor()
     {
-        CItem_Device m = SItems.GetBestOfGroupInBar("Armor", false, false, true);
-        CItem_Device m2 = SItems.GetBestOfGroupInBar("PotionArmor", false, true, true); 
-        return m_uDesc.m_armor + (m != null ? m.m_customValue : 0) + (m2 != null ? m2.m_customValue : 0);
+        CItem_Device armor = SItems.GetBestOfGroupInBar("Armor", false, false, true);
+        CItem_Device potionArmor = SItems.GetBestOfGroupInBar("PotionArmor", false, true, true); 
+        return m_uDesc.m_armor + (armor != null ? armor.m_customValue : 0) + (potionArmor != null ? potionArmor.m_customValue : 0);
     }
     public bool IsInvinsible()
     {
-        CItem_Device m = SItems.GetBestOfGroupInBar("Invisibility", false, false, true);
-        return m != null && m.IsDurationItemActive();
+        CItem_Device invisibility = SItems.GetBestOfGroupInBar("Invisibility", false, false, true);
+        return invisibility != null && invisibility.IsDurationItemActive();
     }
     //--------------------------------------------------------------
     internal override bool Update()
@@ -182,7 +182,7 @@ public class CUnitPlayer : CUnit
             m_lookingDirection = G.m_mouseWorldPos - G.m_player.PosCenter;
             m_lookingAngleRad = Mathf.Atan2(m_lookingDirection.y, m_lookingDirection.x);
 
-            CItem_Device itemW = SItems.GetBestOfGroupInBar("Jetpack", false, false, true);
+            CItem_Device itemJetpack = SItems.GetBestOfGroupInBar("Jetpack", false, false, true);
             CItem_Device itemSpeed = SItems.GetBestOfGroupInBar("PotionSpeed", false, true, true);
             //---------------------------------------
             m_isFacingRight = (Mathf.Abs(m_speed.x) > 0.2f ? m_speed : m_lookingDirection).x >= 0;
@@ -199,26 +199,26 @@ public class CUnitPlayer : CUnit
             }
 
             //---------------------------------------
-            float speedMult = itemW != null ? 0.5f + Mathf.Clamp01(3f * (GVars.SimuTime - m_lastTimeOnGroundOnWater)) + itemW.m_customValue * 0.5f : 1;
+            float speedMult = itemJetpack != null ? 0.5f + Mathf.Clamp01(3f * (GVars.SimuTime - m_lastTimeOnGroundOnWater)) + itemJetpack.m_customValue * 0.5f : 1;
             // The allowed force is the speed left before reaching the cap, never below zero, so
             // input cannot push past top speed. Shift halves the cap.
             float max = Mathf.Max(0, m_uDesc.m_speedMax * speedMult * (itemSpeed != null ? itemSpeed.m_customValue : 1) * (SInputs.shift.IsKey() ? 0.5f : 1f) - Mathf.Abs(m_speed.x));
             m_forces.x = Mathf.Clamp(m_forces.x, -max, max);
 
-            if (itemW != null)
+            if (itemJetpack != null)
             {
                 //JETPACK
                 bool isJetOn = false;
-                float energy = itemW.m_vars.GetVar("JetpackEnergy", 1);
+                float energy = itemJetpack.m_vars.GetVar("JetpackEnergy", 1);
                 if (SInputs.up.IsKey() && !m_isUnderWater && energy > 0)
                 {
                     // isJetOn is still set while the jetpack is not working, so the active flag
                     // and drain follow the key, not the thrust.
-                    if ( itemW.IsJetpackWorking(this) ) m_forces.y += 85f * G.m_simuDeltaTime * (SInputs.shift.IsKey() ? 0.587f : 1f);
+                    if ( itemJetpack.IsJetpackWorking(this) ) m_forces.y += 85f * G.m_simuDeltaTime * (SInputs.shift.IsKey() ? 0.587f : 1f);
                     isJetOn = true;
                     // A custom value of zero marks a jetpack that drains energy; the others never
                     // run out.
-                    if (itemW.m_customValue == 0) energy = Mathf.MoveTowards(energy, 0, 0.19f * G.m_simuDeltaTime * (SInputs.shift.IsKey() ? 0.5f : 1));
+                    if (itemJetpack.m_customValue == 0) energy = Mathf.MoveTowards(energy, 0, 0.19f * G.m_simuDeltaTime * (SInputs.shift.IsKey() ? 0.5f : 1));
                     SAudio.Get("jetpack", "Solo").PlayLoop(G.m_player.Pos, 0.5f);
                 }
                 else if (m_onGround || m_isInWater)
@@ -226,8 +226,8 @@ public class CUnitPlayer : CUnit
                     energy = Mathf.MoveTowards(energy, 1, 0.5f * G.m_simuDeltaTime);
                 }
 
-                itemW.m_vars.SetVar("JetpackActive", isJetOn ? 1 : 0);
-                itemW.m_vars.SetVar("JetpackEnergy", energy);
+                itemJetpack.m_vars.SetVar("JetpackActive", isJetOn ? 1 : 0);
+                itemJetpack.m_vars.SetVar("JetpackEnergy", energy);
             }
             else
             {
@@ -264,7 +264,7 @@ public class CUnitPlayer : CUnit
                 m_forces.y -= (50f * G.m_simuDeltaTime);
             }
             // Draining jetpacks also pull the player down in water.
-            if (m_isInWater && itemW != null && itemW.m_customValue == 0)
+            if (m_isInWater && itemJetpack != null && itemJetpack.m_customValue == 0)
             {
                 m_forces.y -= (20f * G.m_simuDeltaTime);
             }
@@ -275,7 +275,7 @@ public class CUnitPlayer : CUnit
             }
         }
 
-        bool hasMoved = base.Update();
+        bool keep = base.Update();
 
         //--- Bruitages
         if (m_onGround && !m_onGroundLastFrame)
@@ -287,7 +287,7 @@ public class CUnitPlayer : CUnit
             SAudio.Get("fall_water", "Solo").Play(Pos, 0.7f);
         }
 
-        return hasMoved;
+        return keep;
     }
     protected override void OnHit(CUnit attacker)
     {
