@@ -65,14 +65,14 @@ public class CUnitDefense : CUnit
         if (m_item.m_electricValue < 0 && !cell.IsPowered())
             return true;
 
-        CAttackDesc a = m_item.m_attack;
+        CAttackDesc attack = m_item.m_attack;
         Vector2 center = (Vector2)PosCell + m_item.m_colRect.center;
         bool reversed = cell.HasFlag(CCell.Flag_IsXReversed);
-        float range = m_item.m_rangeDetection > 0 ? m_item.m_rangeDetection : a.m_range;
+        float range = m_item.m_rangeDetection > 0 ? m_item.m_rangeDetection : attack.m_range;
 
         if (m_item == GItems.turretReparator || m_item == GItems.turretReparatorMK2)
         {
-            Repair(a, range);
+            Repair(attack, range);
             return true;
         }
 
@@ -88,14 +88,14 @@ public class CUnitDefense : CUnit
             float distMin = range * range;
             for (int i = 0; i < G.m_units.Count; i++)
             {
-                CUnitMonster m = G.m_units[i] as CUnitMonster;
-                if (m == null || !m.IsAlive() || !m.IsAggressive())
+                CUnitMonster monster = G.m_units[i] as CUnitMonster;
+                if (monster == null || !monster.IsAlive() || !monster.IsAggressive())
                     continue;
-                Vector2 d = m.PosCenter - center;
-                if (d.sqrMagnitude < distMin && IsAngleInArc(Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg, reversed) && SMiscCols.CheckCol_SegmentGround(center, m.PosCenter) == Vector2.zero)
+                Vector2 d = monster.PosCenter - center;
+                if (d.sqrMagnitude < distMin && IsAngleInArc(Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg, reversed) && SMiscCols.CheckCol_SegmentGround(center, monster.PosCenter) == Vector2.zero)
                 {
                     distMin = d.sqrMagnitude;
-                    aim = m.PosCenter;
+                    aim = monster.PosCenter;
                 }
             }
         }
@@ -103,33 +103,33 @@ public class CUnitDefense : CUnit
             return true;
 
         m_angleRad = Mathf.Atan2(aim.y - center.y, aim.x - center.x);
-        if (GVars.m_simuTimeD > m_lastFireTime + a.m_cooldown)
+        if (GVars.m_simuTimeD > m_lastFireTime + attack.m_cooldown)
         {
             m_lastFireTime = GVars.SimuTime;
-            Fire(a, center, aim, range);
+            Fire(attack, center, aim, range);
         }
         return true;
     }
 
-    void Fire(CAttackDesc a, Vector2 center, Vector2 aim, float range)
+    void Fire(CAttackDesc attack, Vector2 center, Vector2 aim, float range)
     {
         Vector2 posFire = center + (aim - center).normalized * 0.4f;
         // A range beyond the detection (mines) hits everything around.
-        if (m_item.m_displayRangeOnCells || (a.m_bulletDesc == null && a.m_range > range))
+        if (m_item.m_displayRangeOnCells || (attack.m_bulletDesc == null && attack.m_range > range))
         {
-            SUnits.DoDamageAOE(center, a.m_range, a.m_damage, null, a.m_knockbackTarget, false, true, SItems.LightningStrikeMode.None, float.MinValue, float.MaxValue, true);
+            SUnits.DoDamageAOE(center, attack.m_range, attack.m_damage, null, attack.m_knockbackTarget, false, true, SItems.LightningStrikeMode.None, float.MinValue, float.MaxValue, true);
             // The explosive (range shown on the cells) goes with the ground around it.
             if (m_item.m_displayRangeOnCells)
             {
                 SWorld.Inst.DestroyCell(PosCell, 0);
-                SWorld.DoDamageAOE(center, (int)a.m_range, a.m_damage);
+                SWorld.DoDamageAOE(center, (int)attack.m_range, attack.m_damage);
             }
         }
         else
-            for (int i = 0; i < Mathf.Max(1, a.m_nbAttacks); i++)
+            for (int i = 0; i < Mathf.Max(1, attack.m_nbAttacks); i++)
             {
-                if (a.m_bulletDesc != null)
-                    SSingleton<SBullets>.Inst.FireBullet(a, this, posFire, aim);
+                if (attack.m_bulletDesc != null)
+                    SSingleton<SBullets>.Inst.FireBullet(attack, this, posFire, aim);
                 else
                 {
                     // Without a projectile the hit is immediate, shown by a small lightning.
@@ -140,18 +140,18 @@ public class CUnitDefense : CUnit
                     SItems.AddLightningStrike(posFire, aim, SItems.LightningStrikeMode.Small);
                     if (target != null)
                     {
-                        target.Damage(Mathf.Max(1f, a.m_damage - target.GetArmor()), this, true);
-                        target.Push((aim - center).normalized * a.m_knockbackTarget);
+                        target.Damage(Mathf.Max(1f, attack.m_damage - target.GetArmor()), this, true);
+                        target.Push((aim - center).normalized * attack.m_knockbackTarget);
                     }
                 }
             }
-        SMisc.PlaySound(a.Sound, center);
+        SMisc.PlaySound(attack.Sound, center);
     }
 
     // Repairers give back hp to the nearest damaged cell in range.
-    void Repair(CAttackDesc a, float range)
+    void Repair(CAttackDesc attack, float range)
     {
-        if (GVars.m_simuTimeD < m_lastFireTime + a.m_cooldown)
+        if (GVars.m_simuTimeD < m_lastFireTime + attack.m_cooldown)
             return;
         int2 best = int2.negative;
         float distMin = range * range;
@@ -173,7 +173,7 @@ public class CUnitDefense : CUnit
         m_lastFireTime = GVars.SimuTime;
         m_angleRad = Mathf.Atan2(best.y - PosCell.y, best.x - PosCell.x);
         CItemCell content = SWorld.Grid[best.x, best.y].GetContent();
-        SWorld.Grid[best.x, best.y].m_contentHP = (ushort)Mathf.Min(content.m_hpMax, SWorld.Grid[best.x, best.y].m_contentHP + a.m_damage);
+        SWorld.Grid[best.x, best.y].m_contentHP = (ushort)Mathf.Min(content.m_hpMax, SWorld.Grid[best.x, best.y].m_contentHP + attack.m_damage);
         SItems.AddLightningStrike((Vector2)PosCell + m_item.m_colRect.center, (Vector2)best + Vector2.one * 0.5f, SItems.LightningStrikeMode.Small);
     }
 

@@ -67,11 +67,11 @@ public class CUnitDrone : CUnit
         m_forces += Vector2.MoveTowards(Vector2.zero, wanted - m_speed, 20 * G.m_simuDeltaTime);
         m_lookingDirection = player.GetLookingDirection();
 
-        CAttackDesc a = UDesc.m_attackDesc;
-        if (a != null && GVars.m_simuTimeD > m_lastFireTime + a.m_cooldown)
+        CAttackDesc attack = UDesc.m_attackDesc;
+        if (attack != null && GVars.m_simuTimeD > m_lastFireTime + attack.m_cooldown)
         {
             CUnit target = null;
-            float distMin = a.m_range * a.m_range;
+            float distMin = attack.m_range * attack.m_range;
             for (int i = 0; i < G.m_units.Count; i++)
             {
                 CUnit u = G.m_units[i];
@@ -86,9 +86,9 @@ public class CUnitDrone : CUnit
                 m_lastFireTime = GVars.SimuTime;
                 m_lookingDirection = target.PosCenter - PosCenter;
                 SItems.AddLightningStrike(PosCenter, target.PosCenter, SItems.LightningStrikeMode.Small);
-                target.Damage(Mathf.Max(1f, a.m_damage - target.GetArmor()), this, true);
-                target.Push(m_lookingDirection.normalized * a.m_knockbackTarget);
-                SMisc.PlaySound(a.Sound, PosCenter);
+                target.Damage(Mathf.Max(1f, attack.m_damage - target.GetArmor()), this, true);
+                target.Push(m_lookingDirection.normalized * attack.m_knockbackTarget);
+                SMisc.PlaySound(attack.Sound, PosCenter);
             }
         }
         return base.Update();

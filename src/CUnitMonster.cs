@@ -52,9 +52,9 @@ public class CUnitMonster : CUnitPF
             return;
         for (int i = 0; i < G.m_units.Count; i++)
         {
-            CUnitMonster m = G.m_units[i] as CUnitMonster;
-            if (m != null && m != this && m.IsAlive() && m.m_uDesc == m_uDesc && (m.PosCenter - PosCenter).sqrMagnitude < PROPAGATE_DIST * PROPAGATE_DIST)
-                m.m_isAggressive = true;
+            CUnitMonster monster = G.m_units[i] as CUnitMonster;
+            if (monster != null && monster != this && monster.IsAlive() && monster.m_uDesc == m_uDesc && (monster.PosCenter - PosCenter).sqrMagnitude < PROPAGATE_DIST * PROPAGATE_DIST)
+                monster.m_isAggressive = true;
         }
     }
 
@@ -175,33 +175,33 @@ public class CUnitMonster : CUnitPF
     // Attacks the target when it is in range, else digs the block that stops the path.
     protected virtual void AttackIFP(bool isNearTarget)
     {
-        CAttackDesc a = UDesc.m_attackDesc;
-        if (!m_isAggressive || GVars.m_simuTimeD < m_lastFireTime + a.m_cooldown)
+        CAttackDesc attack = UDesc.m_attackDesc;
+        if (!m_isAggressive || GVars.m_simuTimeD < m_lastFireTime + attack.m_cooldown)
             return;
         if (isNearTarget)
         {
             CUnit target = GetTarget();
             m_lastFireTime = GVars.SimuTime;
             Vector2 dir = (target.PosCenter - PosCenter).normalized;
-            for (int i = 0; i < Mathf.Max(1, a.m_nbAttacks); i++)
+            for (int i = 0; i < Mathf.Max(1, attack.m_nbAttacks); i++)
             {
-                if (a.m_bulletDesc != null)
-                    SSingleton<SBullets>.Inst.FireBullet(a, this, PosFire, target.PosCenter);
+                if (attack.m_bulletDesc != null)
+                    SSingleton<SBullets>.Inst.FireBullet(attack, this, PosFire, target.PosCenter);
                 else if (target.IsAlive())
                 {
-                    target.Damage(Mathf.Max(1f, a.m_damage - target.GetArmor()), this, !(target is CUnitPlayer));
-                    target.Push(dir * a.m_knockbackTarget);
+                    target.Damage(Mathf.Max(1f, attack.m_damage - target.GetArmor()), this, !(target is CUnitPlayer));
+                    target.Push(dir * attack.m_knockbackTarget);
                 }
             }
-            if (a.m_knockbackOwn != 0)
-                Push(dir * -a.m_knockbackOwn);
-            SMisc.PlaySound(a.Sound, PosCenter);
+            if (attack.m_knockbackOwn != 0)
+                Push(dir * -attack.m_knockbackOwn);
+            SMisc.PlaySound(attack.Sound, PosCenter);
             OnFire();
         }
-        else if (m_pfPathBlockedCenter != Vector2.zero && (m_pfPathBlockedCenter - PosCenter).sqrMagnitude < Mathf.Pow(a.m_range + 1, 2))
+        else if (m_pfPathBlockedCenter != Vector2.zero && (m_pfPathBlockedCenter - PosCenter).sqrMagnitude < Mathf.Pow(attack.m_range + 1, 2))
         {
             m_lastFireTime = GVars.SimuTime;
-            SSingleton<SWorld>.Inst.DoDamageToCell(new int2(m_pfPathBlockedCenter), (ushort)(a.m_damage * Mathf.Max(1, a.m_nbAttacks)), 1);
+            SSingleton<SWorld>.Inst.DoDamageToCell(new int2(m_pfPathBlockedCenter), (ushort)(attack.m_damage * Mathf.Max(1, attack.m_nbAttacks)), 1);
         }
     }
 
