@@ -53,25 +53,25 @@ public class CUnitWall : CUnitMonster
                 {
                     hFlip = m_lookingDirection.x < 0;
                     zRot = 0;
-                    pos.y = (float)(PosCell.y) + 0.5f;
+                    pos.y = PosCell.y + 0.5f;
                 }
                 else if (Pos.y % 1 + UDesc.m_size.y > 0.8f && !SWorld.Grid[PosCell.x, PosCell.y + 1].IsPassable())
                 {
                     hFlip = m_lookingDirection.x > 0;
                     zRot = Mathf.PI;
-                    pos.y = (float)(PosCell.y) + 0.5f;
+                    pos.y = PosCell.y + 0.5f;
                 }
                 else if (Pos.x % 1 + 0.5f * UDesc.m_size.x > 0.7f && SWorld.Grid[PosCell.x + 1, PosCell.y].IsContentBlock())
                 {
                     hFlip = m_lookingDirection.y < 0;
                     zRot = Mathf.PI * 0.5f;
-                    pos.x = (float)(PosCell.x) + 0.5f;
+                    pos.x = PosCell.x + 0.5f;
                 }
                 else if (Pos.x % 1 - 0.5f * UDesc.m_size.x < 0.3f && SWorld.Grid[PosCell.x - 1, PosCell.y].IsContentBlock())
                 {
                     hFlip = m_lookingDirection.y > 0;
                     zRot = Mathf.PI * 1.5f;
-                    pos.x = (float)(PosCell.x) + 0.5f;
+                    pos.x = PosCell.x + 0.5f;
                 }
                 else if (!SWorld.Grid[PosCell.x, PosCell.y].HasBgSurfaceOrBackwall())
                 {
