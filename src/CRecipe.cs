@@ -12,12 +12,12 @@ public class CRecipe
 	/// <summary>
 	/// Unused inputs keep a null item and a count of 0.
 	/// </summary>
-	public			CRecipe(CItem idOut = null, int nbOut = 0, CItem idIn1 = null, int nbIn1 = 0, CItem idIn2 = null, int nbIn2 = 0, CItem idIn3 = null, int nbIn3 = 0, bool isUpgrade = false)
+	public			CRecipe(CItem itemOut = null, int nbOut = 0, CItem itemIn1 = null, int nbIn1 = 0, CItem itemIn2 = null, int nbIn2 = 0, CItem itemIn3 = null, int nbIn3 = 0, bool isUpgrade = false)
 	{
-		m_out = new CStack(idOut, nbOut);
-		m_in1 = new CStack(idIn1, nbIn1);
-		m_in2 = new CStack(idIn2, nbIn2);
-		m_in3 = new CStack(idIn3, nbIn3);
+		m_out = new CStack(itemOut, nbOut);
+		m_in1 = new CStack(itemIn1, nbIn1);
+		m_in2 = new CStack(itemIn2, nbIn2);
+		m_in3 = new CStack(itemIn3, nbIn3);
 		m_isUpgrade = isUpgrade;
 	}
 }
