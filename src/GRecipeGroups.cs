@@ -8,7 +8,7 @@ public class GRecipeGroups
     static GRecipeGroups() { }
 
     /// <summary>
-    /// This file never assigns the list, so it stays null until code elsewhere fills it.
+    /// Null until the first CRecipesGroup is constructed, which creates it.
     /// </summary>
     public static System.Collections.Generic.List<CRecipesGroup> RecipesGroups { get; internal set; }
 
@@ -188,8 +188,8 @@ public class GRecipeGroups
     });
 
     /// <summary>
-    /// The final tier. Only autoBuilderMK5 and autoBuilderUltimate can run it, and none of the
-    /// groups shown crafts autoBuilderUltimate.
+    /// The final tier. Only autoBuilderMK5 and autoBuilderUltimate can run it, and no group
+    /// crafts autoBuilderUltimate.
     /// </summary>
     public static CRecipesGroup recipesMK5 = new CRecipesGroup("MK V",
         new CItem_MachineAutoBuilder[]

@@ -8,7 +8,7 @@ using UnityEngine;
 public class GSurfaces
 {
     /// <summary>
-    /// This file never assigns the list, so it stays null until filled elsewhere.
+    /// Null until the first CSurfaceBg is constructed, which creates it.
     /// </summary>
     public static List<CSurfaceBg> BgSurfacesList { get; set; }
 
