@@ -78,9 +78,9 @@ public class CUnitBossCrab : CUnitBoss
 	}
 
 	//----------------------------------------------------------------
-	protected override void AttackIFP(bool isNearPlayer) 
+	protected override void AttackIFP(bool isNearTarget) 
 	{
-		base.AttackIFP( isNearPlayer );
+		base.AttackIFP( isNearTarget );
 
 		CAttackDesc atkDesc = this.UDesc.m_attackDesc;
 		if( m_isAggressive && GVars.m_simuTimeD > m_lastFireTime + atkDesc.m_cooldown)
@@ -114,7 +114,7 @@ public class CUnitBossCrab : CUnitBoss
 		{
 				m_lastFireTime = GVars.SimuTime;
 				// Wall damage is 15× attack damage: 10 gives 150, cast to ushort.
-				float dmg = atkDesc.m_damage * CUnitBossCrab.m_screamNbMonsters;
+				float dmg = atkDesc.m_damage * 15;
 
 				SAudio.Get( "bossCrab","Solo").Play( PosCenter, 1.0f);
 				SSingleton<SWorld>.Inst.DoDamageToCell(
