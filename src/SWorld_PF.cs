@@ -71,17 +71,17 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 			{
 				return int2.negative;
 			}
-			int num = 0;
+			int bestIndex = 0;
 			for (int i = 1; i < m_count; i++)
 			{
-				if (m_nodesF[i] < m_nodesF[num])
+				if (m_nodesF[i] < m_nodesF[bestIndex])
 				{
-					num = i;
+					bestIndex = i;
 				}
 			}
-			int2 result = m_nodesPos[num];
-			m_nodesPos[num] = m_nodesPos[m_count - 1];
-			m_nodesF[num] = m_nodesF[m_count - 1];
+			int2 result = m_nodesPos[bestIndex];
+			m_nodesPos[bestIndex] = m_nodesPos[m_count - 1];
+			m_nodesF[bestIndex] = m_nodesF[m_count - 1];
 			m_count--;
 			return result;
 		}
@@ -107,7 +107,7 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 
 	private CUnit m_unit;
 
-	private CUnitMonster m_m;
+	private CUnitMonster m_monster;
 
 	private float m_dps;
 
@@ -152,11 +152,11 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 			return;
 		}
 		m_unit = unit;
-		m_m = unit as CUnitMonster;
+		m_monster = unit as CUnitMonster;
 		m_isGroundPF = !(m_unit is CUnitFish || m_unit is CUnitBird || m_unit is CUnitWall || m_unit is CUnitDrone);
 		// Cost of digging a block is its HP divided by this DPS; units that are not monsters get
 		// 0.
-		m_dps = ((m_m == null) ? 0f : m_m.UDesc.m_attackDesc.GetDPS());
+		m_dps = ((m_monster == null) ? 0f : m_monster.UDesc.m_attackDesc.GetDPS());
 		PF_Count++;
 		m_cellStartPos = new int2(unit.PosCenter);
 		m_cellEndPos = new int2(dest);
@@ -189,9 +189,9 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 			{
 				break;
 			}
-			CCellLocal cellLocal2 = SWorld.GetCellLocal(m_pPosX, m_pPosY);
-			cellLocal2.m_pfClosed = true;
-			m_pG = cellLocal2.m_pfG;
+			CCellLocal parentCellLocal = SWorld.GetCellLocal(m_pPosX, m_pPosY);
+			parentCellLocal.m_pfClosed = true;
+			m_pG = parentCellLocal.m_pfG;
 			if (m_pPos == m_cellEndPos)
 			{
 				GetSolution(ref solutionPath);
@@ -200,7 +200,7 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 			if (!m_isGroundPF)
 			{
 				// A fish on a cell with too little water expands nothing from it.
-				if (m_m is CUnitFish && SWorld.Grid[m_pPosX, m_pPosY].m_water < 0.4f)
+				if (m_monster is CUnitFish && SWorld.Grid[m_pPosX, m_pPosY].m_water < 0.4f)
 				{
 					continue;
 				}
@@ -208,25 +208,25 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 				AddMove(-1, 0, 1f);
 				AddMove(0, 1, 1f);
 				AddMove(0, -1, 1f);
-				bool flag = m_grid[m_pPosX + 1, m_pPosY].IsPassable();
-				bool flag2 = m_grid[m_pPosX, m_pPosY + 1].IsPassable();
-				bool flag3 = m_grid[m_pPosX - 1, m_pPosY].IsPassable();
-				bool flag4 = m_grid[m_pPosX, m_pPosY - 1].IsPassable();
+				bool rightOpen = m_grid[m_pPosX + 1, m_pPosY].IsPassable();
+				bool upOpen = m_grid[m_pPosX, m_pPosY + 1].IsPassable();
+				bool leftOpen = m_grid[m_pPosX - 1, m_pPosY].IsPassable();
+				bool downOpen = m_grid[m_pPosX, m_pPosY - 1].IsPassable();
 				// Wall crawlers may cut a corner when either side is open; other fliers need both
 				// sides open.
-				if ((m_m is CUnitWall) ? (flag || flag2) : (flag && flag2))
+				if ((m_monster is CUnitWall) ? (rightOpen || upOpen) : (rightOpen && upOpen))
 				{
 					AddMove(1, 1, 1.414213f);
 				}
-				if ((m_m is CUnitWall) ? (flag2 || flag3) : (flag2 && flag3))
+				if ((m_monster is CUnitWall) ? (upOpen || leftOpen) : (upOpen && leftOpen))
 				{
 					AddMove(-1, 1, 1.414213f);
 				}
-				if ((m_m is CUnitWall) ? (flag3 || flag4) : (flag3 && flag4))
+				if ((m_monster is CUnitWall) ? (leftOpen || downOpen) : (leftOpen && downOpen))
 				{
 					AddMove(-1, -1, 1.414213f);
 				}
-				if ((m_m is CUnitWall) ? (flag4 || flag) : (flag4 && flag))
+				if ((m_monster is CUnitWall) ? (downOpen || rightOpen) : (downOpen && rightOpen))
 				{
 					AddMove(1, -1, 1.414213f);
 				}
@@ -262,77 +262,77 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 	/// </summary>
 	private void AddMove(int moveX, int moveY, float moveDist)
 	{
-		int num = m_pPosX + moveX;
-		int num2 = m_pPosY + moveY;
+		int cellX = m_pPosX + moveX;
+		int cellY = m_pPosY + moveY;
 		// A 2-cell border is excluded so neighbour reads such as [x+1], [y+2] and [y-1] stay
 		// inside the grid.
-		if (num < 2 || num2 < 2 || num >= m_worldGsX - 2 || num2 >= m_worldGsY - 2)
+		if (cellX < 2 || cellY < 2 || cellX >= m_worldGsX - 2 || cellY >= m_worldGsY - 2)
 		{
 			return;
 		}
-		if (m_isGroundPF && m_grid[num, num2].IsPassable())
+		if (m_isGroundPF && m_grid[cellX, cellY].IsPassable())
 		{
 			// Ground units fall: an open target drops up to 10 cells until it is above solid
 			// content or a platform, which platform-skipping units fall through.
 			for (int i = 0; i < 10; i++)
 			{
-				int num3 = num2 - 1;
-				if (num3 <= 1 || (m_unit.UDesc.m_skipColsOnPlatforms ? m_grid[num, num3].IsContentBlock() : m_grid[num, num3].IsContentBlockOrPlat()))
+				int belowY = cellY - 1;
+				if (belowY <= 1 || (m_unit.UDesc.m_skipColsOnPlatforms ? m_grid[cellX, belowY].IsContentBlock() : m_grid[cellX, belowY].IsContentBlockOrPlat()))
 				{
 					break;
 				}
-				num2--;
+				cellY--;
 			}
 		}
-		CCellLocal cellLocal = SWorld.GetCellLocal(num, num2);
+		CCellLocal cellLocal = SWorld.GetCellLocal(cellX, cellY);
 		if (cellLocal.m_pfCount == PF_Count && cellLocal.m_pfClosed)
 		{
 			return;
 		}
-		float num4 = SMisc.DistancePointSegment_Sqr((float)num, (float)num2, m_cellStartPosX, m_cellStartPosY, m_cellEndPosX, m_cellEndPosY);
+		float distToSegmentSqr = SMisc.DistancePointSegment_Sqr((float)cellX, (float)cellY, m_cellStartPosX, m_cellStartPosY, m_cellEndPosX, m_cellEndPosY);
 		// Cells more than 16 cells from the start–goal segment (squared distance 256) are pruned.
-		if (num4 > 256f)
+		if (distToSegmentSqr > 256f)
 		{
 			return;
 		}
-		if (m_m is CUnitWall)
+		if (m_monster is CUnitWall)
 		{
-			CCell cCell = m_grid[num, num2];
+			CCell cell = m_grid[cellX, cellY];
 			// A wall crawler needs a backwall or background surface, or a solid block to one side.
-			if (!cCell.HasBgSurfaceOrBackwall() && !m_grid[num - 1, num2].IsContentBlock() && !m_grid[num + 1, num2].IsContentBlock() && !m_grid[num, num2 - 1].IsContentBlock() && !m_grid[num, num2 + 1].IsContentBlock())
+			if (!cell.HasBgSurfaceOrBackwall() && !m_grid[cellX - 1, cellY].IsContentBlock() && !m_grid[cellX + 1, cellY].IsContentBlock() && !m_grid[cellX, cellY - 1].IsContentBlock() && !m_grid[cellX, cellY + 1].IsContentBlock())
 			{
 				return;
 			}
 		}
-		if ((m_m is CUnitFish && !m_grid[num, num2].IsPassable()) || (m_m != null && !m_m.UDesc.m_canDive && m_grid[num, num2].m_water > 0.4f))
+		if ((m_monster is CUnitFish && !m_grid[cellX, cellY].IsPassable()) || (m_monster != null && !m_monster.UDesc.m_canDive && m_grid[cellX, cellY].m_water > 0.4f))
 		{
 			return;
 		}
-		float num5 = m_pG + moveDist / m_unit.UDesc.m_speedMax + (m_grid[num, num2].IsPassable() ? 0f : (m_grid[num, num2].m_contentHP / m_dps));
+		float newG = m_pG + moveDist / m_unit.UDesc.m_speedMax + (m_grid[cellX, cellY].IsPassable() ? 0f : (m_grid[cellX, cellY].m_contentHP / m_dps));
 		if (cellLocal.m_pfCount != PF_Count)
 		{
 			cellLocal.m_pfCount = PF_Count;
 			cellLocal.m_pfClosed = false;
-			cellLocal.m_pfG = num5;
+			cellLocal.m_pfG = newG;
 		}
 		else
 		{
 			// An already-seen cell is only relaxed when the new G is strictly lower.
-			if (cellLocal.m_pfG <= num5)
+			if (cellLocal.m_pfG <= newG)
 			{
 				return;
 			}
-			cellLocal.m_pfG = num5;
+			cellLocal.m_pfG = newG;
 		}
 		cellLocal.m_pfParentCellPos = m_pPos;
-		int2 pos = new int2(num, num2);
-		float num6 = (float)(m_cellEndPos - pos).magnitude / m_unit.UDesc.m_speedMax;
-		float newF = cellLocal.m_pfG + num6;
+		int2 pos = new int2(cellX, cellY);
+		float newH = (float)(m_cellEndPos - pos).magnitude / m_unit.UDesc.m_speedMax;
+		float newF = cellLocal.m_pfG + newH;
 		m_openMap.AddOrUpdateNode(pos, newF);
 		if (G.m_debug && G.m_debugPFDetails)
 		{
-			float num7 = 1f - (float)m_tmpIt / 512f;
-			SMisc.DrawArrow((Vector2)m_pPos + 0.5f * Vector2.one, (Vector2)pos + 0.5f * Vector2.one, new Color(1f * num7, 0.5f * num7, 1f * num7, 1f));
+			float colorCoeff = 1f - (float)m_tmpIt / 512f;
+			SMisc.DrawArrow((Vector2)m_pPos + 0.5f * Vector2.one, (Vector2)pos + 0.5f * Vector2.one, new Color(1f * colorCoeff, 0.5f * colorCoeff, 1f * colorCoeff, 1f));
 		}
 	}
 
@@ -340,22 +340,22 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 	{
 		m_tmpPath.Clear();
 		int2 pos = m_pPos;
-		int num = 0;
+		int nbSteps = 0;
 		// Walks parent links back to the start. The 500-step cap guards against parent loops.
-		while (pos != m_cellStartPos && pos != int2.negative && num++ < 500)
+		while (pos != m_cellStartPos && pos != int2.negative && nbSteps++ < 500)
 		{
 			m_tmpPath.Add(pos);
 			pos = SWorld.GetCellLocal(pos.x, pos.y).m_pfParentCellPos;
 		}
 		// The path is reversed into start-to-goal order and truncated to the first 16 steps, which
 		// must fit in sbyte2 offsets.
-		for (int num2 = m_tmpPath.Count - 1; num2 >= 0; num2--)
+		for (int i = m_tmpPath.Count - 1; i >= 0; i--)
 		{
 			if (solutionPath.Count >= 16)
 			{
 				break;
 			}
-			solutionPath.Add((sbyte2)(m_tmpPath[num2] - m_cellStartPos));
+			solutionPath.Add((sbyte2)(m_tmpPath[i] - m_cellStartPos));
 		}
 	}
 }
