@@ -147,7 +147,7 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 	{
 		solutionPath.Clear();
 		// Goals beyond half the local grid size minus 3 cells are rejected before any search.
-		if ((dest - unit.PosCenter).sqrMagnitude > Mathf.Pow(0.5f * (float)SWorld.GsLocal - 3f, 2f))
+		if ((dest - unit.PosCenter).sqrMagnitude > Mathf.Pow(0.5f * SWorld.GsLocal - 3f, 2f))
 		{
 			return;
 		}
@@ -179,7 +179,7 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 		m_openMap.Clear();
 		m_openMap.AddOrUpdateNode(m_cellStartPos, 0f);
 		// At most 1024 nodes are expanded per call, which bounds the cost of a failed search.
-		for (int i = 0; i < 1024; i++)
+		for (int i = 0; i < ItMax; i++)
 		{
 			m_tmpIt = i + 1;
 			m_pPos = m_openMap.PopBest();
@@ -289,7 +289,7 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 		{
 			return;
 		}
-		float distToSegmentSqr = SMisc.DistancePointSegment_Sqr((float)cellX, (float)cellY, m_cellStartPosX, m_cellStartPosY, m_cellEndPosX, m_cellEndPosY);
+		float distToSegmentSqr = SMisc.DistancePointSegment_Sqr(cellX, cellY, m_cellStartPosX, m_cellStartPosY, m_cellEndPosX, m_cellEndPosY);
 		// Cells more than 16 cells from the start–goal segment (squared distance 256) are pruned.
 		if (distToSegmentSqr > 256f)
 		{
@@ -326,12 +326,12 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 		}
 		cellLocal.m_pfParentCellPos = m_pPos;
 		int2 pos = new int2(cellX, cellY);
-		float newH = (float)(m_cellEndPos - pos).magnitude / m_unit.UDesc.m_speedMax;
+		float newH = (m_cellEndPos - pos).magnitude / m_unit.UDesc.m_speedMax;
 		float newF = cellLocal.m_pfG + newH;
 		m_openMap.AddOrUpdateNode(pos, newF);
 		if (G.m_debug && G.m_debugPFDetails)
 		{
-			float colorCoeff = 1f - (float)m_tmpIt / 512f;
+			float colorCoeff = 1f - m_tmpIt / 512f;
 			SMisc.DrawArrow((Vector2)m_pPos + 0.5f * Vector2.one, (Vector2)pos + 0.5f * Vector2.one, new Color(1f * colorCoeff, 0.5f * colorCoeff, 1f * colorCoeff, 1f));
 		}
 	}
@@ -351,7 +351,7 @@ public class SWorld_PF : SSingleton<SWorld_PF>
 		// must fit in sbyte2 offsets.
 		for (int i = m_tmpPath.Count - 1; i >= 0; i--)
 		{
-			if (solutionPath.Count >= 16)
+			if (solutionPath.Count >= PF_PathSize)
 			{
 				break;
 			}
