@@ -9,10 +9,10 @@ public class SWorld_WG : SSingleton<SWorld_WG>
 	/// </summary>
 	public IEnumerator GenerateWorld()
 	{
-		SSingletonScreen<SScreenLoading>.Inst.Refresh(4, "GENERATION_START");
+		SScreenLoading.Inst.Refresh(4, "GENERATION_START");
 		yield return null;
 		SGame.Mode.GenerateGround();
-		SSingletonScreen<SScreenLoading>.Inst.Refresh(10, "GENERATION_START");
+		SScreenLoading.Inst.Refresh(10, "GENERATION_START");
 		yield return null;
 		// Re-applies every cell's own content through SetContent so per-cell state derived from
 		// content is rebuilt after ground generation.
@@ -24,7 +24,7 @@ public class SWorld_WG : SSingleton<SWorld_WG>
 				SWorld.Inst.SetContent(i, j, contentCell, false);
 			}
 		}
-		SSingletonScreen<SScreenLoading>.Inst.Refresh(11, "GENERATION_START");
+		SScreenLoading.Inst.Refresh(11, "GENERATION_START");
 		yield return null;
 		SWorld.Inst.UpdateLightSunValue();
 		// Lighting is iterated 15 times over the whole map, excluding the outer 1-cell border, so
@@ -33,7 +33,7 @@ public class SWorld_WG : SSingleton<SWorld_WG>
 		{
 			SWorldDll.Inst.ProcessLightingSquare(new int2(1, 1), new int2(G.m_gs.x - 1, G.m_gs.y - 1), default(RectInt));
 		}
-		SSingletonScreen<SScreenLoading>.Inst.Refresh(14, "GENERATION_LIGHT");
+		SScreenLoading.Inst.Refresh(14, "GENERATION_LIGHT");
 		yield return null;
 		// The first 15 of 42 water steps rain. Progress maps steps to 15–71%, e.g. step 21 gives
 		// 15+21·56/42 = 43. Fast generation skips these steps and the plant steps.
@@ -46,7 +46,7 @@ public class SWorld_WG : SSingleton<SWorld_WG>
 				GVars.m_simuTimeD += dt;
 				GVars.m_worldTimeD = GVars.m_simuTimeD;
 				SWorldDll.Inst.ProcessWater(GVars.m_simuTimeD, dt, isRaining ? 2 : 0, 100, -1f);
-				SSingletonScreen<SScreenLoading>.Inst.Refresh((int)(15.0 + (double)l * 56.0 / 42.0), "GENERATION_WATER");
+				SScreenLoading.Inst.Refresh((int)(15.0 + l * 56.0 / 42.0), "GENERATION_WATER");
 				yield return null;
 			}
 		}
@@ -59,12 +59,12 @@ public class SWorld_WG : SSingleton<SWorld_WG>
 				GVars.m_worldTimeD = GVars.m_simuTimeD;
 				SWorldDll.Inst.ProcessSimu(GVars.m_simuTimeD, dt2, true);
 				SWorldDll.Inst.ProcessLightingSquare(new int2(1, 1), new int2(G.m_gs.x - 1, G.m_gs.y - 1), default(RectInt));
-				SSingletonScreen<SScreenLoading>.Inst.Refresh(72 + m, "GENERATION_PLANTS");
+				SScreenLoading.Inst.Refresh(72 + m, "GENERATION_PLANTS");
 				yield return null;
 			}
 		}
 		SGame.Mode.OnPresimulationFinished();
-		SSingletonScreen<SScreenLoading>.Inst.Refresh(98, "GENERATION_FINAL");
+		SScreenLoading.Inst.Refresh(98, "GENERATION_FINAL");
 		yield return null;
 	}
 
@@ -79,32 +79,32 @@ public class SWorld_WG : SSingleton<SWorld_WG>
 		{
 			return;
 		}
-		Texture2D texture2D = new Texture2D(G.m_gs.x, G.m_gs.y, TextureFormat.RGB24, false);
-		Color color = SMisc.GetColor(16049106u);
-		Color color2 = SMisc.GetColor(10197915u);
+		Texture2D texture = new Texture2D(G.m_gs.x, G.m_gs.y, TextureFormat.RGB24, false);
+		Color emptyColor = SMisc.GetColor(16049106u);
+		Color bgColor = SMisc.GetColor(10197915u);
 		for (int i = 0; i < G.m_gs.x; i++)
 		{
 			for (int j = 0; j < G.m_gs.y; j++)
 			{
 				CItemCell contentCell = SWorld.Grid[i, j].GetContent();
-				Color color3 = color;
+				Color pixelColor = emptyColor;
 				if (contentCell != null)
 				{
-					color3 = (SWorld.Grid[i, j].HasGrass() ? SMisc.GetColor(16777070u) : (Color)contentCell.m_mainColor);
+					pixelColor = (SWorld.Grid[i, j].HasGrass() ? SMisc.GetColor(16777070u) : (Color)contentCell.m_mainColor);
 				}
 				else if (SWorld.Grid[i, j].m_water > 0.3f)
 				{
-					color3 = (SWorld.Grid[i, j].IsLava() ? GColors.m_colorLava : GColors.m_colorWater);
+					pixelColor = (SWorld.Grid[i, j].IsLava() ? GColors.m_colorLava : GColors.m_colorWater);
 				}
 				else if (SWorld.Grid[i, j].HasBgSurface())
 				{
-					color3 = color2;
+					pixelColor = bgColor;
 				}
-				texture2D.SetPixel(i, j, color3);
+				texture.SetPixel(i, j, pixelColor);
 			}
 		}
-		texture2D.Apply();
-		byte[] bytes = texture2D.EncodeToPNG();
+		texture.Apply();
+		byte[] bytes = texture.EncodeToPNG();
 		System.IO.File.WriteAllBytes(Application.dataPath + "/../SavedScreen.png", bytes);
 	}
 }
