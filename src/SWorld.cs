@@ -92,7 +92,7 @@ public class SWorld : SSingleton<SWorld>
         return SWorld.Grid[i, j].HasFlag(CCell.Flag_HasWireRight | CCell.Flag_HasWireTop)
             || SWorld.Grid[i, j + 1].HasFlag(CCell.Flag_HasWireRight)
             || SWorld.Grid[i + 1, j].HasFlag(CCell.Flag_HasWireTop)
-            || (object)SWorld.Grid[i + 1, j].GetContent() == (object)GItems.elecCross || (object)SWorld.Grid[i, j + 1].GetContent() == (object)GItems.elecCross || (object)SWorld.Grid[i + 1, j + 1].GetContent() == (object)GItems.elecCross;
+            || SWorld.Grid[i + 1, j].GetContent() == GItems.elecCross || SWorld.Grid[i, j + 1].GetContent() == GItems.elecCross || SWorld.Grid[i + 1, j + 1].GetContent() == GItems.elecCross;
     }
 
     public float GetForceMaxInCell(int i, int j)
@@ -335,7 +335,7 @@ public class SWorld : SSingleton<SWorld>
             }
 
             // Check if potentially a tree is destroyed
-            if (cell.GetContent() is CItem_Tree && (object)m_grid[pos.x, pos.y - 1].GetContent() == cell.GetContent())
+            if (cell.GetContent() is CItem_Tree && m_grid[pos.x, pos.y - 1].GetContent() == cell.GetContent())
             {
                 DestroyCell(new int2(pos.x, pos.y - 1), loot == 1 ? 2 : loot);
             }
@@ -464,7 +464,7 @@ public class SWorld : SSingleton<SWorld>
             if (G.m_units[i] != null && G.m_units[i].IsAlive())
             {
                 if (G.m_units[i].UDesc.m_emitLight != default(Color24))
-                    LightZone(G.m_units[i].PosCenter, (int)3, G.m_units[i].UDesc.m_emitLight);
+                    LightZone(G.m_units[i].PosCenter, 3, G.m_units[i].UDesc.m_emitLight);
             }
 
         // LIGHT BY BULLETS
@@ -473,7 +473,7 @@ public class SWorld : SSingleton<SWorld>
             CBullet bullet = G.m_bullets[i];
             if (bullet != null)
                 if (bullet.Desc.m_light != default(Color24))
-                    LightZone(bullet.m_pos, (int)2, bullet.Desc.m_light);
+                    LightZone(bullet.m_pos, 2, bullet.Desc.m_light);
         }
     }
 
