@@ -282,9 +282,9 @@ public class SWorld : SSingleton<SWorld>
         for (int i = 0; i < 4; i++)
         {
             int2 npos = new int2(pos.x + SMisc.Dirs0to3[i].x, pos.y + SMisc.Dirs0to3[i].y);
-            CItemCell item0 = m_grid[npos.x, npos.y].GetContent();
-            if (item0 != null)
-            if (!item0.CanItemBeAncheredAt(npos))
+            CItemCell neighbourItem = m_grid[npos.x, npos.y].GetContent();
+            if (neighbourItem != null)
+            if (!neighbourItem.CanItemBeAncheredAt(npos))
                 DestroyCell(npos, 2);
         }
     }
@@ -329,8 +329,8 @@ public class SWorld : SSingleton<SWorld>
             for (int i = 0; i < 4; i++)
             {
                 int2 npos = new int2(pos.x + SMisc.Dirs0to3[i].x, pos.y + SMisc.Dirs0to3[i].y);
-                CItemCell item0 = m_grid[npos.x, npos.y].GetContent();
-                if (item0 != null && !item0.CanItemBeAncheredAt(npos))
+                CItemCell neighbourItem = m_grid[npos.x, npos.y].GetContent();
+                if (neighbourItem != null && !neighbourItem.CanItemBeAncheredAt(npos))
                     DestroyCell(npos, loot == 1 ? 2 : loot);
             }
 
@@ -500,18 +500,18 @@ public class SWorld : SSingleton<SWorld>
         int2 cellPosMaxForce = int2.negative;
         int2 cellPosDestroyed = int2.negative;
 
-        int[] arr = m_cellsWithForce.GetArray();
-        for (int k = 0; k < arr.Length; k++)
+        int[] cellIndices = m_cellsWithForce.GetArray();
+        for (int k = 0; k < cellIndices.Length; k++)
         {
             // Skips entries equal to int.MinValue, the empty marker the list was built with, which
             // is how removed slots show up in the raw array.
-            if (arr[k] == int.MinValue)
+            if (cellIndices[k] == int.MinValue)
                 continue;
 
-            int i = arr[k] / G.m_gs.y;
+            int i = cellIndices[k] / G.m_gs.y;
             // Decodes the index packed as i * Gs.y + j; with Gs.y = 500, index 1203 gives i = 2, j
             // = 203. Every writer of m_cellsWithForce must use this same packing.
-            int j = arr[k] % G.m_gs.y;
+            int j = cellIndices[k] % G.m_gs.y;
 
             CCell cell = m_grid[i, j];
             CItem_Wall item = cell.GetContent() as CItem_Wall;
@@ -523,7 +523,7 @@ public class SWorld : SSingleton<SWorld>
             bool upReceiving = m_grid[i, j + 1].IsContentReceivingForces();
             bool downReceiving = m_grid[i, j - 1].IsContentReceivingForces();
 
-            int nb = (rightReceiving ? 1 : 0) + (leftReceiving ? 1 : 0) + (upReceiving ? 1 : 0) + (downReceiving ? 1 : 0);
+            int nbReceiving = (rightReceiving ? 1 : 0) + (leftReceiving ? 1 : 0) + (upReceiving ? 1 : 0) + (downReceiving ? 1 : 0);
 
             float force = GetForceMaxInCell(i, j) - item.m_forceResist;
             if (force > maxForce)
@@ -539,7 +539,7 @@ public class SWorld : SSingleton<SWorld>
 
 	        // If force is negative it's a pull, not a push => break it ?
             // If it's a push but the cell is not in contact with ground
-            if (forceIn < 0 || nb == 0 )
+            if (forceIn < 0 || nbReceiving == 0 )
                 cellPosDestroyed = new int2(i, j);
         }
 
