@@ -455,7 +455,7 @@ public class SWorld : SSingleton<SWorld>
         // Add light of guns and torchs.
         CItem_Device flashLight = SItems.GetBestOfGroupInBar("FlashLight");
         if (flashLight != null)
-            LightZone(G.m_player.PosCenter, flashLight.m_customValue, new Color24(15198101u));
+            LightZone(G.m_player.PosCenter, flashLight.m_customValue, new Color24(0xE7E795u));
 
         if (G.m_player.IsJetpackOn())
             LightZone(G.m_player.PosCenter, 3, new Color24(255, 128, 000));

@@ -80,8 +80,8 @@ public class SWorld_WG : SSingleton<SWorld_WG>
 			return;
 		}
 		Texture2D texture = new Texture2D(G.m_gs.x, G.m_gs.y, TextureFormat.RGB24, false);
-		Color emptyColor = SMisc.GetColor(16049106u);
-		Color bgColor = SMisc.GetColor(10197915u);
+		Color emptyColor = SMisc.GetColor(0xF4E3D2u);
+		Color bgColor = SMisc.GetColor(0x9B9B9Bu);
 		for (int i = 0; i < G.m_gs.x; i++)
 		{
 			for (int j = 0; j < G.m_gs.y; j++)
@@ -90,7 +90,7 @@ public class SWorld_WG : SSingleton<SWorld_WG>
 				Color pixelColor = emptyColor;
 				if (contentCell != null)
 				{
-					pixelColor = (SWorld.Grid[i, j].HasGrass() ? SMisc.GetColor(16777070u) : (Color)contentCell.m_mainColor);
+					pixelColor = (SWorld.Grid[i, j].HasGrass() ? SMisc.GetColor(0xFFFF6Eu) : (Color)contentCell.m_mainColor);
 				}
 				else if (SWorld.Grid[i, j].m_water > 0.3f)
 				{
