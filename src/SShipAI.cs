@@ -407,7 +407,7 @@ public class SShipAI : SSingleton<SShipAI>
 	float m_lastTimeKilled = float.MinValue;
 	public static CUnitDrone DroneUnit
 	{
-		get { return SSingleton<SShipAI>.Inst.m_drone; }
+		get { return Inst.m_drone; }
 	}
 	public static CItem_Device GetDroneItem()
 	{
@@ -576,7 +576,7 @@ public class SShipAI : SSingleton<SShipAI>
 				m_lastSentenceTime = GVars.SimuTime;
 				Debug.Log("- Display AI Sentence id="+m_aiSentences[index].m_strId + " NbValid="+m_sentencesValid.Count + " newSentenceFound=" + isNewSentence + " sentencesCycleIndex="+m_sentencesCycleIndex);
 				// The last argument flags a replayed sentence, as opposed to a first telling.
-				SSingletonScreen<SScreenHudWorld>.Inst.ShowShipMessage(m_aiSentences[index].m_strId, m_aiSentences[index].m_duration, !isNewSentence);
+				SScreenHudWorld.Inst.ShowShipMessage(m_aiSentences[index].m_strId, m_aiSentences[index].m_duration, !isNewSentence);
 			}
 		}
 	}

@@ -57,13 +57,13 @@ public class SUnits : SSingleton<SUnits>
 
     public static bool IsThereABossAggressive()
     {
-        return SSingleton<SUnits>.Inst.m_isThereABossAggressive;
+        return Inst.m_isThereABossAggressive;
     }
 
   
     public static void SpawnMonster(bool nightSpawn, CUnit forceTarget = null, CUnitMonster.CDesc forceUnit = null)
     {
-        SSingleton<SUnits>.Inst.SpawnMonster_(nightSpawn, forceTarget, forceUnit);
+        Inst.SpawnMonster_(nightSpawn, forceTarget, forceUnit);
     }
 
 
@@ -185,7 +185,7 @@ public class SUnits : SSingleton<SUnits>
             // Saved code names are looked up by key, so a name absent from GUnits makes the
             // indexer throw and loading stops.
             var uDesc = dicoUdescByName[r.ReadString()];
-            CUnit u = SSingleton<SUnits>.Inst.SpawnUnit(uDesc, new Vector2(r.ReadSingle(), r.ReadSingle()), r.ReadInt32());
+            CUnit u = Inst.SpawnUnit(uDesc, new Vector2(r.ReadSingle(), r.ReadSingle()), r.ReadInt32());
             // A saved player always comes back with at least 1 hp; other units take the stored
             // value, since -1 is below any value that would be raised.
             u.SetHp(Mathf.Max(u is CUnitPlayer ? 1 : -1, r.ReadSingle()));
@@ -245,7 +245,7 @@ public class SUnits : SSingleton<SUnits>
 
     protected override void OnUpdateSimu()
     {
-        SSingletonScreen<SScreenDebug>.Inst.BeginFPS("\tSUnits");
+        SScreenDebug.Inst.BeginFPS("\tSUnits");
 
         int aliveMonsterNb = 0;
         m_isThereABossAggressive = false;
@@ -337,7 +337,7 @@ public class SUnits : SSingleton<SUnits>
 
         G.m_units.RemoveAll((CUnit x) => { return x == null; });
 
-        SSingletonScreen<SScreenDebug>.Inst.EndFPS("\tSUnits");
+        SScreenDebug.Inst.EndFPS("\tSUnits");
     }
 
 
