@@ -72,7 +72,7 @@ public struct Color24 {
 		b = col.b;
 	}
 
-	static public Color24 WhiteBright = new Color24((byte)255, (byte)255, (byte)255);
+	static public Color24 WhiteBright = new Color24(255, 255, 255);
 
 	public override string ToString() {
 		return "(" + r + ":" + g + ":" + b + ")";
@@ -80,13 +80,11 @@ public struct Color24 {
 
 	public Color ToColor () {
 		// Divides by 256 to match the constructor, so 255 gives about 0.996, not 1.0.
-		return new Color((float)r / 256.0f, (float)g / 256.0f, (float)b / 256.0f, 1.0f);
+		return new Color(r / 256.0f, g / 256.0f, b / 256.0f, 1.0f);
 	}
 
 	public Color32 ToColor32 () {
-		var col = new Color32(r, g, b, 255);
-		Color32 res = col;
-		return res;
+		return new Color32(r, g, b, 255);
 	}
 
 	public override bool Equals(object other)     {
@@ -116,12 +114,12 @@ public struct Color24 {
 	
 	public static Color24 operator *(Color24 c, float mult) {
 		// Each channel truncates toward zero: 3 * 0.5 gives 1.
-		return new Color24 ((byte)((float)c.r * mult), (byte)((float)c.g * mult), (byte)((float)c.b * mult));
+		return new Color24 ((byte)(c.r * mult), (byte)(c.g * mult), (byte)(c.b * mult));
 	}
 	// add color
 	public static Color24 operator +(Color24 a, Color24 b) {
 		// Sums above 255 wrap around: 200 + 100 gives 44.
-		return new Color24 ((byte)((int)a.r + (int)b.r), (byte)((int)a.g + (int)b.g), (byte)((int)a.b + (int)b.b));
+		return new Color24 ((byte)(a.r + b.r), (byte)(a.g + b.g), (byte)(a.b + b.b));
 	}
 	// equals
 	public static bool operator ==(Color24 a, Color24 b) {
