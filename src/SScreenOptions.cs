@@ -84,7 +84,7 @@ public partial class SScreenOptions : SSingletonScreen<SScreenOptions>
         // Languages.
 
         m_guiLanguage.m_dropDown.m_texts.Clear();
-        // The array holds pairs, apparently code then display name; odd indices feed the list, so
+        // The array holds pairs, code then display name; odd indices feed the list, so
         // item k maps to entry k*2.
         for (int i = 1; i < SLoc.m_supportedLanguageNames.Length; i += 2)
         {
