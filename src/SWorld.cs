@@ -92,7 +92,7 @@ public class SWorld : SSingleton<SWorld>
         return SWorld.Grid[i, j].HasFlag(CCell.Flag_HasWireRight | CCell.Flag_HasWireTop)
             || SWorld.Grid[i, j + 1].HasFlag(CCell.Flag_HasWireRight)
             || SWorld.Grid[i + 1, j].HasFlag(CCell.Flag_HasWireTop)
-            || (object)SWorld.Grid[i + 1, j].GetContent() == (object)GItems.elecCross || (object)SWorld.Grid[i, j + 1].GetContent() == (object)GItems.elecCross || (object)SWorld.Grid[i + 1, j + 1].GetContent() == (object)GItems.elecCross;
+            || SWorld.Grid[i + 1, j].GetContent() == GItems.elecCross || SWorld.Grid[i, j + 1].GetContent() == GItems.elecCross || SWorld.Grid[i + 1, j + 1].GetContent() == GItems.elecCross;
     }
 
     public float GetForceMaxInCell(int i, int j)
@@ -282,9 +282,9 @@ public class SWorld : SSingleton<SWorld>
         for (int i = 0; i < 4; i++)
         {
             int2 npos = new int2(pos.x + SMisc.Dirs0to3[i].x, pos.y + SMisc.Dirs0to3[i].y);
-            CItemCell item0 = m_grid[npos.x, npos.y].GetContent();
-            if (item0 != null)
-            if (!item0.CanItemBeAncheredAt(npos))
+            CItemCell neighbourItem = m_grid[npos.x, npos.y].GetContent();
+            if (neighbourItem != null)
+            if (!neighbourItem.CanItemBeAncheredAt(npos))
                 DestroyCell(npos, 2);
         }
     }
@@ -329,13 +329,13 @@ public class SWorld : SSingleton<SWorld>
             for (int i = 0; i < 4; i++)
             {
                 int2 npos = new int2(pos.x + SMisc.Dirs0to3[i].x, pos.y + SMisc.Dirs0to3[i].y);
-                CItemCell item0 = m_grid[npos.x, npos.y].GetContent();
-                if (item0 != null && !item0.CanItemBeAncheredAt(npos))
+                CItemCell neighbourItem = m_grid[npos.x, npos.y].GetContent();
+                if (neighbourItem != null && !neighbourItem.CanItemBeAncheredAt(npos))
                     DestroyCell(npos, loot == 1 ? 2 : loot);
             }
 
             // Check if potentially a tree is destroyed
-            if (cell.GetContent() is CItem_Tree && (object)m_grid[pos.x, pos.y - 1].GetContent() == cell.GetContent())
+            if (cell.GetContent() is CItem_Tree && m_grid[pos.x, pos.y - 1].GetContent() == cell.GetContent())
             {
                 DestroyCell(new int2(pos.x, pos.y - 1), loot == 1 ? 2 : loot);
             }
@@ -455,7 +455,7 @@ public class SWorld : SSingleton<SWorld>
         // Add light of guns and torchs.
         CItem_Device flashLight = SItems.GetBestOfGroupInBar("FlashLight");
         if (flashLight != null)
-            LightZone(G.m_player.PosCenter, flashLight.m_customValue, new Color24(15198101u));
+            LightZone(G.m_player.PosCenter, flashLight.m_customValue, new Color24(0xE7E795u));
 
         if (G.m_player.IsJetpackOn())
             LightZone(G.m_player.PosCenter, 3, new Color24(255, 128, 000));
@@ -464,7 +464,7 @@ public class SWorld : SSingleton<SWorld>
             if (G.m_units[i] != null && G.m_units[i].IsAlive())
             {
                 if (G.m_units[i].UDesc.m_emitLight != default(Color24))
-                    LightZone(G.m_units[i].PosCenter, (int)3, G.m_units[i].UDesc.m_emitLight);
+                    LightZone(G.m_units[i].PosCenter, 3, G.m_units[i].UDesc.m_emitLight);
             }
 
         // LIGHT BY BULLETS
@@ -473,7 +473,7 @@ public class SWorld : SSingleton<SWorld>
             CBullet bullet = G.m_bullets[i];
             if (bullet != null)
                 if (bullet.Desc.m_light != default(Color24))
-                    LightZone(bullet.m_pos, (int)2, bullet.Desc.m_light);
+                    LightZone(bullet.m_pos, 2, bullet.Desc.m_light);
         }
     }
 
@@ -500,18 +500,18 @@ public class SWorld : SSingleton<SWorld>
         int2 cellPosMaxForce = int2.negative;
         int2 cellPosDestroyed = int2.negative;
 
-        int[] arr = m_cellsWithForce.GetArray();
-        for (int k = 0; k < arr.Length; k++)
+        int[] cellIndices = m_cellsWithForce.GetArray();
+        for (int k = 0; k < cellIndices.Length; k++)
         {
             // Skips entries equal to int.MinValue, the empty marker the list was built with, which
             // is how removed slots show up in the raw array.
-            if (arr[k] == int.MinValue)
+            if (cellIndices[k] == int.MinValue)
                 continue;
 
-            int i = arr[k] / G.m_gs.y;
+            int i = cellIndices[k] / G.m_gs.y;
             // Decodes the index packed as i * Gs.y + j; with Gs.y = 500, index 1203 gives i = 2, j
             // = 203. Every writer of m_cellsWithForce must use this same packing.
-            int j = arr[k] % G.m_gs.y;
+            int j = cellIndices[k] % G.m_gs.y;
 
             CCell cell = m_grid[i, j];
             CItem_Wall item = cell.GetContent() as CItem_Wall;
@@ -523,7 +523,7 @@ public class SWorld : SSingleton<SWorld>
             bool upReceiving = m_grid[i, j + 1].IsContentReceivingForces();
             bool downReceiving = m_grid[i, j - 1].IsContentReceivingForces();
 
-            int nb = (rightReceiving ? 1 : 0) + (leftReceiving ? 1 : 0) + (upReceiving ? 1 : 0) + (downReceiving ? 1 : 0);
+            int nbReceiving = (rightReceiving ? 1 : 0) + (leftReceiving ? 1 : 0) + (upReceiving ? 1 : 0) + (downReceiving ? 1 : 0);
 
             float force = GetForceMaxInCell(i, j) - item.m_forceResist;
             if (force > maxForce)
@@ -539,7 +539,7 @@ public class SWorld : SSingleton<SWorld>
 
 	        // If force is negative it's a pull, not a push => break it ?
             // If it's a push but the cell is not in contact with ground
-            if (forceIn < 0 || nb == 0 )
+            if (forceIn < 0 || nbReceiving == 0 )
                 cellPosDestroyed = new int2(i, j);
         }
 
