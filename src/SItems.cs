@@ -450,12 +450,11 @@ public class SItems : SSingleton<SItems>
                 // case the mouse must be within one unit, because the squared distance is below 1.
                 // Adding 1 to the distance lets a world item that is closer to the mouse win over
                 // the AI.
-                if ((Vector2)G.m_mouseWorldPos is Vector2 mw && (Vector2)posAi is Vector2 ai &&
-                    (mw - ai).sqrMagnitude < ((SShipAI.GetDroneItem() != null) ? 1f : float.MaxValue) &&
+                if ((G.m_mouseWorldPos - posAi).sqrMagnitude < ((SShipAI.GetDroneItem() != null) ? 1f : float.MaxValue) &&
                     !GVars.m_postGame && !SGame.IsRocketPrepOrLaunch())
                 {
                     m_activableItemPos = posAi;
-                    distMouseItem = (mw - ai).magnitude + 1f;
+                    distMouseItem = (G.m_mouseWorldPos - posAi).magnitude + 1f;
                 }
 
                 // Compute the nearest activable item
