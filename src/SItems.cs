@@ -164,7 +164,7 @@ public class SItems : SSingleton<SItems>
 
     public static CItem_Device GetBestOfGroupInBar(string group, bool getLowest = false, bool onlyActiveDurationItems = false, bool skipPassiveItemsOff = true)
     {
-        return Inst.GetBestOfGroupInBar_(@group, getLowest, onlyActiveDurationItems, skipPassiveItemsOff);
+        return Inst.GetBestOfGroupInBar_(group, getLowest, onlyActiveDurationItems, skipPassiveItemsOff);
     }
 
     public static void SetItemToBar(CStack stack, int slot, bool activatePassiveItems = false)
@@ -174,12 +174,11 @@ public class SItems : SSingleton<SItems>
         // When a jetpack is activated with a custom value of 0, its energy is reset to 0.
         if (activatePassiveItems && stack != null && stack.m_item != null && stack.m_item is CItem_Device device && device.m_isPassive)
         {
-            var dev = stack.m_item as CItem_Device;
-            dev.m_vars.IsPassiveItemOn = true;
+            device.m_vars.IsPassiveItemOn = true;
 
-            if (dev.m_groupId == "Jetpack" && dev.m_customValue == 0f)
+            if (device.m_groupId == "Jetpack" && device.m_customValue == 0f)
             {
-                dev.m_vars.SetVar("JetpackEnergy", 0f);
+                device.m_vars.SetVar("JetpackEnergy", 0f);
             }
         }
     }
@@ -377,7 +376,7 @@ public class SItems : SSingleton<SItems>
                 // field would fail on the next line.
                 CItem item = fields[i].GetValue(this) as CItem;
 
-                item.m_codeName = fields[i].Name.ToString();
+                item.m_codeName = fields[i].Name;
                 item.m_locTextId = "I_" + item.m_codeName;
                 item.m_id = (ushort)GItems.Items.Count;
                 GItems.Items.Add(item);
@@ -402,7 +401,7 @@ public class SItems : SSingleton<SItems>
             CItemCell item = GItems.Items[i] as CItemCell;
             if (item != null)
             {
-                m_itemsPluginData[i].m_weight = (item is CItem_Wall) ? ((item as CItem_Wall)).m_weight : 0;
+                m_itemsPluginData[i].m_weight = (item is CItem_Wall) ? (item as CItem_Wall).m_weight : 0;
                 m_itemsPluginData[i].m_electricValue = item.m_electricValue;
                 m_itemsPluginData[i].m_electricOutletFlags = item.m_electricityOutletFlags;
                 // The switch type codes are 0 for none, 1 for cross, 2 for relay, 3 for switch and
@@ -584,7 +583,7 @@ public class SItems : SSingleton<SItems>
                                 // The damage is scaled by frame time and kept at least 1 per
                                 // frame. With dmg 100 and a delta of 0.016, the result is max(1,
                                 // 1.6), which casts to 1.
-                                playCloseMachineAudio = !SWorld.Inst.DoDamageToCell(miniPos, (ushort)Mathf.Max(1f, (dmg * 1f) * G.m_simuDeltaTime), 2);
+                                playCloseMachineAudio = !SWorld.Inst.DoDamageToCell(miniPos, (ushort)Mathf.Max(1f, dmg * G.m_simuDeltaTime), 2);
                             }
                             // remove a wire
                             else if (cItemToRemove == null && G.m_mouseCell.GetBackwall() == null && G.m_mouseCell.HasFlag(CCell.Flag_HasWireTop | CCell.Flag_HasWireRight) && m_miniaturizingDuration > .5f)
