@@ -346,13 +346,13 @@ public class SItems : SSingleton<SItems>
             // The id is written as ushort but read back as Int16. Both take two bytes, so the
             // stream stays aligned.
             var itemId = m_itemsIdInSave[r.ReadInt16()];
-            var p = new CPickup(GItems.Items[itemId], new Vector2(r.ReadSingle(), r.ReadSingle()), false);
+            var pickup = new CPickup(GItems.Items[itemId], new Vector2(r.ReadSingle(), r.ReadSingle()), false);
             // A pickup of an item no longer known is dropped.
-            if (p.m_item != null)
-                m_pickups.Add(p);
+            if (pickup.m_item != null)
+                m_pickups.Add(pickup);
             // CPickup is rebuilt first and its creation time is then overwritten, so the pickup's
             // age survives the load.
-            p.m_creationTime = r.ReadSingle();
+            pickup.m_creationTime = r.ReadSingle();
         }
     }
 
@@ -489,7 +489,7 @@ public class SItems : SSingleton<SItems>
                 {
                     m_activableItemPos = Vector2.zero;
                     distMouseItem = float.MaxValue;
-                    int2 playerPos = CItem_MachineTeleport.TeleportersPos[0];
+                    int2 sourcePos = CItem_MachineTeleport.TeleportersPos[0];
                     for (int t = 1; t < CItem_MachineTeleport.TeleportersPos.Count; t++)
                     {
                         Vector2 p = CItem_MachineTeleport.GetTeleportersArrowPos(t);
@@ -505,7 +505,7 @@ public class SItems : SSingleton<SItems>
                     }
 
                     // close the teleporter menu if we are too far from the player from its spawn position.
-                    if ((G.m_player.Pos - (Vector2)playerPos).magnitude > 2.5f)
+                    if ((G.m_player.Pos - (Vector2)sourcePos).magnitude > 2.5f)
                     {
                         CItem_MachineTeleport.TeleportersPos.Clear();
                     }
@@ -542,7 +542,7 @@ public class SItems : SSingleton<SItems>
             int2 miniPos = G.m_mouseWorldPosInt;
             CItemCell cItemToRemove = G.m_mouseCell.GetContent();
 
-            bool playCloseMachineAudio = false;
+            bool keepHoldTimer = false;
             // minitarizor destroy
             if (SWorld.GridRect.Contains(G.m_mouseWorldPos) && item_miniaturizor != null && Input.GetMouseButton(1))
             {
@@ -583,7 +583,7 @@ public class SItems : SSingleton<SItems>
                                 // The damage is scaled by frame time and kept at least 1 per
                                 // frame. With dmg 100 and a delta of 0.016, the result is max(1,
                                 // 1.6), which casts to 1.
-                                playCloseMachineAudio = !SWorld.Inst.DoDamageToCell(miniPos, (ushort)Mathf.Max(1f, dmg * G.m_simuDeltaTime), 2);
+                                keepHoldTimer = !SWorld.Inst.DoDamageToCell(miniPos, (ushort)Mathf.Max(1f, dmg * G.m_simuDeltaTime), 2);
                             }
                             // remove a wire
                             else if (cItemToRemove == null && G.m_mouseCell.GetBackwall() == null && G.m_mouseCell.HasFlag(CCell.Flag_HasWireTop | CCell.Flag_HasWireRight) && m_miniaturizingDuration > .5f)
@@ -599,7 +599,7 @@ public class SItems : SSingleton<SItems>
                             }
                             else
                             {
-                                playCloseMachineAudio = true;
+                                keepHoldTimer = true;
                             }
                         }
                     }
@@ -623,8 +623,8 @@ public class SItems : SSingleton<SItems>
 
                         // Repair starts only after 0.2 s of continuous hold, measured the same
                         // way.
-                        playCloseMachineAudio = m_miniaturizingDuration <= .2f;
-                        if (!playCloseMachineAudio)
+                        keepHoldTimer = m_miniaturizingDuration <= .2f;
+                        if (!keepHoldTimer)
                         {
                             // Each frame repairs a fixed amount. For example, a custom value of
                             // 100 gives 100 × 0.6 × 0.2, which is 12 points.
@@ -635,7 +635,7 @@ public class SItems : SSingleton<SItems>
             }
 
             // The hold timer resets to 0 on any frame where the tool did not set the flag.
-            m_miniaturizingDuration = playCloseMachineAudio ? m_miniaturizingDuration + G.m_simuDeltaTime : 0f;
+            m_miniaturizingDuration = keepHoldTimer ? m_miniaturizingDuration + G.m_simuDeltaTime : 0f;
 
             // create another autobuilder if there is no autobuilder for a long time in the world.
             if (GVars.m_autoBuilderLastTimeFound == 0)
