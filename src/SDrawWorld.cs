@@ -865,7 +865,7 @@ public class SDrawWorld : SSingleton<SDrawWorld>
                 CMesh<CMeshSprite>.Get("Particles").Draw(b.m_pos, 1f, b.Desc.m_sprite.Sprite, new Color(1.0f, 1.0f, 1.0f, alpha), b.m_angleRad * Mathf.Rad2Deg + (b.Desc.m_isGrenade?(GVars.SimuTime - b.m_fireTime)*100:0), true, false);
                 if(b.GetTrail()!=null)
                 {
-                    ((Renderer)b.GetTrail()).sortingOrder = SDisplay.m_sortingOrder++;
+                    b.GetTrail().sortingOrder = SDisplay.m_sortingOrder++;
                 }
             }
         }
@@ -1044,12 +1044,12 @@ public class SDrawWorld : SSingleton<SDrawWorld>
                     {
                         if (c.IsLava())
                         {
-                            SParticles.terrain_LavaSmoke.EmitAtFrequency(new Vector2((float)(i + UnityEngine.Random.value), (float)(j + w)), 1.0, true, 10.0f, 0.4f, 20.0f, 160.0f, false);
+                            SParticles.terrain_LavaSmoke.EmitAtFrequency(new Vector2(i + UnityEngine.Random.value, j + w), 1.0, true, 10.0f, 0.4f, 20.0f, 160.0f, false);
 
                             // from time to time create a burst
                             if (UnityEngine.Random.value < 0.3 * G.m_deltaTimeReal)
                             {
-                                SParticles.terrain_LavaBurst.EmitNb(new Vector2((float)(i + UnityEngine.Random.value), (float)(j + w)), 25, false, UnityEngine.Random.Range(1.5f, 5.0f), 0.1f, 0.0f, 180.0f, false);
+                                SParticles.terrain_LavaBurst.EmitNb(new Vector2(i + UnityEngine.Random.value, j + w), 25, false, UnityEngine.Random.Range(1.5f, 5.0f), 0.1f, 0.0f, 180.0f, false);
                             }
                         }
                     }
@@ -1083,7 +1083,7 @@ public class SDrawWorld : SSingleton<SDrawWorld>
         if (nbClose > 5)
             SAudio.Get("waterfall", "Solo").PlayLoop(centerPos, Mathf.Clamp01(nbClose / 15.0f));
         if (nbFar > maxRain * 0.3f)
-            SAudio.Get("rain", "Solo").PlayLoop(G.m_player.Pos, Mathf.Clamp01((float)nbFar / maxRain));
+            SAudio.Get("rain", "Solo").PlayLoop(G.m_player.Pos, Mathf.Clamp01(nbFar / maxRain));
         if (nbLava > 5)
             SAudio.Get("lava", "Solo").PlayLoop(centerLava, Mathf.Clamp01(nbLava / 100.0f));
 
@@ -1128,7 +1128,7 @@ public class SDrawWorld : SSingleton<SDrawWorld>
                         CMesh<CMeshSprite>.Get("Electricity").Draw(new Vector2(i + 1.45f, j + 0.45f), new Vector2(1.415f, 0.05f), SSingletonMono<SMain>.Inst.m_spriteWhite, GColors.m_colorElectricty[c.m_elecProd > 0 ? 1 : 0], -45.0f, false, false);
                     }
                     if (c.HasFlag(CCell.Flag_HasWireRight)||c.HasFlag(CCell.Flag_HasWireTop))
-                    if (SItems.ItemsPluginData[(int)c.m_contentId].m_electricValue == 0)
+                    if (SItems.ItemsPluginData[c.m_contentId].m_electricValue == 0)
                     {
                         float sqrMag = (new Vector2(i+0.5f,j+0.5f) - G.m_mouseWorldPos).sqrMagnitude;
                         if(sqrMag < nearestSqrMagn)
@@ -1167,7 +1167,7 @@ public class SDrawWorld : SSingleton<SDrawWorld>
     void DrawItemElectricUI(int i, int j)
     {
         CCell cell = SWorld.Grid[i, j];
-        CItem_PluginData item = SItems.ItemsPluginData[(int)cell.m_contentId];
+        CItem_PluginData item = SItems.ItemsPluginData[cell.m_contentId];
 
         // The outlet bits mark corners: 1 below-right, 2 top-right, 4 top-left, 8 below-left. Each
         // is drawn at the top-right corner of the cell passed in.
