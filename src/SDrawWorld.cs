@@ -73,7 +73,7 @@ public class SDrawWorld : SSingleton<SDrawWorld>
             Sprite sp = SResources.GetSprite("particles/particles", "lightning1").Sprite;
             Vector2 p = strs[i].m_startPos - strs[i].m_endPos;
 
-            Color c = new Color(1.0f, 1.0f, 1.0f, 1.0f - 1.0f * (GVars.SimuTime - strs[i].m_simuTime) / 0.5f);
+            Color c = new Color(1.0f, 1.0f, 1.0f, 1.0f - 1.0f * (GVars.SimuTime - strs[i].m_simuTime) / SItems.LigthningStrike.Duration);
 
             // The sprite is stretched along its axis so that its length covers the distance
             // between start and end. The 220 divisor is set against the sprite's texture height in

@@ -194,7 +194,7 @@ public class SMain : SSingletonMono<SMain>
             // Cursor frames 0-12 show heat (heating 1.2 or more gives 12), and 13-25 are the same
             // during cooldown; the last texture is the default cursor. With heat 0.6 out of
             // cooldown: 0.5*12 = 6.
-            spriteIndex = (item.IsInCooldown() ? 13 : 0) + Mathf.RoundToInt(Mathf.Clamp01(item.m_vars.Heating / 1.2f) * 12);
+            spriteIndex = (item.IsInCooldown() ? 13 : 0) + Mathf.RoundToInt(Mathf.Clamp01(item.m_vars.Heating / SItems.HeatingMax) * 12);
         }
         if (m_cursorIndex != spriteIndex)
         {
