@@ -40,8 +40,8 @@ public class SDrawWorld : SSingleton<SDrawWorld>
         // height. Clouds are emitted only when that band meets the padded view and the centre is
         // at least two cells from the right edge of the grid.
         Vector2 cloudCenter = new Vector2(SGame.GetCloudCenter(), SGame.Mode.GetRainY());
-        Rect r = new Rect(cloudCenter.x - 100.0f, cloudCenter.y - 30.0f, 200.0f, 60.0f);
-        if (new Rect(gMin.x - 10, gMin.y - 10, gMax.x - gMin.x + 20, gMax.y - gMin.y + 20).Overlaps(r) && cloudCenter.x < G.m_gs.x - 2)
+        Rect cloudRect = new Rect(cloudCenter.x - 100.0f, cloudCenter.y - 30.0f, 200.0f, 60.0f);
+        if (new Rect(gMin.x - 10, gMin.y - 10, gMax.x - gMin.x + 20, gMax.y - gMin.y + 20).Overlaps(cloudRect) && cloudCenter.x < G.m_gs.x - 2)
         {
 
             SParticles.terrain_Clouds.EmitAtFrequency(cloudCenter + new Vector2(UnityEngine.Random.Range(-100, 100), UnityEngine.Random.Range(-10, 10)), 100.0, true, 10.0f, 0.8f, -5.0f, 5.0f, true);
@@ -67,13 +67,13 @@ public class SDrawWorld : SSingleton<SDrawWorld>
 
         // Lightning bolt pass. Alpha falls linearly to 0 over 0.5 s of simulation time after the
         // strike, and goes negative after that.
-        List<SItems.LigthningStrike> strs = SSingleton<SItems>.Inst.LightningStrikes;
-        for(int i =0; i < strs.Count; i++)
+        List<SItems.LigthningStrike> strikes = SSingleton<SItems>.Inst.LightningStrikes;
+        for(int i =0; i < strikes.Count; i++)
         {
             Sprite sp = SResources.GetSprite("particles/particles", "lightning1").Sprite;
-            Vector2 p = strs[i].m_startPos - strs[i].m_endPos;
+            Vector2 p = strikes[i].m_startPos - strikes[i].m_endPos;
 
-            Color c = new Color(1.0f, 1.0f, 1.0f, 1.0f - 1.0f * (GVars.SimuTime - strs[i].m_simuTime) / SItems.LigthningStrike.Duration);
+            Color c = new Color(1.0f, 1.0f, 1.0f, 1.0f - 1.0f * (GVars.SimuTime - strikes[i].m_simuTime) / SItems.LigthningStrike.Duration);
 
             // The sprite is stretched along its axis so that its length covers the distance
             // between start and end. The 220 divisor is set against the sprite's texture height in
@@ -81,7 +81,7 @@ public class SDrawWorld : SSingleton<SDrawWorld>
             float yScale = p.magnitude * sp.textureRect.height / 220.0f;
             // The rotation subtracts 90° because the sprite points up. The flip flag comes from
             // the end x (times 1000, then % 2), so each bolt keeps a stable but varied flip.
-            CMesh<CMeshSprite>.Get("Storm").Draw(strs[i].m_endPos, new Vector2(strs[i].m_mode == SItems.LightningStrikeMode.Small ? 0.5f : 2.0f, yScale), sp, c, Mathf.Atan2(p.y, p.x) * Mathf.Rad2Deg - 90.0f, false, strs[i].m_endPos.x * 1000.0f % 2 == 0);
+            CMesh<CMeshSprite>.Get("Storm").Draw(strikes[i].m_endPos, new Vector2(strikes[i].m_mode == SItems.LightningStrikeMode.Small ? 0.5f : 2.0f, yScale), sp, c, Mathf.Atan2(p.y, p.x) * Mathf.Rad2Deg - 90.0f, false, strikes[i].m_endPos.x * 1000.0f % 2 == 0);
         }
 
         // The foreground pass draws content surfaces over units and water.
@@ -98,11 +98,11 @@ public class SDrawWorld : SSingleton<SDrawWorld>
 
         // Halo flash during the first 0.1 s of a strike: 3 units wide for small strikes and 20 for
         // others. Alpha goes from 0.5 down to 0 over that time (0.5 - 5 × 0.1 = 0).
-        for(int i=0; i < strs.Count; i++)
+        for(int i=0; i < strikes.Count; i++)
         {
-            if(GVars.m_simuTimeD - strs[i].m_simuTime < 0.1f)
+            if(GVars.m_simuTimeD - strikes[i].m_simuTime < 0.1f)
             {
-                CMesh<CMeshSprite>.Get("Storm").Draw((strs[i].m_startPos + strs[i].m_endPos) / 2.0f, Vector2.one * (strs[i].m_mode==SItems.LightningStrikeMode.Small?3:20), SResources.m_spHalo.Sprite, new Color(1.0f, 1.0f, 1.0f, 0.5f - 5.0f* (GVars.SimuTime - strs[i].m_simuTime)), 0.0f, false, false);
+                CMesh<CMeshSprite>.Get("Storm").Draw((strikes[i].m_startPos + strikes[i].m_endPos) / 2.0f, Vector2.one * (strikes[i].m_mode==SItems.LightningStrikeMode.Small?3:20), SResources.m_spHalo.Sprite, new Color(1.0f, 1.0f, 1.0f, 0.5f - 5.0f* (GVars.SimuTime - strikes[i].m_simuTime)), 0.0f, false, false);
             }
         }
 
