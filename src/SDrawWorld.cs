@@ -204,10 +204,10 @@ public class SDrawWorld : SSingleton<SDrawWorld>
 
         bool dirRight = G.m_player.IsFacingRight();
 
-        // Hair is tinted with this colour. ci is always 0 here, so the first hair variant is
+        // Hair is tinted with this colour. hairIndex is always 0 here, so the first hair variant is
         // always used.
-        Color playerColorSkin = SMisc.GetColor(0x55431bU);
-        int ci = 0;
+        Color playerColorHair = SMisc.GetColor(0x55431bU);
+        int hairIndex = 0;
         Color highlightColor = new Color(0, .2f, .4f, 1);
 
         if (!G.m_player.IsAlive())
@@ -219,7 +219,7 @@ public class SDrawWorld : SSingleton<SDrawWorld>
             CMesh<CMeshSprite>.Get("Units").DrawTile(GUnits.player.m_animRun, 4, pos + new Vector2(dirRight ? -0.2f : 0.2f, -0.3f), !dirRight, angle);
             CMesh<CMeshSprite>.Get("Units").DrawTile(desc.GetAnimArm(GUnits.player.m_animRun, false), 4, pos + new Vector2(dirRight ? -0.2f : 0.2f, -0.3f), !dirRight, angle);
             CMesh<CMeshSprite>.Get("Units").DrawTile(desc.m_tileHeadSkinEyes, 0, pos + new Vector2(dirRight ? -0.3f : 0.3f, -0.3f), !dirRight, angle);
-            CMesh<CMeshSprite>.Get("Units").DrawTile(desc.m_tileHeadHairs, ci, pos + new Vector2(dirRight ? -0.3f : 0.3f, -0.3f), !dirRight, angle, 1, playerColorSkin);
+            CMesh<CMeshSprite>.Get("Units").DrawTile(desc.m_tileHeadHairs, hairIndex, pos + new Vector2(dirRight ? -0.3f : 0.3f, -0.3f), !dirRight, angle, 1, playerColorHair);
             return;
         }
 
@@ -337,7 +337,7 @@ public class SDrawWorld : SSingleton<SDrawWorld>
             CMesh<CMeshSprite>.Get("Units").DrawTile(desc.m_tileHeadSkinEyes, 2, pos + posBallance + Vector2.up * (0.1f + posBallaneEyes), !dirRightItems, angleHead, 1, highlightColor);
             CMesh<CMeshSprite>.Get("Units").DrawTile(desc.m_tileHeadSkinEyes, 3, pos + posBallance + Vector2.up * (0.1f + posBallaneEyes), !dirRightItems, angleHead);
         }
-        CMesh<CMeshSprite>.Get("Units").DrawTile(desc.m_tileHeadHairs, ci, pos + posBallance + Vector2.up * 0.1f, !dirRightItems, angleHead, 1, playerColorSkin);
+        CMesh<CMeshSprite>.Get("Units").DrawTile(desc.m_tileHeadHairs, hairIndex, pos + posBallance + Vector2.up * 0.1f, !dirRightItems, angleHead, 1, playerColorHair);
 
         CItem_Device shield = SItems.GetBestOfGroupInBar("Shield", false, false, true);
         if (shield != null)
@@ -364,9 +364,9 @@ public class SDrawWorld : SSingleton<SDrawWorld>
 
             // A reversed cell mirrors the turret, and π is added to the angle so it still points
             // along its aim.
-            bool dirRight = SWorld.Grid[def.PosCell.x, def.PosCell.y].HasFlag(CCell.Flag_IsXReversed);
+            bool isReversed = SWorld.Grid[def.PosCell.x, def.PosCell.y].HasFlag(CCell.Flag_IsXReversed);
 
-            CMesh<CMeshSprite>.Get("Units").DrawTile(item.m_tileUnit, 0, pos - SMisc.GetVector(def.GetAngleRad(), 0.1f * xOffsetFactor), dirRight, def.GetAngleRad() + (dirRight ? Mathf.PI : 0));
+            CMesh<CMeshSprite>.Get("Units").DrawTile(item.m_tileUnit, 0, pos - SMisc.GetVector(def.GetAngleRad(), 0.1f * xOffsetFactor), isReversed, def.GetAngleRad() + (isReversed ? Mathf.PI : 0));
         }
     }
 
@@ -428,14 +428,14 @@ public class SDrawWorld : SSingleton<SDrawWorld>
                         // side anchors, the base tile is kept.
                         if (!grid[i, j].HasBgSurface())
                         {
-                            bool frontIsTilePlaceable = grid[i - 1, j].IsContentAnchorableByBig() == CItemCell.Anchorable.Everywhere;
-                            bool backIsTilePlaceable = grid[i + 1, j].IsContentAnchorableByBig() == CItemCell.Anchorable.Everywhere;
+                            bool leftIsAnchorable = grid[i - 1, j].IsContentAnchorableByBig() == CItemCell.Anchorable.Everywhere;
+                            bool rightIsAnchorable = grid[i + 1, j].IsContentAnchorableByBig() == CItemCell.Anchorable.Everywhere;
 
-                            if (frontIsTilePlaceable && backIsTilePlaceable)
+                            if (leftIsAnchorable && rightIsAnchorable)
                                 tileToDraw = content.m_tilesAdditionalAnchors[2];
-                            else if (backIsTilePlaceable)
+                            else if (rightIsAnchorable)
                                 tileToDraw = content.m_tilesAdditionalAnchors[0];
-                            else if(frontIsTilePlaceable)
+                            else if(leftIsAnchorable)
                                 tileToDraw = content.m_tilesAdditionalAnchors[1];
                         }
                     }
@@ -487,19 +487,18 @@ public class SDrawWorld : SSingleton<SDrawWorld>
                     if (content is CItem_Tree)
                     {
                         CItem_Tree tree = (content as CItem_Tree);
-                        // These flags are true when the neighbour is NOT this tree, despite the
-                        // names. A trunk is drawn only when at least one vertical neighbour is the
-                        // same tree.
-                        bool topIsTreeSame = grid[i, j + 1].GetContent() != tree;
-                        bool bottomIsTreeSame = grid[i, j - 1].GetContent() != tree;
+                        // These flags are true when the neighbour is NOT this tree. A trunk is drawn
+                        // only when at least one vertical neighbour is the same tree.
+                        bool topIsOtherContent = grid[i, j + 1].GetContent() != tree;
+                        bool bottomIsOtherContent = grid[i, j - 1].GetContent() != tree;
 
                         //unless there is something else in top and bottom, draw a part of the tree
-                        if (!topIsTreeSame || !bottomIsTreeSame)
+                        if (!topIsOtherContent || !bottomIsOtherContent)
                         {
                             // Part index: 0 when the top differs (the crown), 3 when the bottom
                             // differs (the base), otherwise 1 or 2 picked by a position hash for
                             // variety. Missing assets fall 1→2→3.
-                            int id = topIsTreeSame ? 0 : bottomIsTreeSame ? 3 : 1 + ((i * i + j) % 2);
+                            int id = topIsOtherContent ? 0 : bottomIsOtherContent ? 3 : 1 + ((i * i + j) % 2);
 
                             CTile[] tilesTree = grid[i, j].HasDeadPlant() ? tree.m_tilesDead : tree.m_tilesAlive;
 
@@ -766,11 +765,11 @@ public class SDrawWorld : SSingleton<SDrawWorld>
                         Vector2 vibration = Vector2.zero;
                         if (item.IsReceivingForces() && item is CItem_Wall)
                         {
-                            float maxToLighn = (item as CItem_Wall).m_forceResist;
+                            float forceResist = (item as CItem_Wall).m_forceResist;
                             // Walls start to show strain at 60% of their force resistance and
                             // reach full strain at 100%. Above half strain they jitter by up to
                             // 1/20 of a unit.
-                            highlightForceStep = Mathf.Clamp01((SSingleton<SWorld>.Inst.GetForceMaxInCell(i, j) - 0.6f * maxToLighn) / (0.4f*maxToLighn));
+                            highlightForceStep = Mathf.Clamp01((SSingleton<SWorld>.Inst.GetForceMaxInCell(i, j) - 0.6f * forceResist) / (0.4f*forceResist));
                             vibration = highlightForceStep < 0.5f ? Vector2.zero : (Vector2)UnityEngine.Random.insideUnitCircle * Mathf.Max(0.0f,highlightForceStep/20.0f);
                         }
 
@@ -913,12 +912,12 @@ public class SDrawWorld : SSingleton<SDrawWorld>
                     // increase amount of particles depending on water amount
 
                     // rain calculation
-                    float nbWatermelonsPerBlock = Mathf.Min((w - 0.0025f) * 500.0f, 5.0f);
+                    float nbStreaksPerCell = Mathf.Min((w - 0.0025f) * 500.0f, 5.0f);
                     bool isMetalCovered = cTop.m_water > 0.01f && cTop.GetContent() is CItem_MineralDirt;
                     bool waterRight = wr > 0.005f && (wl < 0.001f || cLeft.IsContentBlock()) && cTop.m_water < 0.001f && cBottom.m_water > 0.005f;
                     bool waterLeft = wl > 0.005f && (wr < 0.001f || cRight.IsContentBlock()) && cTop.m_water < 0.001f && cBottom.m_water > 0.005f;
 
-                    for (int k = 0; k < nbWatermelonsPerBlock; k++)
+                    for (int k = 0; k < nbStreaksPerCell; k++)
                     {
                         float randomSpectrum = Mathf.Min(2.0f, 1.0f + 2.0f * w);
                         Color color = Color.Lerp(GColors.m_colorWater, GColors.m_colorWaterFall, w * 10.0f);
@@ -969,8 +968,8 @@ public class SDrawWorld : SSingleton<SDrawWorld>
                         {
                             // Spray scales with the fall height above the cell (0.3, 1, 2 or 3
                             // cells).
-                            float watermelonCoef = SWorld.Grid[i, j + 1].IsWaterF() ? (SWorld.Grid[i, j + 2].IsWaterF() ? (SWorld.Grid[i, j + 3].IsWaterF() ? 3.0f : 2.0f) : 1.0f) : 0.3f;
-                            SParticles.terrain_WaterSmoke.EmitAtFrequency(new Vector2(i, j - 1 + Mathf.Min(1.0f, w)), Mathf.Min(20.0f, w * 70.0f * watermelonCoef), true, 5.0f + 5.0f * watermelonCoef, 0.4f, 20.0f, 160.0f, false);
+                            float fallHeightCoef = SWorld.Grid[i, j + 1].IsWaterF() ? (SWorld.Grid[i, j + 2].IsWaterF() ? (SWorld.Grid[i, j + 3].IsWaterF() ? 3.0f : 2.0f) : 1.0f) : 0.3f;
+                            SParticles.terrain_WaterSmoke.EmitAtFrequency(new Vector2(i, j - 1 + Mathf.Min(1.0f, w)), Mathf.Min(20.0f, w * 70.0f * fallHeightCoef), true, 5.0f + 5.0f * fallHeightCoef, 0.4f, 20.0f, 160.0f, false);
                             nbClose++;
                             centerPos += new Vector2(i, j);
                         }
