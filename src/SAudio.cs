@@ -34,13 +34,13 @@ public class SAudio : SSingletonMono<SAudio>
 
     internal AudioSource CreateAudioSource(AudioClip clip)
     {
-        AudioSource s = SMisc.CreateGameObject("Looped sound", transform).gameObject.AddComponent<AudioSource>();
+        AudioSource source = SMisc.CreateGameObject("Looped sound", transform).gameObject.AddComponent<AudioSource>();
 
-        s.clip = clip;
-        s.volume = 0;
-        s.loop = true;
+        source.clip = clip;
+        source.volume = 0;
+        source.loop = true;
 
-        return s;
+        return source;
     }
 
     public string GetMusic()

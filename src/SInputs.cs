@@ -186,28 +186,28 @@ public class SInputs: SSingleton<SInputs>
 
 	protected override void OnInit()
 	{
-		bool flag = false;
+		bool forceAzerty = false;
 		// -1 means the key is absent. A value of 0 or 1 comes from the old layout setting.
 		if (PlayerPrefs.GetInt("Azerty", -1) >= 0)
 		{
-			flag = (PlayerPrefs.GetInt("Azerty", -1) == 1);
-			Debug.Log("- Found deprecated Azerty preference. Force to azerty defaults =" + flag);
+			forceAzerty = (PlayerPrefs.GetInt("Azerty", -1) == 1);
+			Debug.Log("- Found deprecated Azerty preference. Force to azerty defaults =" + forceAzerty);
 			// Writing -2 keeps this migration from running again on later launches.
 			PlayerPrefs.SetInt("Azerty", -2);
 		}
 		else if (PlayerPrefs.GetInt("Input_Down_0", -1) == -1)
 		{
-			flag = (Application.systemLanguage == SystemLanguage.French);
-			Debug.Log("- Keys prefs not yet registered. Force to azerty defaults =" + flag);
+			forceAzerty = (Application.systemLanguage == SystemLanguage.French);
+			Debug.Log("- Keys prefs not yet registered. Force to azerty defaults =" + forceAzerty);
 		}
 		else
 		{
 			SInputs.LoadInputs();
 		}
-		// When no saved bindings are loaded and flag is false, the keys are left at their
-		// construction defaults. These already follow the system language; flag sets the AZERTY
+		// When no saved bindings are loaded and forceAzerty is false, the keys are left at their
+		// construction defaults. These already follow the system language; forceAzerty sets the AZERTY
 		// keys whatever that language is.
-		if (flag)
+		if (forceAzerty)
 		{
 			SInputs.SetDefaultInputs();
 			SInputs.left.m_keyCodes[0] = KeyCode.Q;

@@ -37,11 +37,11 @@ public class SLoc : SSingleton<SLoc>
     /// </summary>
     public static string GetText(string id, bool forceRegenDynamic = false, string arg1 = null, string arg2 = null, string arg3 = null, string arg4 = null)
     {
-        CSentence x;
-        Inst.m_dico.TryGetValue(id, out x);
+        CSentence sentence;
+        Inst.m_dico.TryGetValue(id, out sentence);
 
-        if (x != null)
-            return x.GetText(forceRegenDynamic, arg1, arg2, arg3, arg4);
+        if (sentence != null)
+            return sentence.GetText(forceRegenDynamic, arg1, arg2, arg3, arg4);
         else
         {
             Debug.LogWarning("Text '" + id + "' not found\n");
@@ -54,11 +54,11 @@ public class SLoc : SSingleton<SLoc>
     /// </summary>
     public static string GetText(string id, bool forceRegenDynamic, float arg1, float arg2 = float.MinValue, float arg3 = float.MinValue, float arg4 = float.MinValue)
     {
-        CSentence x;
-        Inst.m_dico.TryGetValue(id, out x);
+        CSentence sentence;
+        Inst.m_dico.TryGetValue(id, out sentence);
 
-        if (x != null)
-            return x.GetText(forceRegenDynamic, arg1, arg2, arg3, arg4);
+        if (sentence != null)
+            return sentence.GetText(forceRegenDynamic, arg1, arg2, arg3, arg4);
         else
         {
             Debug.LogWarning("Text '" + id + "' not found\n");
