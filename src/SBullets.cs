@@ -22,16 +22,12 @@ public class SBullets : SSingleton<SBullets>
 
     protected override void OnUpdateSimu()
     {
-        int count = 0;
-
         // Actors.
 
         for (int i = 0; i < G.m_bullets.Count; i++)
         {
             if (G.m_bullets[i] != null)
             {
-                count++;
-
                 if (!G.m_bullets[i].Update())
                 {
                     // Nulled in place and removed after the loop so indices stay valid while
