@@ -231,7 +231,7 @@ public class SUnits : SSingleton<SUnits>
             if (type.IsSubclassOf(typeof(CUnit.CDesc)))
             {
                 var uDesc = fields[n].GetValue(this) as CUnit.CDesc;
-                uDesc.m_codeName = fields[n].Name.ToString();
+                uDesc.m_codeName = fields[n].Name;
                 uDesc.m_locTextId = "U_" + uDesc.m_codeName;
                 // Ids are stored as a byte, which is why the count is checked against the byte
                 // range just below.
@@ -463,14 +463,14 @@ public class SUnits : SSingleton<SUnits>
                     (isFlying == false && isSwimmer == false && SWorld.Grid[c.x, c.y - 1].IsContentBlock())))
                     continue;
 
-                int c1 = SWorld.Grid[c.x - 1, c.y].IsPassable() ? 1 : 0;
-                int c2 = SWorld.Grid[c.x + 1, c.y].IsPassable() ? 1 : 0;
-                int c3 = SWorld.Grid[c.x, c.y - 1].IsPassable() ? 1 : 0;
-                int c4 = SWorld.Grid[c.x, c.y + 1].IsPassable() ? 1 : 0;
+                int leftOpen = SWorld.Grid[c.x - 1, c.y].IsPassable() ? 1 : 0;
+                int rightOpen = SWorld.Grid[c.x + 1, c.y].IsPassable() ? 1 : 0;
+                int belowOpen = SWorld.Grid[c.x, c.y - 1].IsPassable() ? 1 : 0;
+                int aboveOpen = SWorld.Grid[c.x, c.y + 1].IsPassable() ? 1 : 0;
 
                 // At least two of the four neighbouring cells must be passable, which keeps spawns
                 // out of tight pockets.
-                if (c1 + c2 + c3 + c4 < 2) continue;
+                if (leftOpen + rightOpen + belowOpen + aboveOpen < 2) continue;
                 if(cell.GetBackwall() != null && tryId <= 400 )continue;
                 if(isSwimmer == false && cell.m_water >= 0.5f && tryId <= 200)continue;
 

@@ -240,7 +240,7 @@ public class SWorld : SSingleton<SWorld>
         int2 cellPos = new int2((int)pos.x, (int)pos.y);
         Vector2 posInCell = pos - (Vector2)cellPos;
         Vector2 posInCell1 = Vector2.one - posInCell;
-        return (Color32)((m_grid[cellPos.x, cellPos.y].m_light * posInCell1.y + m_grid[cellPos.x, cellPos.y + 1].m_light * posInCell.y) * posInCell1.x
+        return ((m_grid[cellPos.x, cellPos.y].m_light * posInCell1.y + m_grid[cellPos.x, cellPos.y + 1].m_light * posInCell.y) * posInCell1.x
               + (m_grid[cellPos.x + 1, cellPos.y].m_light * posInCell1.y + m_grid[cellPos.x + 1, cellPos.y + 1].m_light * posInCell.y) * posInCell.x).ToColor();
     }
 
