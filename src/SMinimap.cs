@@ -130,10 +130,10 @@ public class SMinimap : SSingleton<SMinimap>
     }
     Color32 GetColor(int i, int j)
     {
-        bool val = SWorld.Grid[i, j].HasFlag(CCell.Flag_IsMapped);
+        bool isMapped = SWorld.Grid[i, j].HasFlag(CCell.Flag_IsMapped);
 
         // Cells that are not mapped are drawn black.
-        if (val == false)
+        if (isMapped == false)
             return Color.black;
 
         CItemCell elem = SWorld.Grid[i, j].GetContent();
