@@ -123,13 +123,11 @@ public class SModsManager : SSingleton<SModsManager>
     {
         // Looks the class name up in the calling assembly; a wrong name throws inside the Lua
         // call.
-        var instance = (object)Activator.CreateInstance(null, className).Unwrap();
-        return instance;
+        return Activator.CreateInstance(null, className).Unwrap();
     }
     static private CDesc Clone(CDesc prototype)
     {
-        var clone = prototype.Clone();
-        return clone;
+        return prototype.Clone();
     }
     static private void DebugLog(object prototype)
     {
