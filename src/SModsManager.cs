@@ -90,17 +90,17 @@ public class SModsManager : SSingleton<SModsManager>
 
             // Moves the userdata globals the mod created into a table named after the mod, so the
             // next mod starts without them and ids can repeat between mods.
-            Table Table = new Table(script);
+            Table modTable = new Table(script);
             foreach (var pair in script.Globals.Pairs)
             {
                 if (pair.Value.Type == DataType.UserData)
-                    Table[pair.Key] = pair.Value;
+                    modTable[pair.Key] = pair.Value;
             }
-            foreach (var pair in Table.Keys)
+            foreach (var key in modTable.Keys)
             {
-                script.Globals.Remove(pair);
+                script.Globals.Remove(key);
             }
-            script.Globals[m_modNames[i]] = Table;
+            script.Globals[m_modNames[i]] = modTable;
         }
 
         ClearAllDescs();
@@ -129,17 +129,17 @@ public class SModsManager : SSingleton<SModsManager>
     {
         return prototype.Clone();
     }
-    static private void DebugLog(object prototype)
+    static private void DebugLog(object value)
     {
-        UnityEngine.Debug.Log(prototype + " (" + (prototype != null ? prototype.GetType().ToString() : "-") + ")");
+        UnityEngine.Debug.Log(value + " (" + (value != null ? value.GetType().ToString() : "-") + ")");
     }
 
     private void ClearAllDescs()
     {
         foreach (var type in DescTypes)
         {
-            Type GenType = typeof(CDescList<>).MakeGenericType(new Type[] { type });
-            GenType.GetMethod("Clear").Invoke(null, null);
+            Type listType = typeof(CDescList<>).MakeGenericType(new Type[] { type });
+            listType.GetMethod("Clear").Invoke(null, null);
         }
     }
 
@@ -147,8 +147,8 @@ public class SModsManager : SSingleton<SModsManager>
     {
         // Registers under the exact runtime type, so GetDesc must use that same type, not a base
         // class.
-        Type GenType = typeof(CDescList<>).MakeGenericType(new Type[] { desc.GetType() });
-        GenType.GetMethod("Add").Invoke(null, new object[] { desc });
+        Type listType = typeof(CDescList<>).MakeGenericType(new Type[] { desc.GetType() });
+        listType.GetMethod("Add").Invoke(null, new object[] { desc });
     }
     static private class CDescList<T> where T : CDesc
     {
