@@ -44,42 +44,42 @@ public class SScreen
         string[] lines = (Resources.Load("screens") as TextAsset).text.Split('\n');
         for (int i = 0; i < lines.Length; i++)
         {
-            string[] t = lines[i].Split(new char[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
-            if (t.Length == 0 || t[0].StartsWith("#"))
+            string[] words = lines[i].Split(new char[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
                 continue;
 
-            if (t[0] == "screen")
+            if (words[0] == "screen")
             {
-                screen = CreateScreen(Type.GetType(t[1]));
-                screen.m_isModal = t.Length > 3 && t[3] == "modal";
-                screen.m_guiRoot = new CGuiBasic(screen, null, EAnchor.LowerLeft, 0, 0, EAnchor.LowerLeft) { m_unit = ParseFloat(t[2]) };
+                screen = CreateScreen(Type.GetType(words[1]));
+                screen.m_isModal = words.Length > 3 && words[3] == "modal";
+                screen.m_guiRoot = new CGuiBasic(screen, null, EAnchor.LowerLeft, 0, 0, EAnchor.LowerLeft) { m_unit = ParseFloat(words[2]) };
                 guis.Clear();
                 guis["root"] = screen.m_guiRoot;
                 m_screens.Add(screen);
             }
-            else if (t[0] == "page")
+            else if (words[0] == "page")
             {
                 texts = new List<SScreenHelp.HelpText>();
-                pages.Add(new SScreenHelp.HelpPage() { m_titleId = t[1], m_images = new SScreenHelp.HelpImage[0], m_texts = new SScreenHelp.HelpText[0] });
+                pages.Add(new SScreenHelp.HelpPage() { m_titleId = words[1], m_images = new SScreenHelp.HelpImage[0], m_texts = new SScreenHelp.HelpText[0] });
             }
-            else if (t[0] == "text")
+            else if (words[0] == "text")
             {
-                texts.Add(new SScreenHelp.HelpText() { m_pos = new Vector2(ParseFloat(t[1]), ParseFloat(t[2])), m_arrowPos = new Vector2(ParseFloat(t[3]), ParseFloat(t[4])), m_textId = t[5] });
+                texts.Add(new SScreenHelp.HelpText() { m_pos = new Vector2(ParseFloat(words[1]), ParseFloat(words[2])), m_arrowPos = new Vector2(ParseFloat(words[3]), ParseFloat(words[4])), m_textId = words[5] });
                 pages[pages.Count - 1].m_texts = texts.ToArray();
                 (screen as SScreenHelp).m_pages = pages.ToArray();
             }
-            else if (t[1] == "Sprites")
+            else if (words[1] == "Sprites")
             {
-                Sprite[] sprites = new Sprite[int.Parse(t[2])];
+                Sprite[] sprites = new Sprite[int.Parse(words[2])];
                 for (int j = 0; j < sprites.Length; j++)
-                    sprites[j] = Resources.Load<Sprite>(t[0] + j);
-                screen.GetType().GetField(t[0]).SetValue(screen, sprites);
+                    sprites[j] = Resources.Load<Sprite>(words[0] + j);
+                screen.GetType().GetField(words[0]).SetValue(screen, sprites);
             }
             else
             {
-                CGui gui = CreateGui(screen, guis[t[2]], t);
-                screen.GetType().GetField(t[0]).SetValue(screen, gui);
-                guis[t[0]] = gui;
+                CGui gui = CreateGui(screen, guis[words[2]], words);
+                screen.GetType().GetField(words[0]).SetValue(screen, gui);
+                guis[words[0]] = gui;
             }
         }
 
@@ -112,20 +112,20 @@ public class SScreen
     /// <summary>
     /// Builds a control from a view line: FIELD KIND PARENT ANCHOR X Y PIVOT W H [TEXTID [TEXTSIZE [COLOR]]].
     /// </summary>
-    static CGui CreateGui(SScreen screen, CGui parent, string[] t)
+    static CGui CreateGui(SScreen screen, CGui parent, string[] words)
     {
-        EAnchor anchor = (EAnchor)Enum.Parse(typeof(EAnchor), t[3]);
-        int x = int.Parse(t[4]);
-        int y = int.Parse(t[5]);
-        EAnchor pivot = (EAnchor)Enum.Parse(typeof(EAnchor), t[6]);
-        int w = int.Parse(t[7]);
-        int h = int.Parse(t[8]);
-        string textId = t.Length > 9 && t[9] != "-" ? t[9] : null;
-        int textSize = t.Length > 10 ? int.Parse(t[10]) : 36;
-        GColors.Enum color = t.Length > 11 ? (GColors.Enum)Enum.Parse(typeof(GColors.Enum), t[11]) : GColors.Enum.Blue;
+        EAnchor anchor = (EAnchor)Enum.Parse(typeof(EAnchor), words[3]);
+        int x = int.Parse(words[4]);
+        int y = int.Parse(words[5]);
+        EAnchor pivot = (EAnchor)Enum.Parse(typeof(EAnchor), words[6]);
+        int w = int.Parse(words[7]);
+        int h = int.Parse(words[8]);
+        string textId = words.Length > 9 && words[9] != "-" ? words[9] : null;
+        int textSize = words.Length > 10 ? int.Parse(words[10]) : 36;
+        GColors.Enum color = words.Length > 11 ? (GColors.Enum)Enum.Parse(typeof(GColors.Enum), words[11]) : GColors.Enum.Blue;
 
         CGui gui;
-        switch (t[1])
+        switch (words[1])
         {
             case "Basic": gui = new CGuiBasic(screen, parent, anchor, x, y, pivot); break;
             case "Text": gui = new CGuiText(screen, parent, anchor, x, y, pivot, string.Empty, textSize, color); break;
@@ -137,7 +137,7 @@ public class SScreen
             case "Slider": gui = new CGuiSlider(screen, parent, anchor, x, y, pivot); break;
             case "Input": gui = new CGuiInput(screen, parent, anchor, x, y, pivot); break;
             case "DropDown": gui = new CGuiDropDownList(screen, parent, anchor, x, y, pivot); break;
-            default: throw new Exception("Screen view: unknown control kind " + t[1]);
+            default: throw new Exception("Screen view: unknown control kind " + words[1]);
         }
         gui.m_width = w;
         gui.m_height = h;
