@@ -105,12 +105,12 @@ public class SScreenCrafting : SSingletonScreen<SScreenCrafting>
                 // Pressing use near a different autobuilder switches the panel to it; pressing it
                 // at the open one closes the panel.
                 if (recipesAutoBuilder != null && recipesAutoBuilder != recipesOpening)
-                    OpenPanel(new int2((Vector2)cellPos));
+                    OpenPanel(new int2(cellPos));
                 else
                     Close();
             }
             else if (recipesAutoBuilder != null)
-				OpenPanel(new int2((Vector2)cellPos));
+				OpenPanel(new int2(cellPos));
         }
 
 		//close if moving
