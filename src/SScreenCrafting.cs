@@ -330,8 +330,8 @@ public class SScreenCrafting : SSingletonScreen<SScreenCrafting>
 		int nbInStock = 0;
 		// An empty ingredient (no item or zero count) and a skipped test both count as enough with
 		// nothing shown; when tests are skipped the count label stays hidden.
-		bool hasInOther = stack.m_item != null && stack.m_nb != 0 && !skipTests;
-		bool isEnough = !hasInOther;
+		bool isNeeded = stack.m_item != null && stack.m_nb != 0 && !skipTests;
+		bool isEnough = !isNeeded;
 		if (!skipTests)
 		{
 			for (int i = 0; i < SItems.InventoryItems.Count; ++i)
@@ -354,8 +354,8 @@ public class SScreenCrafting : SSingletonScreen<SScreenCrafting>
 			// gives 305; it can collide once the stock reaches 100 or more.
 			if (guiItemToLockIFN.m_txtNb.m_str.IsModified(nbInStock * 100 + stack.m_nb))
 				guiItemToLockIFN.m_txtNb.m_str.Set(nbInStock, "/", stack.m_nb);
-			guiItemToLockIFN.m_txtNb.SetVisible(hasInOther);
-			guiItemToLockIFN.m_bmpNb.SetVisible(hasInOther);
+			guiItemToLockIFN.m_txtNb.SetVisible(isNeeded);
+			guiItemToLockIFN.m_bmpNb.SetVisible(isNeeded);
 		}
 
 		return isEnough;
