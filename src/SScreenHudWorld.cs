@@ -150,7 +150,7 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
                 Vector2 delta = (Vector2)(teleportersPos[t] - teleportersPos[0]);
                 Vector2 teleportersArrowPos = CItem_MachineTeleport.GetTeleportersArrowPos(t);
                 // Converts radians to degrees for the sprite rotation.
-                float angle = Mathf.Atan2(delta.y, delta.x) * 57.29578f;
+                float angle = Mathf.Atan2(delta.y, delta.x) * Mathf.Rad2Deg;
                 // One unit is taken off so the line stops short of both ends rather than running
                 // under the machines.
                 float length = (teleportersArrowPos - teleporterArrowOrigin).magnitude - 1f;
