@@ -220,7 +220,7 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
                 case PopTextType.Shield:
                     // The shield colour is taken as is, with no progress-based alpha, so it does
                     // not fade like the others.
-                    colorAlphaModified = SMisc.GetColor(6200472u);
+                    colorAlphaModified = SMisc.GetColor(0x5E9C98U);
                     break;
                 default:
                     colorAlphaModified = new Color(1f, 1f, 1f, 2f - 2f * progress);
