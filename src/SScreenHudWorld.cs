@@ -147,7 +147,7 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
             Vector2 teleporterArrowOrigin = (Vector2)teleportersPos[0] + Vector2.one * 0.5f;
             for (int t = 1; t < teleportersPos.Count; t++)
             {
-                Vector2 delta = (Vector2)(teleportersPos[t] - teleportersPos[0]);
+                Vector2 delta = teleportersPos[t] - teleportersPos[0];
                 Vector2 teleportersArrowPos = CItem_MachineTeleport.GetTeleportersArrowPos(t);
                 // Converts radians to degrees for the sprite rotation.
                 float angle = Mathf.Atan2(delta.y, delta.x) * Mathf.Rad2Deg;
@@ -174,7 +174,7 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
             // AI while its drone exists, or the item allows mode changes; the smaller text height
             // makes room for both tips.
             bool showModeTips = CItem_MachineTeleport.TeleportersPos.Count == 0 && ((activableItemPos == SShipAI.GetAiPos() && SShipAI.DroneUnit != null) || (SItems.ActivableItem != null && SItems.ActivableItem.m_isModeChangeable));
-            float popTextHeight = (float)(showModeTips ? 15 : 20);
+            float popTextHeight = showModeTips ? 15 : 20;
             CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("USE_TIPS"), tipsPos, popTextHeight, EAnchor.LowerLeft);
             // Drawn a second time with a 1.5 pixel offset in red, giving a drop-shadow look; the
             // rocket label below uses the same trick.
@@ -194,12 +194,12 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
             // A ballistic path: constant speed plus a 7·progress² drop, so it rises then falls; at
             // progress 1 a text with speed y 5 ends 2 units below where it would be without
             // gravity.
-            Vector3 worldPos = (Vector3)(m_popTexts[i].m_startPos + m_popTexts[i].m_speed * progress - 7f * progress * progress * Vector2.up);
+            Vector3 worldPos = m_popTexts[i].m_startPos + m_popTexts[i].m_speed * progress - 7f * progress * progress * Vector2.up;
             if (m_popTexts[i].m_type == PopTextType.Bonus)
             {
                 // Bonus texts ignore gravity and sideways speed, rising straight at 60% of their
                 // vertical speed.
-                worldPos = (Vector3)(m_popTexts[i].m_startPos + Vector2.up * m_popTexts[i].m_speed.y * progress * 0.6f);
+                worldPos = m_popTexts[i].m_startPos + Vector2.up * m_popTexts[i].m_speed.y * progress * 0.6f;
             }
             Vector2 guiPos = SMisc.WorldToGuiPoint(worldPos);
             // Alpha 2−2·progress stays at or above 1 for the first half, then fades to 0 at the
