@@ -174,15 +174,15 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
             // AI while its drone exists, or the item allows mode changes; the smaller text height
             // makes room for both tips.
             bool showModeTips = CItem_MachineTeleport.TeleportersPos.Count == 0 && ((activableItemPos == SShipAI.GetAiPos() && SShipAI.DroneUnit != null) || (SItems.ActivableItem != null && SItems.ActivableItem.m_isModeChangeable));
-            float popTextHeight = showModeTips ? 15 : 20;
-            CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("USE_TIPS"), tipsPos, popTextHeight, EAnchor.LowerLeft);
+            float tipsTextSize = showModeTips ? 15 : 20;
+            CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("USE_TIPS"), tipsPos, tipsTextSize, EAnchor.LowerLeft);
             // Drawn a second time with a 1.5 pixel offset in red, giving a drop-shadow look; the
             // rocket label below uses the same trick.
-            CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("USE_TIPS"), new Vector2(tipsPos.x - 1.5f, tipsPos.y + 1.5f), popTextHeight, EAnchor.LowerLeft, GColors.Get(GColors.Enum.Red));
+            CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("USE_TIPS"), new Vector2(tipsPos.x - 1.5f, tipsPos.y + 1.5f), tipsTextSize, EAnchor.LowerLeft, GColors.Get(GColors.Enum.Red));
             if (showModeTips)
             {
-                CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("MODE_TIPS"), tipsPos + Vector2.right * 20f, popTextHeight, EAnchor.LowerLeft);
-                CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("MODE_TIPS"), new Vector2(tipsPos.x - 1.5f + 20f, tipsPos.y + 1.5f), popTextHeight, EAnchor.LowerLeft, GColors.Get(GColors.Enum.Red));
+                CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("MODE_TIPS"), tipsPos + Vector2.right * 20f, tipsTextSize, EAnchor.LowerLeft);
+                CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("MODE_TIPS"), new Vector2(tipsPos.x - 1.5f + 20f, tipsPos.y + 1.5f), tipsTextSize, EAnchor.LowerLeft, GColors.Get(GColors.Enum.Red));
             }
         }
         // Expired pop texts are removed before drawing, so each lives m_popTextDuration seconds of
