@@ -332,7 +332,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
             SDisplay.Inst.AskForFocus(m_guiDrag);
             // The icon keeps its offset from the grab point: source centre plus mouse movement
             // since the press.
-            Vector2 posGui = m_dragGuiSource.GetCenter() + (Vector2)G.m_mouseGuiPos - m_dragStartMousePos;
+            Vector2 posGui = m_dragGuiSource.GetCenter() + G.m_mouseGuiPos - m_dragStartMousePos;
 
             m_guiDrag.SetGuiPos(posGui);
 
@@ -483,7 +483,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
         var camera = G.m_cameraWorld;
         // World cell size in gui units; the icon is then scaled from a 128 px sprite to one cell.
         float pixelsbyUnit = 1.3333334f * Screen.height / (2.0f * camera.orthographicSize);
-        float size = pixelsbyUnit / (float)G.m_guiToScreen;
+        float size = pixelsbyUnit / G.m_guiToScreen;
 
         m_guiDrag.m_bmpItem.m_scale = size / 128.0f;
         m_guiDrag.m_bmpItem.m_color = Color.white;
@@ -628,7 +628,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
         guiItem.m_bmpAdditionnal.SetVisible(device != null && GVars.m_simuTimeD < device.m_vars.TimeLastUse + device.m_cooldown);
 
         guiItem.SetTxtAdditionnal(
-            device != null ? Mathf.CeilToInt((float)device.m_vars.TimeLastUse + device.m_cooldown - GVars.SimuTime) : -1,
+            device != null ? Mathf.CeilToInt(device.m_vars.TimeLastUse + device.m_cooldown - GVars.SimuTime) : -1,
             0, 20);
     }
 }
