@@ -556,12 +556,12 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
     {
         CItem_MachineWire wire = stack.m_item as CItem_MachineWire;
 
-        Vector2 v = G.m_mouseWorldPos;
+        Vector2 mousePos = G.m_mouseWorldPos;
 
-        Vector2 o = G.m_mouseWorldPos + Vector2.one * 0.1f - (p + new Vector2(0.5f, 0.5f));
+        Vector2 offsetFromCenter = G.m_mouseWorldPos + Vector2.one * 0.1f - (p + new Vector2(0.5f, 0.5f));
         // True when the mouse is more than 0.25 from the cell border on both axes; nothing is
         // shown or placed there.
-        bool isCloseFromCenter = 0.5f - Mathf.Abs(o.y) > 0.25f && 0.5f - Mathf.Abs(o.x) > 0.25f;
+        bool isCloseFromCenter = 0.5f - Mathf.Abs(offsetFromCenter.y) > 0.25f && 0.5f - Mathf.Abs(offsetFromCenter.x) > 0.25f;
 
         p = new int2((int)(G.m_mouseWorldPos.x + 0.1f), (int)(G.m_mouseWorldPos.y + 0.1f));
         // In the lower-left triangle of the cell the wire belongs to a neighbour's edge, so the
@@ -569,7 +569,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
         if ((G.m_mouseWorldPos.x + 0.1f) % 1.0f + (G.m_mouseWorldPos.y + 0.1f) % 1.0f < 1.0f)
             p += (G.m_mouseWorldPos.x + 0.1f) % 1.0f > (G.m_mouseWorldPos.y + 0.1f) % 1.0f ? -int2.up : -int2.right;
 
-        m_wireDir = v.y - p.y > v.x - p.x ? 1 : 0;
+        m_wireDir = mousePos.y - p.y > mousePos.x - p.x ? 1 : 0;
 
         bool wasWired = SWorld.Grid[p.x, p.y].HasFlag(CCell.Flag_HasWireRight << m_wireDir);
         bool canWire = wire.CanWireBePlacedAt(p, m_wireDir);
