@@ -146,7 +146,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
             {
                 Rect rect = m_guiBarItems[i].GetRect();
 
-                float clipRatio = Mathf.Clamp01(weapon.m_vars.Heating / 1.2f);
+                float clipRatio = Mathf.Clamp01(weapon.m_vars.Heating / SItems.HeatingMax);
                 float border = 0;
                 rect = new Rect(rect.x + border, rect.y + border, rect.width - 2 * border, (rect.height - 2 * border) * clipRatio);
 
