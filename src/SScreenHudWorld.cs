@@ -147,10 +147,10 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
             Vector2 teleporterArrowOrigin = (Vector2)teleportersPos[0] + Vector2.one * 0.5f;
             for (int t = 1; t < teleportersPos.Count; t++)
             {
-                Vector2 delta = (Vector2)(teleportersPos[t] - teleportersPos[0]);
+                Vector2 delta = teleportersPos[t] - teleportersPos[0];
                 Vector2 teleportersArrowPos = CItem_MachineTeleport.GetTeleportersArrowPos(t);
                 // Converts radians to degrees for the sprite rotation.
-                float angle = Mathf.Atan2(delta.y, delta.x) * 57.29578f;
+                float angle = Mathf.Atan2(delta.y, delta.x) * Mathf.Rad2Deg;
                 // One unit is taken off so the line stops short of both ends rather than running
                 // under the machines.
                 float length = (teleportersArrowPos - teleporterArrowOrigin).magnitude - 1f;
@@ -174,15 +174,15 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
             // AI while its drone exists, or the item allows mode changes; the smaller text height
             // makes room for both tips.
             bool showModeTips = CItem_MachineTeleport.TeleportersPos.Count == 0 && ((activableItemPos == SShipAI.GetAiPos() && SShipAI.DroneUnit != null) || (SItems.ActivableItem != null && SItems.ActivableItem.m_isModeChangeable));
-            float popTextHeight = (float)(showModeTips ? 15 : 20);
-            CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("USE_TIPS"), tipsPos, popTextHeight, EAnchor.LowerLeft);
+            float tipsTextSize = showModeTips ? 15 : 20;
+            CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("USE_TIPS"), tipsPos, tipsTextSize, EAnchor.LowerLeft);
             // Drawn a second time with a 1.5 pixel offset in red, giving a drop-shadow look; the
             // rocket label below uses the same trick.
-            CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("USE_TIPS"), new Vector2(tipsPos.x - 1.5f, tipsPos.y + 1.5f), popTextHeight, EAnchor.LowerLeft, GColors.Get(GColors.Enum.Red));
+            CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("USE_TIPS"), new Vector2(tipsPos.x - 1.5f, tipsPos.y + 1.5f), tipsTextSize, EAnchor.LowerLeft, GColors.Get(GColors.Enum.Red));
             if (showModeTips)
             {
-                CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("MODE_TIPS"), tipsPos + Vector2.right * 20f, popTextHeight, EAnchor.LowerLeft);
-                CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("MODE_TIPS"), new Vector2(tipsPos.x - 1.5f + 20f, tipsPos.y + 1.5f), popTextHeight, EAnchor.LowerLeft, GColors.Get(GColors.Enum.Red));
+                CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("MODE_TIPS"), tipsPos + Vector2.right * 20f, tipsTextSize, EAnchor.LowerLeft);
+                CMesh<CMeshText>.Get(this).DrawGui(SLoc.GetText("MODE_TIPS"), new Vector2(tipsPos.x - 1.5f + 20f, tipsPos.y + 1.5f), tipsTextSize, EAnchor.LowerLeft, GColors.Get(GColors.Enum.Red));
             }
         }
         // Expired pop texts are removed before drawing, so each lives m_popTextDuration seconds of
@@ -194,12 +194,12 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
             // A ballistic path: constant speed plus a 7·progress² drop, so it rises then falls; at
             // progress 1 a text with speed y 5 ends 2 units below where it would be without
             // gravity.
-            Vector3 worldPos = (Vector3)(m_popTexts[i].m_startPos + m_popTexts[i].m_speed * progress - 7f * progress * progress * Vector2.up);
+            Vector3 worldPos = m_popTexts[i].m_startPos + m_popTexts[i].m_speed * progress - 7f * progress * progress * Vector2.up;
             if (m_popTexts[i].m_type == PopTextType.Bonus)
             {
                 // Bonus texts ignore gravity and sideways speed, rising straight at 60% of their
                 // vertical speed.
-                worldPos = (Vector3)(m_popTexts[i].m_startPos + Vector2.up * m_popTexts[i].m_speed.y * progress * 0.6f);
+                worldPos = m_popTexts[i].m_startPos + Vector2.up * m_popTexts[i].m_speed.y * progress * 0.6f;
             }
             Vector2 guiPos = SMisc.WorldToGuiPoint(worldPos);
             // Alpha 2−2·progress stays at or above 1 for the first half, then fades to 0 at the
@@ -220,7 +220,7 @@ public class SScreenHudWorld : SSingletonScreen<SScreenHudWorld>
                 case PopTextType.Shield:
                     // The shield colour is taken as is, with no progress-based alpha, so it does
                     // not fade like the others.
-                    colorAlphaModified = SMisc.GetColor(6200472u);
+                    colorAlphaModified = SMisc.GetColor(0x5E9C98U);
                     break;
                 default:
                     colorAlphaModified = new Color(1f, 1f, 1f, 2f - 2f * progress);

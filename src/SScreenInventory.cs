@@ -146,7 +146,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
             {
                 Rect rect = m_guiBarItems[i].GetRect();
 
-                float clipRatio = Mathf.Clamp01(weapon.m_vars.Heating / 1.2f);
+                float clipRatio = Mathf.Clamp01(weapon.m_vars.Heating / SItems.HeatingMax);
                 float border = 0;
                 rect = new Rect(rect.x + border, rect.y + border, rect.width - 2 * border, (rect.height - 2 * border) * clipRatio);
 
@@ -332,7 +332,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
             SDisplay.Inst.AskForFocus(m_guiDrag);
             // The icon keeps its offset from the grab point: source centre plus mouse movement
             // since the press.
-            Vector2 posGui = m_dragGuiSource.GetCenter() + (Vector2)G.m_mouseGuiPos - m_dragStartMousePos;
+            Vector2 posGui = m_dragGuiSource.GetCenter() + G.m_mouseGuiPos - m_dragStartMousePos;
 
             m_guiDrag.SetGuiPos(posGui);
 
@@ -483,7 +483,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
         var camera = G.m_cameraWorld;
         // World cell size in gui units; the icon is then scaled from a 128 px sprite to one cell.
         float pixelsbyUnit = 1.3333334f * Screen.height / (2.0f * camera.orthographicSize);
-        float size = pixelsbyUnit / (float)G.m_guiToScreen;
+        float size = pixelsbyUnit / G.m_guiToScreen;
 
         m_guiDrag.m_bmpItem.m_scale = size / 128.0f;
         m_guiDrag.m_bmpItem.m_color = Color.white;
@@ -556,12 +556,12 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
     {
         CItem_MachineWire wire = stack.m_item as CItem_MachineWire;
 
-        Vector2 v = G.m_mouseWorldPos;
+        Vector2 mousePos = G.m_mouseWorldPos;
 
-        Vector2 o = G.m_mouseWorldPos + Vector2.one * 0.1f - (p + new Vector2(0.5f, 0.5f));
+        Vector2 offsetFromCenter = G.m_mouseWorldPos + Vector2.one * 0.1f - (p + new Vector2(0.5f, 0.5f));
         // True when the mouse is more than 0.25 from the cell border on both axes; nothing is
         // shown or placed there.
-        bool isCloseFromCenter = 0.5f - Mathf.Abs(o.y) > 0.25f && 0.5f - Mathf.Abs(o.x) > 0.25f;
+        bool isCloseFromCenter = 0.5f - Mathf.Abs(offsetFromCenter.y) > 0.25f && 0.5f - Mathf.Abs(offsetFromCenter.x) > 0.25f;
 
         p = new int2((int)(G.m_mouseWorldPos.x + 0.1f), (int)(G.m_mouseWorldPos.y + 0.1f));
         // In the lower-left triangle of the cell the wire belongs to a neighbour's edge, so the
@@ -569,7 +569,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
         if ((G.m_mouseWorldPos.x + 0.1f) % 1.0f + (G.m_mouseWorldPos.y + 0.1f) % 1.0f < 1.0f)
             p += (G.m_mouseWorldPos.x + 0.1f) % 1.0f > (G.m_mouseWorldPos.y + 0.1f) % 1.0f ? -int2.up : -int2.right;
 
-        m_wireDir = v.y - p.y > v.x - p.x ? 1 : 0;
+        m_wireDir = mousePos.y - p.y > mousePos.x - p.x ? 1 : 0;
 
         bool wasWired = SWorld.Grid[p.x, p.y].HasFlag(CCell.Flag_HasWireRight << m_wireDir);
         bool canWire = wire.CanWireBePlacedAt(p, m_wireDir);
@@ -628,7 +628,7 @@ public class SScreenInventory: SSingletonScreen<SScreenInventory>
         guiItem.m_bmpAdditionnal.SetVisible(device != null && GVars.m_simuTimeD < device.m_vars.TimeLastUse + device.m_cooldown);
 
         guiItem.SetTxtAdditionnal(
-            device != null ? Mathf.CeilToInt((float)device.m_vars.TimeLastUse + device.m_cooldown - GVars.SimuTime) : -1,
+            device != null ? Mathf.CeilToInt(device.m_vars.TimeLastUse + device.m_cooldown - GVars.SimuTime) : -1,
             0, 20);
     }
 }
