@@ -23,7 +23,7 @@ public class SScreenLauncher : SSingletonScreen<SScreenLauncher>
         string str = "- Supported screen resolutions:";
         str += "Screen.currentResolution: " + Screen.currentResolution.width + ":" + Screen.currentResolution.height + "\n";
         str += "Screen.width:height: " + Screen.width + ":" + Screen.height + "\n";
-        str += "SDataLocal.ResX:Y: " + SDataOptions.ResX.Value + ":" + SDataOptions.ResY.Value + "\n";
+        str += "SDataOptions.ResX:Y: " + SDataOptions.ResX.Value + ":" + SDataOptions.ResY.Value + "\n";
         for (int i = 0; i < Screen.resolutions.Length; i++)
             str += "- Supported res " + i + " : " + Screen.resolutions[i].width + ":" + Screen.resolutions[i].height + "\n";
         Debug.Log(str);
